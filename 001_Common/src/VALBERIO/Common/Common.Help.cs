@@ -1,0 +1,79 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace VALBERIO.Common
+{
+    public static class GHelp
+    {
+        public static void DoUIActionLater(Control control, Action action, int delay)
+        {
+            if (control == null || action == null) return;
+
+            object[] nv = new object[] { control, action, delay };
+
+            System.Threading.ThreadPool.QueueUserWorkItem(DoUIActionLater, nv);
+        }
+        static void DoUIActionLater(object nv)
+        {
+            object[] ps = nv as object[];
+            Control control = ps[0] as Control;
+            Action action = ps[1] as Action;
+            int delay = (int)ps[2];
+
+            // The wait happens on a pool thread, so the UI thread stays responsive during the
+            // delay.
+            if (delay > 0) System.Threading.Thread.Sleep(delay);
+
+            if (control != null && !control.IsDisposed)
+            {
+                // BeginInvoke still throws if the control is disposed after the check or its
+                // handle was never created.
+                control.BeginInvoke(action);
+            }
+        }
+
+        public static Color HexRgbToColor(string hexColor)
+        {
+            if (hexColor != null)
+            {
+                int colorLength = hexColor.Length;
+
+                if (colorLength > 5)
+                {
+                    if (colorLength > 6)
+                    {
+                        // Longer input keeps only its last six characters, so a prefix such as "#"
+                        // or "0x" is dropped; "#FF8000" becomes "FF8000", giving red 255, green
+                        // 128, blue 0.
+                        hexColor = hexColor.Substring(colorLength - 6, 6);
+                    }
+
+                    // Non-hex characters make Convert.ToByte throw instead of returning
+                    // Color.Empty.
+                    return Color.FromArgb(Convert.ToByte(hexColor.Substring(0, 2), 16),
+                        Convert.ToByte(hexColor.Substring(2, 2), 16),
+                        Convert.ToByte(hexColor.Substring(4, 2), 16));
+                }
+            }
+
+            return Color.Empty;
+        }
+
+        public static Color GetFontColor(Color backColor)
+        {
+            int g = backColor.G;
+            int m = (backColor.R + g + backColor.B) / 3;
+
+            // Black is chosen only for bright backgrounds; mid-grey (150,150,150) gets white.
+            if ((m > 160 && g > 180) || g > 250)
+            {
+                return Color.Black;
+            }
+            else
+            {
+                return Color.White;
+            }
+        }
+    }
+}

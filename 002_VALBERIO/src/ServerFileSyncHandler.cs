@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using VALBERIO.Dashboard;
+using VALBERIO.Model;
+
+internal sealed class ServerFileSyncHandler : TcpSessionBase
+{
+    public ServerFileSyncHandler(string strServerIPOrClientIPOrSAddress, string strPort)
+        : base(strServerIPOrClientIPOrSAddress, strPort)
+    {
+    }
+    protected override void HandleClient(TcpClient obj, object arg)
+    {
+        List<object> list = arg as List<object>;
+        NetworkStream stream = obj.GetStream();
+        const int SzBuffer = 1 * 1024; //1k send buffer
+        try
+        {
+            TellStatus("Uplinking WS data...");
+            string exeDir, localFilePath, localFilePath2;
+            long devPktCnt;
+
+            exeDir = Dashboard.GetExePath();
+            localFilePath = Path.Combine(exeDir, "WS8800Setting.xml");
+            if (!StreamHelper.WriteText(stream, localFilePath, SzBuffer))
+            {
+                TellStatus("Upload WSSetting.xml failed");
+                return;
+            }
+            exeDir = Dashboard.GetExePath();
+            localFilePath2 = Path.Combine(exeDir, VALBERIO.Model.DeviceInfoXML.GetFilenameForNonSaveDeletePurpose());
+            if (!StreamHelper.WriteText(stream, localFilePath2, SzBuffer))
+            {
+                TellStatus("Upload WSAutoDeviceInfo.xml failed");
+                return; // --->>
+            }
+
+            try
+            {
+                devPktCnt = ServerContext.GetInstance().GetPacketCnt();
+                StreamHelper.WriteBytes(stream, StreamHelper.LongToBytes(devPktCnt));
+            }
+            catch (Exception ex)
+            {
+                TellStatus("Upload WS Recordset failed");
+                Step(ex.Message);
+                return;
+            }
+            Action<int> watch = WatchSendingFileProgress;
+
+            foreach (object obj0 in list)
+            {
+                DCDataFileDevice dataFile = obj0 as DCDataFileDevice;
+                if (dataFile != null)
+                {
+                    Send(stream, dataFile, watch);
+                }
+                else
+                {
+                    LookupFileEx file = obj0 as LookupFileEx;
+                    if (file != null)
+                    {
+                        Send(stream, file, watch, localFilePath);
+                    }
+                }
+            }
+
+            Step("File upload finished!");
+        }
+        finally
+        {
+            if (stream != null)
+                stream.Dispose();
+        }
+    }
+
+    void Send(NetworkStream stream, LookupFileEx file, Action<int> watch, string cfgFile)
+    {
+        Step(file.OrigFileName);
+        Step("Uploading...");
+
+        string filename = file.RealFileName;
+
+        ServerTask task = new ServerTask { Type = SvrTaskType.PutLookupFile, Message = Path.GetFileName(filename) };
+        if (!StreamHelper.WriteObject<ServerTaskList>(stream, task.ToList(), 1024, true))
+        {
+            TellStatus("Send LookupFile failed");
+            return; //--->>
+        }
+
+        TellStatus("Waiting result...");
+        task = StreamHelper.ReadObject<ServerTask>(stream, 1024);
+        if (null == task)
+        {
+            TellStatus("Server no response");
+            return; //--->>
+        }
+        if (!task.HasResult(SvrTaskResult.Success))
+        {
+            TaskResultPrompt(task);
+            return; //--->>
+        }
+
+        TellStatus("Sending lookup...");
+        Exception ex = StreamHelper.SaveFileFromStreamWithProgress(stream, filename, 1024, watch, 10);
+        if (null != ex)
+        {
+            TellStatus("Lookup file error:");
+            Step(ex.Message);
+            return; //--->>
+        }
+
+        TellStatus("Waiting server...");
+        task = StreamHelper.ReadObject<ServerTask>(stream, 1024);
+        if (null == task)
+        {
+            TellStatus("Server handle WS error");
+            Step("Lookup done but no response");
+            return; //--->>
+        }
+        if (!task.HasResult(SvrTaskResult.Success))
+        {
+            TellStatus("Server handle WS error");
+            if (!string.IsNullOrEmpty(task.Message))
+                Step(task.Message);
+            return; //--->>
+        }
+        ex = StreamHelper.SaveFileFromStream(stream, cfgFile, 1024);
+        if (null != ex)
+        {
+            TellStatus("Server handle WS error");
+            Step("Config file error:");
+            return; //--->>
+        }
+        TellStatus("File uploaded!");
+    }
+    void Send(NetworkStream stream, DCDataFileDevice dataFile, Action<int> watch)
+    {
+        Step(dataFile.FriendlyName);
+        Step("Uploading...");
+        //发送命令
+        ServerTask task = new ServerTask { Type = SvrTaskType.PutPacketFile, Message = dataFile.FileName };
+        if (!StreamHelper.WriteObject<ServerTaskList>(stream, task.ToList(), 1024, true))
+        {
+            TellStatus("Send LookupFile failed");
+            return; //--->>
+        }
+        if (!StreamHelper.WriteTextWithProgress(stream, dataFile.FullPathAndFileName, 1024, watch, 10))
+        {
+            TellStatus("Send LookupFile failed");
+            return; //--->>
+        }
+        TellStatus("Waiting result...");
+        task = StreamHelper.ReadObject<ServerTask>(stream, 1024);
+        if (null == task)
+        {
+            TellStatus("Server no response");
+            return; //--->>
+        }
+
+        if (!task.HasResult(SvrTaskResult.Success))
+        {
+            TaskResultPrompt(task);
+            return; //--->>
+        }
+        if (task.HasResult(SvrTaskResult.DeleteLocalDataFile))
+        {
+            try
+            {
+                IOHelp.FileDelete(dataFile.FullPathAndFileName);
+            }
+            catch
+            {
+                TellStatus("Server handle WS error");
+                Step("Can not delete local file");
+                return; //--->>   
+            }
+        }
+        TellStatus("File uploaded!");
+    }
+    void TaskResultPrompt(ServerTask task)
+    {
+        switch (task.GetMainResult())
+        {
+            case SvrTaskResult.Failed:
+            case SvrTaskResult.StorageIFSizeFaulty:
+            case SvrTaskResult.StorageConnected:
+                TellStatus("Put failed");
+                if (!string.IsNullOrEmpty(task.Message))
+                    Step(task.Message);
+                break;
+            case SvrTaskResult.DbCorrupt:
+                TellStatus("Put Data Error:DB Corrupt");
+                if (!string.IsNullOrEmpty(task.Message))
+                    Step(task.Message);
+                break;
+            case SvrTaskResult.SvrCannnotDelete:
+                TellStatus("Put Data Error:Server Busy");
+                return;
+            case SvrTaskResult.AnotherWsDataPut:
+                TellStatus("Put Data Error:Server Busy");
+                if (!string.IsNullOrEmpty(task.Message))
+                    Step(task.Message);
+                break;
+            case SvrTaskResult.StorageStoraged:
+                TellStatus("Put Data Error:No enough storage");
+                return;
+            case SvrTaskResult.StorageFailure:
+                TellStatus("Put Data Error:Storage failure");
+                return;
+            default:
+                TellStatus("Put Data Error:");
+                if (!string.IsNullOrEmpty(task.Message))
+                    Step(task.Message);
+                break;
+        }
+    }
+
+
+    /// <returns>
+    /// true - Upload allowed
+    /// false - No license now, upload denied
+    /// </returns>
+    public static bool IsDcUplinkLicensed()
+    {
+        if (Dashboard.HasFlags(DeviceFlags.HasDCUplinkLicense))
+            return true;
+        if (HasValidWirelessLic())
+            return true;
+        DefaultFileCrypto dev = new DefaultFileCrypto();
+        string licPath = Dashboard.GetLicPath();
+        return VerifyLicFolder(licPath, ServerContext.GetInstance().GetDeviceID(), dev);
+    }
+    public static bool RenewLicense()
+    {
+        DefaultFileCrypto dev = new DefaultFileCrypto();
+        string licPath = Dashboard.GetLicPath();
+        string devId = ServerContext.GetInstance().GetDeviceID();
+        string filePathInUse = Path.Combine(licPath, "AreaArchives.RS8");
+        if (Directory.Exists(licPath))
+        {
+            IOHelp.FileDelete(filePathInUse);
+        }
+        else
+        {
+            Directory.CreateDirectory(licPath);
+        }
+        dev.WriteEncryptedFile(filePathInUse, devId);
+        return VerifyLicFolder(licPath, devId, dev);
+    }
+    private static bool VerifyLicFolder(string licpath, string devId, DefaultFileCrypto dev)
+    {
+        try
+        {
+            if (!Directory.Exists(licpath))
+            {
+                return false; // --->>
+            }
+            string[] files = Directory.GetFiles(licpath);
+            if (null == files)
+            {
+                return false; // --->>
+            }
+            foreach (string filepath in files)
+            {
+                try
+                {
+                    if (filepath.ToUpper().IndexOf("RS8") >= 0)
+                    {
+                        string resdevid = dev.ReadEncryptedFile(filepath);
+                        if (resdevid == devId)
+                        {
+                            Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
+                            return true; //--->>
+                        }
+                    }
+                }
+                catch
+                {
+                }
+            }
+        }
+        catch
+        {
+        }
+        return false;
+    }
+
+    private static bool HasValidWirelessLic()
+    {
+        if (!Dashboard.HasFlags(DeviceFlags.HasWireless))
+        {
+            string filename = @"/root/wireless.lic";
+            using (StreamReader sr = new StreamReader(filename))
+            {
+                while (!sr.EndOfStream)
+                {
+                    string line = sr.ReadLine();
+                    if (line.IndexOf("used count.") > -1)
+                    {
+                        Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
+    }
+    void WatchSendingFileProgress(int n)
+    {
+        Step(n);
+    }
+}

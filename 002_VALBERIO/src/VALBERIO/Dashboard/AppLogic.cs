@@ -1,0 +1,45 @@
+using VALBERIO.DashUI;
+using VALBERIO.Common;
+using VALBERIO.Model;
+using System.Windows.Forms;
+
+namespace VALBERIO.Dashboard
+{
+    public class AppLogic : AppControlAbs
+    {
+        public AppLogic(AppInfo info) : base(info, true) { }
+        protected override IAppView GetNewViewInstance() { return CntlHelp.CreateView(typeof(IAppView)) as IAppView; }
+        public override bool OnStart()
+        {
+            // Lookup and scanner are set up only when AutoStart succeeds; otherwise start reports
+            // false.
+            if (Logic.AutoStart(App))
+            {
+                Logic.AddLookup();
+                Scanner.Start(Logic.Scanned);
+                return true;
+            }
+
+            return false;
+        }
+
+        protected override void OnViewCreated() { }
+
+        public override void OnKeyUpPreview(int k)
+        {
+            switch (k)
+            {
+                // 38 and 40 are the Windows virtual-key codes for the Up and Down arrows; other
+                // keys are ignored.
+                case 38: Logic.UpPressed(); break; //UP
+                case 40: Logic.DownPressed(); break; //down
+            }
+        }
+
+        public override void DBOpen(string dataSource, AppInfo app, bool append) { }
+
+        public override void OnKeyPressPreview(char c) { Logic.KeyPressPreview(c); }
+
+        public override void OnMouseMove() { if (Delay.Btn == 0) return; Delay.Btn = 0; }
+    }
+}

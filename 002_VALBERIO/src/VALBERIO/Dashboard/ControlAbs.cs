@@ -1,0 +1,131 @@
+using System;
+namespace VALBERIO.Dashboard
+{
+	public abstract class ControlAbs : IDisposable
+	{
+		private VALBERIO.DashUI.IAppView app;
+		private AppInfo mappInfo;
+		private bool lappDisposed;
+		public abstract void OnModifyFieldInfo();
+		public abstract bool OnStart();
+		public abstract void OnKeyUpPreview(int k);
+		public abstract void OnKeyPressPreview(char c);
+		public abstract void OnMouseMove();
+		protected abstract VALBERIO.DashUI.IAppView GetNewViewInstance();
+		protected abstract void OnViewCreated();
+		protected abstract void OnCleanup();
+		public  ControlAbs(AppInfo info)
+		{
+			this.mappInfo = info;
+		}
+		public VALBERIO.DashUI.IAppView App
+		{
+			get
+			{
+				if (this.app == null)
+				{
+					// Set before OnViewCreated so that hook can read App without building a second
+					// view.
+					this.app = this.GetNewViewInstance();
+					this.OnViewCreated();
+				}
+				return this.app;
+			}
+		}
+		public AppInfo AppInfo
+		{
+			get
+			{
+				return this.mappInfo;
+			}
+		}
+		public void Dispose()
+		{
+			if (this.lappDisposed)
+			{
+				return;
+			}
+			// Set first so a repeated or re-entrant call returns at once; OnCleanup runs while the
+			// view still exists.
+			this.lappDisposed = true;
+			this.OnCleanup();
+			try
+			{
+				if (this.app != null)
+				{
+					this.app.Dispose();
+				}
+			}
+			catch
+			{
+			}
+			GC.SuppressFinalize(this);
+		}
+		internal static AppControlAbs CreateAppControl(DashboardConfig cfg, AppInfo info)
+		{
+			AppControlAbs result = null;
+			string lappdriver = info.Driver;
+			// A null or empty driver gives AppLogic; an unmatched one asks the config, else shows
+			// a message and returns null.
+			if (!string.IsNullOrEmpty(lappdriver))
+			{
+				string text = lappdriver;
+				string text2 = text;
+				if (text != null && text2 == StringResources.Decode(1752689395))
+				{
+					result = new PreReqLogic(info);
+				}
+				else
+				{
+					result = cfg.GetCustomApp(info);
+					if (result == null)
+					{
+						Dashboard.ShowMessage(StringResources.Decode(1752689382) + lappdriver + StringResources.Decode(1752689294));
+					}
+				}
+			}
+			else
+			{
+				result = new AppLogic(info);
+			}
+			return result;
+		}
+		internal static ControlAbs CreateDataControl(DashboardConfig cfg, AppInfo info)
+		{
+			AppControlAbs tmpApp = null;
+			if (!cfg.UseDataFileSelect(info, ref tmpApp))
+			{
+				return null;
+			}
+			// A control set through ref is returned instead of a new one.
+			if (tmpApp != null)
+			{
+				return tmpApp;
+			}
+			string ldataPath = Dashboard.GetDataPath();
+			// Ensures the folder exists so GetFiles does not throw.
+			System.IO.Directory.CreateDirectory(ldataPath);
+			bool lfileFound = false;
+			System.IO.DirectoryInfo ldir = new System.IO.DirectoryInfo(ldataPath);
+			System.IO.FileInfo[] lfi = ldir.GetFiles(DataLogic.make(info.AppName));
+			if (lfi.Length > 0)
+			{
+				lfileFound = true;
+			}
+			if (!info.LockDataFile)
+			{
+				if (info.NoDataFileName || lfileFound)
+				{
+					return new DataLogic(info);
+				}
+			}
+			string ldocName = ldataPath + DataLogic.make(info.AppName);
+			if (!Dashboard.DocLoaded(ldocName, lfileFound, info))
+			{
+				Dashboard.ShowMessage(StringResources.Decode(1752689287) + (lfileFound ? StringResources.Decode(1752689313) : StringResources.Decode(1752689332)) + StringResources.Decode(1752688988));
+			}
+			// Null is returned whether or not DocLoaded succeeds.
+			return null;
+		}
+	}
+}

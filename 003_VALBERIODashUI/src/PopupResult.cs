@@ -1,0 +1,11 @@
+namespace VALBERIO.DashUI
+{
+	/// <summary>
+	/// Result of a popup: the chosen index and any text the user typed.
+	/// </summary>
+	public class PopupResult
+	{
+		public int    SelectedIndex;
+		public string UserInput;
+	}
+}

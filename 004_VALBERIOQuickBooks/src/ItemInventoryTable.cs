@@ -1,0 +1,28 @@
+namespace VALBERIO.QuickBooks
+{
+   using VALBERIO.Model;
+   
+   
+   /// <summary>
+   /// Represents an external file.
+   /// 
+   /// </summary>
+   public class ItemInventoryTable : QBTable
+   {
+      public const string TABLE_NAME = "ItemInventory";
+      public ItemInventoryTable(int id, LookupFlags flags)
+      :
+        base(id, flags)
+      {
+      }
+
+      /// <summary>
+      /// Called from the base constructor before this constructor runs, so it returns a literal
+      /// instead of reading fields.
+      /// </summary>
+      public override string GetTableName()
+      {
+         return "ItemInventory";
+      }
+   }
+}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Sockets;
 using VALBERIO.Dashboard;
 using VALBERIO.Model;
+using VALBERIO.Network;
 
 internal sealed class ServerFileSyncHandler : TcpSessionBase
 {
@@ -55,14 +56,16 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                 DCDataFileDevice dataFile = obj0 as DCDataFileDevice;
                 if (dataFile != null)
                 {
-                    Send(stream, dataFile, watch);
+                    if (!Send(stream, dataFile, watch))
+                        return;
                 }
                 else
                 {
                     LookupFileEx file = obj0 as LookupFileEx;
                     if (file != null)
                     {
-                        Send(stream, file, watch, localFilePath);
+                        if (!Send(stream, file, watch, localFilePath))
+                            return;
                     }
                 }
             }
@@ -76,18 +79,19 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         }
     }
 
-    void Send(NetworkStream stream, LookupFileEx file, Action<int> watch, string cfgFile)
+    /// <returns>false when a frame failed, so the stream is no longer in step with the server</returns>
+    bool Send(NetworkStream stream, LookupFileEx file, Action<int> watch, string cfgFile)
     {
         Step(file.OrigFileName);
         Step("Uploading...");
 
-        string filename = file.RealFileName;
+        string filename = Path.Combine(Dashboard.GetExePath(), file.RealFileName);
 
         ServerTask task = new ServerTask { Type = SvrTaskType.PutLookupFile, Message = Path.GetFileName(filename) };
         if (!StreamHelper.WriteObject<ServerTaskList>(stream, task.ToList(), 1024, true))
         {
             TellStatus("Send LookupFile failed");
-            return; //--->>
+            return false; //--->>
         }
 
         TellStatus("Waiting result...");
@@ -95,12 +99,12 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         if (null == task)
         {
             TellStatus("Server no response");
-            return; //--->>
+            return false; //--->>
         }
         if (!task.HasResult(SvrTaskResult.Success))
         {
             TaskResultPrompt(task);
-            return; //--->>
+            return true; //--->>
         }
 
         TellStatus("Sending lookup...");
@@ -109,7 +113,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         {
             TellStatus("Lookup file error:");
             Step(ex.Message);
-            return; //--->>
+            return false; //--->>
         }
 
         TellStatus("Waiting server...");
@@ -118,25 +122,26 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         {
             TellStatus("Server handle WS error");
             Step("Lookup done but no response");
-            return; //--->>
+            return false; //--->>
         }
         if (!task.HasResult(SvrTaskResult.Success))
         {
             TellStatus("Server handle WS error");
             if (!string.IsNullOrEmpty(task.Message))
                 Step(task.Message);
-            return; //--->>
+            return true; //--->>
         }
         ex = StreamHelper.SaveFileFromStream(stream, cfgFile, 1024);
         if (null != ex)
         {
             TellStatus("Server handle WS error");
             Step("Config file error:");
-            return; //--->>
+            return false; //--->>
         }
         TellStatus("File uploaded!");
+        return true;
     }
-    void Send(NetworkStream stream, DCDataFileDevice dataFile, Action<int> watch)
+    bool Send(NetworkStream stream, DCDataFileDevice dataFile, Action<int> watch)
     {
         Step(dataFile.FriendlyName);
         Step("Uploading...");
@@ -145,25 +150,25 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         if (!StreamHelper.WriteObject<ServerTaskList>(stream, task.ToList(), 1024, true))
         {
             TellStatus("Send LookupFile failed");
-            return; //--->>
+            return false; //--->>
         }
         if (!StreamHelper.WriteTextWithProgress(stream, dataFile.FullPathAndFileName, 1024, watch, 10))
         {
             TellStatus("Send LookupFile failed");
-            return; //--->>
+            return false; //--->>
         }
         TellStatus("Waiting result...");
         task = StreamHelper.ReadObject<ServerTask>(stream, 1024);
         if (null == task)
         {
             TellStatus("Server no response");
-            return; //--->>
+            return false; //--->>
         }
 
         if (!task.HasResult(SvrTaskResult.Success))
         {
             TaskResultPrompt(task);
-            return; //--->>
+            return true; //--->>
         }
         if (task.HasResult(SvrTaskResult.DeleteLocalDataFile))
         {
@@ -175,10 +180,11 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
             {
                 TellStatus("Server handle WS error");
                 Step("Can not delete local file");
-                return; //--->>   
+                return true; //--->>   
             }
         }
         TellStatus("File uploaded!");
+        return true;
     }
     void TaskResultPrompt(ServerTask task)
     {
@@ -227,11 +233,25 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
     {
         if (Dashboard.HasFlags(DeviceFlags.HasDCUplinkLicense))
             return true;
-        if (HasValidWirelessLic())
-            return true;
-        DefaultFileCrypto dev = new DefaultFileCrypto();
-        string licPath = Dashboard.GetLicPath();
-        return VerifyLicFolder(licPath, ServerContext.GetInstance().GetDeviceID(), dev);
+        // Any error on the way (no licence file, no key) counts as no licence.
+        try
+        {
+            if (HasValidWirelessLic())
+                return true;
+        }
+        catch
+        {
+        }
+        try
+        {
+            DefaultFileCrypto dev = new DefaultFileCrypto();
+            string licPath = Dashboard.GetLicPath();
+            return VerifyLicFolder(licPath, ServerContext.GetInstance().GetDeviceID(), dev);
+        }
+        catch
+        {
+            return false;
+        }
     }
     public static bool RenewLicense()
     {
@@ -272,7 +292,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                         string resdevid = dev.ReadEncryptedFile(filepath);
                         if (resdevid == devId)
                         {
-                            Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
+                            Dashboard.SetFlags(DeviceFlags.HasDCUplinkLicense);
                             return true; //--->>
                         }
                     }
@@ -300,7 +320,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                     string line = sr.ReadLine();
                     if (line.IndexOf("used count.") > -1)
                     {
-                        Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
+                        Dashboard.SetFlags(DeviceFlags.HasDCUplinkLicense);
                         return true;
                     }
                 }

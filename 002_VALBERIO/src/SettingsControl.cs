@@ -1,15 +1,12 @@
 using VALBERIO.Common;
-using VALBERIO.Common.Drawing;
 using VALBERIO.Dashboard;
 using VALBERIO.Dashboard.Properties;
-using VALBERIO.Drawing;
 using VALBERIO.DashUI;
-using VALBERIO.DashUI.ViewModel;
 using VALBERIO.Model;
 
-sealed partial class SettingsControl : AppControlAbs
+sealed partial class MainMenuLogic : AppControlAbs
 {
-    public SettingsControl() : base(null, false) { }
+    public MainMenuLogic() : base(null, false) { }
 
     protected override IAppView GetNewViewInstance()
     {
@@ -22,6 +19,12 @@ sealed partial class SettingsControl : AppControlAbs
         this.View().SettingsName = Lang.Get(LocalizedText.Get(-650017467));
 
         this.View().SettingsBtnPressed = () => {
+            AppControlAbs old = Dashboard.GetActiveAppControl();
+            Dashboard.SetActiveAppControl(new SettingsApp());
+            if (Dashboard.SetupAppBasic())
+                old.Dispose();
+            else
+                Dashboard.SetActiveAppControl(old);
         };
 
         GenTiles();

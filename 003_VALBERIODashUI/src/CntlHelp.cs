@@ -26,7 +26,7 @@ namespace VALBERIO.DashUI
         {
             string userInput = string.Empty;
             int resultIndex = FormPopup.Popup(msg, getInput, btns[0],
-                btns.Length > 1 ? btns[1] : null, out userInput);
+                btns.Length > 1 ? btns[1] : null, ref userInput);
             if (ret != null)
             {
                 PopupResult result = new PopupResult();
@@ -81,7 +81,7 @@ namespace VALBERIO.DashUI
 
         public static void HideCursor()
         {
-            Cursor.Hide();
+            // The device hides its pointer; a desktop keeps it.
         }
 
         /// <summary>

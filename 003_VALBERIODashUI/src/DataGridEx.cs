@@ -4,6 +4,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using VALBERIO.Common;
+using DataGridVScrollBar = VALBERIO.DashUI.Controls.Horizontal;
+using DataGridHScrollBar = VALBERIO.DashUI.Controls.Vertical;
 
 #pragma warning disable 0612
 namespace VALBERIO.DashUI

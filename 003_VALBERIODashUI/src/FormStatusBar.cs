@@ -77,8 +77,7 @@ namespace VALBERIO.DashUI
                 m_labelTitle.Text = acnm + k.bd(-2061150876);
             }
 
-            // Init and StartTimer(true) each set up objects, so calling Init twice adds a second
-            // timer and another Closed handler.
+            // Calling Init twice adds another Closed handler.
             m_graphicsPer10ms = this.CreateGraphics();
 
             // init progress player
@@ -117,8 +116,8 @@ namespace VALBERIO.DashUI
         }
 
         /// <summary>
-        /// Every call with true makes a new timer that is never stored; only the tick that finds
-        /// the outline finished disables and disposes it.
+        /// One outline timer at a time; the tick that finds the outline finished disables and
+        /// disposes it.
         /// </summary>
         private void StartTimer(bool start)
         {
@@ -127,10 +126,17 @@ namespace VALBERIO.DashUI
                 // StartTimer(false) only clears the loading flag; the timer keeps ticking until
                 // the outline reports Over.
                 m_lastLoadingState = true;
+                // the effect is set again even if loading ends before the next tick
+                m_outline.Seted = false;
+                if (m_outlineTimer != null)
+                {
+                    return;
+                }
                 Timer timer = new Timer();
                 timer.Tick += new global::System.EventHandler(this.timerForOutlineMv_Tick);
                 timer.Interval = 25;
                 timer.Enabled = true;
+                m_outlineTimer = timer;
             }
             else
             {
@@ -179,6 +185,7 @@ namespace VALBERIO.DashUI
             var timer = sender as System.Windows.Forms.Timer;
             timer.Enabled = false;
             timer.Dispose();
+            m_outlineTimer = null;
             this.LoadingDone.Invoke();
         }
 
@@ -225,6 +232,10 @@ namespace VALBERIO.DashUI
             {
                 // ShowSip must be assigned before the user can tap the strip, or this throws.
                 ShowSip.Invoke();
+            }
+            else
+            {
+                ForceNetworkRefresh();
             }
         }
 

@@ -34,5 +34,21 @@ namespace VALBERIO.DashUI
 
         bool SetDebugNum(int n);
 
+        /// <summary>
+        /// Shows the bar at the top of the screen; callable from any thread.
+        /// </summary>
+        void Create();
+
+        /// <summary>
+        /// refresh runs on a background thread when the user taps the bar outside the indicator.
+        /// </summary>
+        void EnableNetworkForceRefresh(Action refresh);
+
+        void ShowSync();
+
+        void HideSync();
+
+        void AppendStatusText(string text);
+
     }
 }

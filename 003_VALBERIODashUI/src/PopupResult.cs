@@ -7,5 +7,12 @@ namespace VALBERIO.DashUI
 	{
 		public int    SelectedIndex;
 		public string UserInput;
+		public bool   Cancel;
+
+		public string Text
+		{
+			get { return UserInput; }
+			set { UserInput = value; }
+		}
 	}
 }

@@ -85,7 +85,7 @@ namespace VALBERIO.DashUI
                     IFocusField focusField = o as IFocusField;
                     // Accepts either an IFocusField, whose page is read from its parent's Tag, or
                     // a boxed int page number. Any failure, including a wrong type, is swallowed.
-                    int n = (focusField != null) ? (int)((IBase)focusField.GetParent()).Tag : (int)o;
+                    int n = (focusField != null) ? (int)((IBase)CntlHelp.GetParent(focusField)).Tag : (int)o;
                     _pm.MoveToPage(n);
                 }
                 catch { }
@@ -316,7 +316,7 @@ namespace VALBERIO.DashUI
             // AllowedChars is 255; in all other cases the text stays null.
             if (fld.DefaultValType == DefaultValType.Default || fld.DefaultValType == DefaultValType.Constant)
                 txt = fld.DefaultValue;
-            else if (fld.AllowedChars == 255)
+            else if (fld.AllowedChars == AllowedCharType.Format)
                 txt = fld.GetAllowedFormat();
 
             ILabelEx lbl = new LabelEx();
@@ -370,7 +370,7 @@ namespace VALBERIO.DashUI
 
             if (fld.DefaultValType == DefaultValType.Default || fld.DefaultValType == DefaultValType.Constant)
                 txt = fld.DefaultValue;
-            else if (fld.AllowedChars == 255)
+            else if (fld.AllowedChars == AllowedCharType.Format)
                 txt = fld.GetAllowedFormat();
 
             bool locked = (fld.LockType != LockType.NotLocked);

@@ -51,7 +51,7 @@ namespace VALBERIO.QuickBooks
          if (base.Logic.AutoStart(base.App))
          {
             QBAppType appType = QBAppType.ItemInventory;
-            QBCompany qbCompany = null;
+            QBCompany qbCompany = new QBCompany(base.AppInfo);
             if (appType == QBAppType.ItemInventory)
             {
                // Lookups are registered before the scanner starts, so scanned input passed to

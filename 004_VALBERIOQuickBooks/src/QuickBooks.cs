@@ -7,6 +7,7 @@ namespace VALBERIO.QuickBooks {
     private IContainer components=null;
 
     public QuickBooks() {
+      InitializeComponent();
     }
     /// <summary>
     /// The components container is released only on an explicit dispose, not during finalization.

@@ -228,6 +228,11 @@ namespace VALBERIO.WinCE
             m_isContinuesScan = true;
         }
 
+        public bool IsListening()
+        {
+            return m_isEnabled;
+        }
+
         private static bool IsDriverLoaded() {
             object temp = VALBERIODevice.GetRegistryValue(StringTable.LookupString (-217965325), 
                                        StringTable.LookupString (-217965423));

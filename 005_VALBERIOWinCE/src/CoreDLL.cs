@@ -122,6 +122,7 @@ namespace VALBERIO.WinCE {
         /// Passed as a class so it marshals by reference. Field order and sizes fix the native
         /// layout, so do not reorder or resize them.
         /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
         private sealed class BatteryStatus {
             public byte ACLineStatus;
             public byte BatteryFlag;
@@ -172,6 +173,12 @@ namespace VALBERIO.WinCE {
         /// 如果電池耗盡则返回真，否则假
         /// </summary>
         public static bool CriticalBattery { get { return (state.BatteryFlag == 4); } }
+
+        /// <summary>
+        /// Whether the power key is blocked. Stand-in: there is no CE power-key driver on this host,
+        /// the value only lasts while the program runs.
+        /// </summary>
+        public static bool IsPowerKeyBlocked { get; set; }
 
         /// <summary>
         /// Writes the timeout in seconds, then signals the named event. Returns true only if the

@@ -115,6 +115,10 @@ namespace VALBERIO.WinCE {
 
             public WriteRequest () {
             }
+
+            public void Send (object state) {
+                SendValueCommand (Command, Value);
+            }
         }
 
         /// <summary>

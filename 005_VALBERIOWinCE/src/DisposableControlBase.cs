@@ -17,6 +17,8 @@ namespace VALBERIO.WinCE
             // otherwise.
             if (hasForm) {
                 control = new System.Windows.Forms.Control ();
+                // The handle is made here, on the creating thread, so BeginInvoke can post to it.
+                IntPtr handle = control.Handle;
             }
 
             m_control = control;

@@ -45,7 +45,7 @@ namespace VALBERIO.WinCE.M7225
 
         public void ClearScannedEvents()
         {
-            _impl.AddScanned();
+            _impl.ClearScannedEvents();
         }
 
         public bool IsRunning()

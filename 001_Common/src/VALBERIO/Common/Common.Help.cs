@@ -4,8 +4,16 @@ using System.Drawing;
 
 namespace VALBERIO.Common
 {
-    public static class GHelp
+    public static class GHelper
     {
+        /// <summary>
+        /// For a view known by its interface: the action runs later if the view is a Control.
+        /// </summary>
+        public static void DoUIActionLater(object control, Action action, int delay)
+        {
+            DoUIActionLater(control as Control, action, delay);
+        }
+
         public static void DoUIActionLater(Control control, Action action, int delay)
         {
             if (control == null || action == null) return;
@@ -25,11 +33,14 @@ namespace VALBERIO.Common
             // delay.
             if (delay > 0) System.Threading.Thread.Sleep(delay);
 
+            // BeginInvoke needs the control's handle: a form that is still being shown gets it soon.
+            while (control != null && !control.IsDisposed && !control.IsHandleCreated)
+                System.Threading.Thread.Sleep(50);
+
             if (control != null && !control.IsDisposed)
             {
-                // BeginInvoke still throws if the control is disposed after the check or its
-                // handle was never created.
-                control.BeginInvoke(action);
+                // BeginInvoke still throws if the control is disposed after the check.
+                try { control.BeginInvoke(action); } catch (ObjectDisposedException) { }
             }
         }
 

@@ -4,10 +4,10 @@ using	System.Text;
 using VALBERIO.Database2;
 using	VALBERIO.Xml;
 
-namespace VALBERIO.Dashboard
+namespace VALBERIO.Model
 {
 	//=================================================================================
-	public class AppFieldInfo
+	public class FieldInfo
 	{
 		/// <summary>
 		/// New fields start with both sizing flags set and every other setting at its type's
@@ -29,7 +29,12 @@ namespace VALBERIO.Dashboard
 		private byte			m_MinLength;
 		
 		//-------------------------------------------------------------------------------
-		public		AppFieldInfo()
+		public		FieldInfo()
+		{
+		}
+
+		//-------------------------------------------------------------------------------
+		public		FieldInfo(object owner) : this()
 		{
 		}
 
@@ -271,6 +276,11 @@ namespace VALBERIO.Dashboard
 			str = str.Replace(MakeTag(AllowedCharType.Digit), "d");
 			str = str.Replace(MakeTag(AllowedCharType.Numeric), "D");
 			return str;
+		}
+		//---------------------------------------------------------------------------
+		public string GetAllowedFormat()
+		{
+			return GetCustomFormatString();
 		}
 		//-----------------------------------------------------------------
 		internal static string MakeTag(AllowedCharType ctype)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 using VALBERIO.Dashboard.Button;
 using VALBERIO.Database2;
+using VALBERIO.Model;
 using VALBERIO.Sync;
 
 namespace VALBERIO.Dashboard
@@ -16,7 +17,7 @@ namespace VALBERIO.Dashboard
         /// ignoreWarnings is false, any non-empty message makes this return null instead of the
         /// partly filled app.
         /// </summary>
-        public static AppMainInfo CreateFromXMLNode(AppMainInfo app, XmlNode appNode, bool ignoreWarnings)
+        public static AppInfo CreateFromXMLNode(AppInfo app, XmlNode appNode, bool ignoreWarnings)
         {
             string msg;
             CreateFromXMLNode(app, appNode, null, out msg);
@@ -33,7 +34,7 @@ namespace VALBERIO.Dashboard
         /// <summary>
         /// Validate the App, returns an error message or an empty string
         /// </summary>
-        public static string ValidateApp(AppMainInfo app)
+        public static string ValidateApp(AppInfo app)
         {
             // Wraps the save check. On failure a fixed suffix is added to the message. On success
             // the result is string.Empty, so callers can compare against string.Empty directly.
@@ -49,7 +50,7 @@ namespace VALBERIO.Dashboard
         /// Used to check for fatal errors in the App that would prevent it from
         /// saving.
         /// </summary>
-        public static string ValidateAppSave(AppMainInfo app)
+        public static string ValidateAppSave(AppInfo app)
         {
             string msg;
 
@@ -60,7 +61,7 @@ namespace VALBERIO.Dashboard
 
             // Fields are checked in list order and only the first failing field is reported. Its
             // display name is prefixed when it has one.
-            foreach (AppFieldInfo fld in app.Fields)
+            foreach (FieldInfo fld in app.Fields)
             {
                 msg = fld.ValidateField();
 
@@ -115,7 +116,7 @@ namespace VALBERIO.Dashboard
         /// 2 become 2→1, 5→2, 99→3. OrderBy is stable, so fields with equal orders keep their list
         /// order.
         /// </summary>
-        public static void SortFieldsByDisplayOrder(AppMainInfo app)
+        public static void SortFieldsByDisplayOrder(AppInfo app)
         {
             if (app.Fields == null) return;
 
@@ -134,7 +135,7 @@ namespace VALBERIO.Dashboard
         /// <summary>
         /// Used to load the app from the network XML Document
         /// </summary>
-        public static void CreateFromXMLNode(AppMainInfo app, XmlNode appNode, AppButtonInfo btnInfo, out string msg)
+        public static void CreateFromXMLNode(AppInfo app, XmlNode appNode, AppButtonInfo btnInfo, out string msg)
         {
             var lus = new List<XmlNode>();
             var flds = new List<XmlNode>();
@@ -164,13 +165,13 @@ namespace VALBERIO.Dashboard
 
                         // Text that does not parse as a byte becomes 0. The enum is not
                         // range-checked here; ValidateStandardInfo does that later.
-                        app.AppType = (AppType)AppMainInfo.StrToByteElseZero(node.InnerText.Trim());
+                        app.AppType = (AppType)AppInfo.StrToByteElseZero(node.InnerText.Trim());
                         break;
 
                     case "1300228102\\0513362009238242668132225":
                         if (btnInfo != null) break;
 
-                        app.AppOrder = AppMainInfo.StrToByteElseZero(node.InnerText.Trim());
+                        app.AppOrder = AppInfo.StrToByteElseZero(node.InnerText.Trim());
                         break;
 
                     case "1300228256\\0353852203243323372250242168131216538233075171220":
@@ -178,17 +179,17 @@ namespace VALBERIO.Dashboard
 
                         // An unparsable colour is stored as Color.Empty, which the RGB getters
                         // treat as "use the default".
-                        app.RGBMain = AppMainInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
+                        app.RGBMain = AppInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
                         break;
 
                     case "1300228253\\0353852201403272352015213270382544153618237200582":
                         if (btnInfo != null) break;
 
-                        app.RGBSecond = AppMainInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
+                        app.RGBSecond = AppInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
                         break;
 
                     case "1300228255\\04700364748273233627613422943":
-                        app.RGBSelect = AppMainInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
+                        app.RGBSelect = AppInfo.StrToColorElseDefault(node.InnerText.Trim(), Color.Empty);
                         break;
 
                     case "1300228249\\0550518261562502707113":
@@ -234,7 +235,7 @@ namespace VALBERIO.Dashboard
                         break;
 
                     case "1300228107\\02402212470504338":
-                        app.FileType = (DataFileType)AppMainInfo.StrToByteElseZero(node.InnerText.Trim());
+                        app.FileType = (DataFileType)AppInfo.StrToByteElseZero(node.InnerText.Trim());
                         break;
 
                     case "1300228258\\0108232360247326745":
@@ -265,8 +266,8 @@ namespace VALBERIO.Dashboard
                 }
 
                 // The raw Unknown type is replaced with UserMade. The AppType getter would
-                // otherwise report Unknown as Standard.
-                if (app.AppType == AppType.Unknown)
+                // otherwise report Unknown as Standard, so the stored value is tested.
+                if (app.RawAppType == AppType.Unknown)
                 {
                     app.AppType = AppType.UserMade;
                 }
@@ -291,12 +292,12 @@ namespace VALBERIO.Dashboard
                 }
             }
 
-            AppFieldInfo fld;
+            FieldInfo fld;
             // Each field is appended only after all its required tags are found. The first missing
             // tag aborts the load and keeps the fields already added.
             foreach (XmlNode node in flds)
             {
-                fld = new AppFieldInfo();
+                fld = new FieldInfo();
 
                 msg = ValidateFieldVldCustExcep(app, fld, node);
 
@@ -317,7 +318,7 @@ namespace VALBERIO.Dashboard
         /// Returns string.Empty when the name, system name, type and driver are acceptable. As a
         /// side effect, an AppOrder of 0 is replaced with 255 so unordered apps sort last.
         /// </summary>
-        private static string ValidateStandardInfo(AppMainInfo c)
+        private static string ValidateStandardInfo(AppInfo c)
         {
             // Check for fatal errors with Standard Info
             // All Apps
@@ -348,7 +349,7 @@ namespace VALBERIO.Dashboard
         /// Builds the message for a required app tag that is missing or unusable, inserting the tag
         /// name val.
         /// </summary>
-        private static string ValidateStandardUnvldExcep(AppMainInfo c, string val)
+        private static string ValidateStandardUnvldExcep(AppInfo c, string val)
         {
             return "App: " + c.FriendlyName + "1300228059\\0841174042643053291" + val + "1300227969\\054366181217";
         }
@@ -357,7 +358,7 @@ namespace VALBERIO.Dashboard
         /// Load all the field values from an XmlNode created from a call to
         /// net data(the SQL DB) into the given field
         /// </summary>
-        private static string ValidateFieldVldCustExcep(AppMainInfo c, AppFieldInfo fld, XmlNode node)
+        private static string ValidateFieldVldCustExcep(AppInfo c, FieldInfo fld, XmlNode node)
         {
             var Tags = SuiteXML.GetDbTableTagsCustom();
             var values = new Dictionary<string, string>();
@@ -379,15 +380,15 @@ namespace VALBERIO.Dashboard
                 return ConstructErrorMsg(c, "1300227968\\0209312242318386120");
             // Numeric tags use StrToByteElseZero, so non-numeric or out-of-range text quietly
             // becomes 0 and does not raise an error.
-            fld.CaptureOrder = AppMainInfo.StrToByteElseZero(val);
+            fld.CaptureOrder = AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300227965\\08482228214231587", out val))
                 return ConstructErrorMsg(c, "1300227965\\08482228214231587");
-            fld.DefaultValType = (DefaultValType)AppMainInfo.StrToByteElseZero(val);
+            fld.DefaultValType = (DefaultValType)AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300228321\\0113-333219672162253071587", out val))
                 return ConstructErrorMsg(c, "1300228321\\0113-333219672162253071587");
-            fld.CntrlType = (ControlType)AppMainInfo.StrToByteElseZero(val);
+            fld.CntrlType = (ControlType)AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300227960\\07392047211181818020131", out val))
                 return ConstructErrorMsg(c, "1300227960\\07392047211181818020131");
@@ -395,7 +396,7 @@ namespace VALBERIO.Dashboard
 
             if (!values.TryGetValue("1300227978\\0302262523121819211039", out val))
                 return ConstructErrorMsg(c, "1300227978\\0302262523121819211039");
-            valB = AppMainInfo.StrToByteElseZero(val);
+            valB = AppInfo.StrToByteElseZero(val);
             // A missing or zero display order becomes 99. This places the field after explicitly
             // ordered fields until SortFieldsByDisplayOrder renumbers it.
             if (valB == 0)
@@ -408,31 +409,31 @@ namespace VALBERIO.Dashboard
 
             if (!values.TryGetValue("1300228003\\0163542321112144103261936", out val))
                 return ConstructErrorMsg(c, "1300228003\\0163542321112144103261936");
-            fld.MaxLength = AppMainInfo.StrToByteElseZero(val);
+            fld.MaxLength = AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300227991\\03833713111642419293913", out val))
                 return ConstructErrorMsg(c, "1300227991\\03833713111642419293913");
-            fld.MinLength = AppMainInfo.StrToByteElseZero(val);
+            fld.MinLength = AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300227990\\0512213116536363615172931", out val))
                 return ConstructErrorMsg(c, "1300227990\\0512213116536363615172931");
-            fld.AllowedInput = (AllowedInputType)AppMainInfo.StrToByteElseZero(val);
+            fld.AllowedInput = (AllowedInputType)AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300228000\\014383925817201435242113949", out val))
                 return ConstructErrorMsg(c, "1300228000\\014383925817201435242113949");
-            fld.AllowedChars = (AllowedCharType)AppMainInfo.StrToByteElseZero(val);
+            fld.AllowedChars = (AllowedCharType)AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300228010\\0134419528213173632261839", out val))
                 return ConstructErrorMsg(c, "1300228010\\0134419528213173632261839");
-            fld.CharCase = (CharCaseType)AppMainInfo.StrToByteElseZero(val);
+            fld.CharCase = (CharCaseType)AppInfo.StrToByteElseZero(val);
 
             if (!values.TryGetValue("1300227992\\01405152043294818392124", out val))
                 return ConstructErrorMsg(c, "1300227992\\01405152043294818392124");
-            fld.LockType = (LockType)AppMainInfo.StrToByteElseZero(val);
+            fld.LockType = (LockType)AppInfo.StrToByteElseZero(val);
 
             byte valT;
             // The flags tag is optional. If it is absent or unparsable, fld.Flags keeps whatever
-            // value AppFieldInfo starts with.
+            // value FieldInfo starts with.
             if (values.TryGetValue("1300227956\\031124207334-34222011419-2426333026", out val) &&
                 TryByteParse(out valT, val))
             {
@@ -445,7 +446,7 @@ namespace VALBERIO.Dashboard
         /// <summary>
         /// Builds the message for a required field tag, inserting the tag name val.
         /// </summary>
-        private static string ConstructErrorMsg(AppMainInfo c, string val)
+        private static string ConstructErrorMsg(AppInfo c, string val)
         {
             return "App: " + c.FriendlyName + "1300227903\\02191622232017211734535482630225" + val + "1300227893\\01744481154333264220";
         }
@@ -453,7 +454,7 @@ namespace VALBERIO.Dashboard
         /// <summary>
         /// These are the Lookup file information entries in the App Network XML Node
         /// </summary>
-        private static void FillLookupsFromXmlNodes(AppMainInfo c, List<XmlNode> nodes)
+        private static void FillLookupsFromXmlNodes(AppInfo c, List<XmlNode> nodes)
         {
             // With no lookup nodes, any existing LookupFiles entries are kept. Once at least one
             // node is present, the list is cleared first.
@@ -497,7 +498,7 @@ namespace VALBERIO.Dashboard
         /// Catch all the additional options for Lookup Apps(so we are sure we only have
         /// valid Lookup App info)
         /// </summary>
-        private static string ValidateLookupsForStandardApp(AppMainInfo c)
+        private static string ValidateLookupsForStandardApp(AppInfo c)
         {
             // If this is not a lookup app all the Lookup fields would never be used
             // and can be ignored, that is why this is here, so I don't return an error
@@ -539,11 +540,15 @@ namespace VALBERIO.Dashboard
         }
     }
 
+}
+
+namespace VALBERIO.Model
+{
     /// <summary>
     /// Holds one app's settings, fields and lookup files. Setters call OnModified only when the
     /// value actually changes.
     /// </summary>
-    public class AppMainInfo
+    public class AppInfo
     {
         // States
         private bool _AppLockDataFile;
@@ -573,13 +578,14 @@ namespace VALBERIO.Dashboard
         private string PathFormat = string.Empty;
         private List<LookupFileEx> _LookupFiles = new List<LookupFileEx>();
         private string defDataFileName = string.Empty;
-        private List<AppFieldInfo> _Fields;
+        private List<FieldInfo> _Fields;
+        private AppFlags _Flags;
 
-        public AppMainInfo()
+        public AppInfo()
         {
             // Fields starts as an empty list, so code that adds fields needs no null check. The
             // Fields setter can still replace it with null.
-            Fields = new List<AppFieldInfo>();
+            Fields = new List<FieldInfo>();
         }
 
         public static Color DefaultRGBMain
@@ -636,7 +642,7 @@ namespace VALBERIO.Dashboard
             }
         }
 
-        public virtual bool ParamsEqual(AppMainInfo appInfo)
+        public virtual bool ParamsEqual(AppInfo appInfo)
         {
             return true;
         }
@@ -779,10 +785,42 @@ namespace VALBERIO.Dashboard
             get { return string.IsNullOrEmpty(DataFileName) || DataFileName[0] == '*'; }
         }
 
-        public List<AppFieldInfo> Fields
+        public List<FieldInfo> Fields
         {
             get { return _Fields; }
             set { _Fields = value; }
+        }
+
+        public List<FieldInfo> Fields7
+        {
+            get { return _Fields; }
+            set { _Fields = value; }
+        }
+
+        public AppFlags Flags
+        {
+            get { return _Flags; }
+            set
+            {
+                if (_Flags != value)
+                {
+                    _Flags = value;
+                    OnModified(EventArgs.Empty);
+                }
+            }
+        }
+
+        public bool Has(AppFlags flag)
+        {
+            return (_Flags & flag) == flag;
+        }
+
+        /// <summary>
+        /// The type as stored, Unknown included.
+        /// </summary>
+        internal AppType RawAppType
+        {
+            get { return appType; }
         }
 
         public AppType AppType
@@ -904,7 +942,7 @@ namespace VALBERIO.Dashboard
         /// Returns null when Fields is null, and otherwise only the fields with a capture name,
         /// ordered by CaptureOrder.
         /// </summary>
-        public AppFieldInfo[] GetSortedCaptureFields()
+        public FieldInfo[] GetSortedCaptureFields()
         {
             if (Fields == null) return null;
 

@@ -1,22 +1,44 @@
 using System;
+using VALBERIO.Model;
 namespace VALBERIO.Dashboard
 {
-	public abstract class ControlAbs : IDisposable
+	public abstract class AppControlAbs : IDisposable
 	{
 		private VALBERIO.DashUI.IAppView app;
 		private AppInfo mappInfo;
 		private bool lappDisposed;
-		public abstract void OnModifyFieldInfo();
+		private ControlLogic logic;
+		public virtual void OnModifyFieldInfo() { }
 		public abstract bool OnStart();
 		public abstract void OnKeyUpPreview(int k);
 		public abstract void OnKeyPressPreview(char c);
-		public abstract void OnMouseMove();
+		public virtual void OnMouseMove() { }
 		protected abstract VALBERIO.DashUI.IAppView GetNewViewInstance();
 		protected abstract void OnViewCreated();
-		protected abstract void OnCleanup();
-		public  ControlAbs(AppInfo info)
+		// The default releases the logic (its data file and lookups).
+		protected virtual void OnCleanup()
+		{
+			if (this.logic != null)
+			{
+				this.logic.Dispose();
+			}
+		}
+		public abstract void DBOpen(string dataSource, AppInfo app, bool append);
+		// withLogic gives the control a ControlLogic (capture apps); the menu and settings pass false.
+		public  AppControlAbs(AppInfo info, bool withLogic)
 		{
 			this.mappInfo = info;
+			if (withLogic)
+			{
+				this.logic = new ControlLogic(this);
+			}
+		}
+		public ControlLogic Logic
+		{
+			get
+			{
+				return this.logic;
+			}
 		}
 		public VALBERIO.DashUI.IAppView App
 		{
@@ -61,7 +83,7 @@ namespace VALBERIO.Dashboard
 			}
 			GC.SuppressFinalize(this);
 		}
-		internal static AppControlAbs CreateAppControl(DashboardConfig cfg, AppInfo info)
+		internal static AppControlAbs CreateApp(DashboardConfig cfg, AppInfo info)
 		{
 			AppControlAbs result = null;
 			string lappdriver = info.Driver;
@@ -90,7 +112,7 @@ namespace VALBERIO.Dashboard
 			}
 			return result;
 		}
-		internal static ControlAbs CreateDataControl(DashboardConfig cfg, AppInfo info)
+		internal static AppControlAbs CreateCaptureApp(DashboardConfig cfg, AppInfo info)
 		{
 			AppControlAbs tmpApp = null;
 			if (!cfg.UseDataFileSelect(info, ref tmpApp))
@@ -126,6 +148,25 @@ namespace VALBERIO.Dashboard
 			}
 			// Null is returned whether or not DocLoaded succeeds.
 			return null;
+		}
+		// Journeys: the app opened read-only.
+		internal static AppControlAbs CreateViewApp(DashboardConfig cfg, AppInfo info)
+		{
+			return CreateApp(cfg, info, AppMode.View);
+		}
+		// Journeys: the app opened to edit the records of one bin.
+		internal static AppControlAbs CreateApp(DashboardConfig cfg, AppInfo info, string binNo)
+		{
+			return CreateApp(cfg, info, AppMode.Edit);
+		}
+		private static AppControlAbs CreateApp(DashboardConfig cfg, AppInfo info, AppMode mode)
+		{
+			AppControlAbs result = CreateApp(cfg, info);
+			if (result != null && result.App != null)
+			{
+				result.App.SetState((int)mode);
+			}
+			return result;
 		}
 	}
 }

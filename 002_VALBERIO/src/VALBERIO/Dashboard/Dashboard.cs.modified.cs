@@ -12,6 +12,7 @@ using Microsoft.Win32;
 using ProcessInfo = VALBERIO.Common.ProcessInfo;
 
 using XVH = VALBERIO.Model.XVH;
+using Resources = VALBERIO.Dashboard.Properties.Resources;
 
 namespace VALBERIO.Dashboard {
 	public static partial class Dashboard {
@@ -175,7 +176,7 @@ namespace VALBERIO.Dashboard {
 			ProcessInfo[] proc_list = ProcessCE.GetProcesses();
 
 			foreach (ProcessInfo p in proc_list) {
-				if (p.FullPath.ToLower().Contains(Resources.ads_lock_exe_path)) {
+				if (p.FullPath.ToLower().Contains(Resources.ads_lock_exe_path.ToLower())) {
 					process_path = p.FullPath;
 					process_found = true;
 					break;
@@ -349,6 +350,9 @@ namespace VALBERIO.Dashboard {
 
       dashboard_config = config;
       dashboard_config.Init();
+      // The main view's keys go to whichever handlers are set at the time.
+      _mainView.KeyPressAct = c => { Action<char> h = HandleKeyDown; if (h != null) h(c); };
+      _mainView.KeyUpAct = k => { Action<int> h = KeyUpAction; if (h != null) h(k); };
 
       string exePath = GetExePath();
       DCSuiteXML dcSuiteXml = LoadFromPath(exePath);
@@ -516,26 +520,26 @@ namespace VALBERIO.Dashboard {
     #endregion
 
     /// <summary>
-    /// Uppercases the folder and always ends it with a backslash, so callers can append a file name
+    /// The exe's folder, always ending with a separator, so callers can append a file name
     /// directly, as in exePath + Resources.logDLL.
     /// </summary>
     public static string GetExePath() {
-			return Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).ToUpper() + @"\";
+			return Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar;
 		}
 
 		public static string GetDataPath() {
 			string path = GetExePath();
-			// Drops the last five characters of the exe folder and appends "Data\". For example,
-			// "\APP\BIN\" (9 characters) becomes "\APP" + "Data\" = "\APPData\". The result
+			// Drops the last five characters of the exe folder and appends "Data/". For example,
+			// "/APP/bin/" (9 characters) becomes "/APP" + "Data/" = "/APPData/". The result
 			// depends on the exe folder path being longer than five characters.
-			return path.Remove(path.Length - 5, 5) + @"Data\";
+			return path.Remove(path.Length - 5, 5) + "Data" + Path.DirectorySeparatorChar;
 		}
 
 		public static string GetLicPath() {
 			string path = GetExePath();
 			// Uses the same five-character trim as GetDataPath, so the licence folder sits beside
 			// the data folder.
-			return path.Remove(path.Length - 5, 5) + @"Lic\";
+			return path.Remove(path.Length - 5, 5) + "Lic" + Path.DirectorySeparatorChar;
 		}
 
 		public static bool IsJourneys() { return dashboard_config.IsJourneys(); }
@@ -803,6 +807,9 @@ namespace VALBERIO.Dashboard {
 		/// CntlHelp.Exit.
 		/// </summary>
 		internal static void OnClose(bool sawShutdownUserMessage) {
+			EventHandler closing = CloseFormEvent;
+			if (closing != null)
+				closing(null, EventArgs.Empty);
 			Status.Destroy();
 			try {
 				_mainView.Destroy();
@@ -841,6 +848,11 @@ namespace VALBERIO.Dashboard {
 					a = () => { SetMainView(ctrl); });
 				return;
 			}
+			// The new control becomes the active one; the one it replaces is done with.
+			AppControlAbs old = GetActiveAppControl();
+			SetActiveAppControl(ctrl);
+			if (old != null && old != ctrl)
+				old.Dispose();
 			Delay.Start();
 			Status.Loading(() => {
 				_mainView.SetView(ctrl.App);
@@ -861,6 +873,7 @@ namespace VALBERIO.Dashboard {
 			// STEP.01 将鼠标箭头给隐藏掉
 			CntlHelp.HideCursor();
 			Status.Loading(() => {
+			  try {
 				// STEP.02 
 				string exePath = GetExePath();
 
@@ -915,6 +928,12 @@ namespace VALBERIO.Dashboard {
 					// active control.
 					UtilityLauncher.Run(appInfo.Driver, appInfo.FriendlyName);
 				}
+			  } catch (Exception ex) {
+				ShowMessage(ex.Message);
+			  } finally {
+				Delay.End();
+				Status.StopLoading();
+			  }
 			});
 		}
 		public static void AppClickedJourneys(int appIndex)
@@ -923,6 +942,7 @@ namespace VALBERIO.Dashboard {
 				return;
 			Delay.Start();
 			Status.Loading(() => {
+			  try {
 				// STEP.02 
 				string exePath = GetExePath();
 				List<AppInfo> apps = dashboard_config.GetAppInfo();
@@ -951,6 +971,12 @@ namespace VALBERIO.Dashboard {
                         SetupAppBasic();
 						break;
 				}
+			  } catch (Exception ex) {
+				ShowMessage(ex.Message);
+			  } finally {
+				Delay.End();
+				Status.StopLoading();
+			  }
 			});
 		}
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using VALBERIO.Common;
 using VALBERIO.DashUI;
 using VALBERIO.Database2;
+using VALBERIO.Model;
 
 using DashString = VALBERIO.Data.en_data_config;
 using DBQuery = VALBERIO.Data.en_queries_sql;
@@ -113,7 +114,8 @@ namespace VALBERIO.Dashboard
         public bool DBOpen(VALBERIOSqliteDatabase3 db, AppInfo app)
         {
             abp = db;
-            return db.TableOpen(app);
+            db.TableOpen(app);
+            return true;
         }
 
         public bool DBOpen(string dataSource, AppInfo app, bool append)
@@ -147,23 +149,18 @@ namespace VALBERIO.Dashboard
 
         public bool DBUpdateSelectedRow(List<ICaptureField> values)
         {
-            if (abp.Update(abq.CurrentRowIndex, values))
-            {
-                abq.AutosizeGridColumns();
-                return true;
-            }
-            return false;
+            // Update throws when the row cannot be written.
+            abp.Update(abq.CurrentRowIndex, values);
+            abq.AutosizeGridColumns();
+            return true;
         }
 
         public bool DBDeleteSelectedRow()
         {
-            if (abp.Delete(abq.CurrentRowIndex))
-            {
-                abq.AutosizeGridColumns();
-                abq.MoveToAndSelectFirstRow();
-                return true;
-            }
-            return false;
+            abp.DeleteByDataTableIndex(abq.CurrentRowIndex);
+            abq.AutosizeGridColumns();
+            abq.MoveToAndSelectFirstRow();
+            return true;
         }
 
         public void DBDeleteDataSource()
@@ -180,9 +177,7 @@ namespace VALBERIO.Dashboard
             abq = grid;
             // The database's DataTable must exist before this call, since the grid binds to it.
             grid.Init((IControl)parentCntrl, app.RGBSelect, abp.DataTable,
-                (Func<char, bool>)abp.ReloadDataTable,  // pagination method
-                HandleGridNavigation,                   // paging navigation keys handler
-                HandleGridNavigationKey);               // grid navigation keys handler
+                (Func<char, bool>)abp.ReloadDataTable);  // pagination method
         }
 
         private void HandleGridNavigationKey(int key)

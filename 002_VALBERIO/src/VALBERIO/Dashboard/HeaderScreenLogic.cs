@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using VALBERIO.DashUI;
 using VALBERIO.Database2;
-using VALBERIO.Helper;
 using VALBERIO.Model;
 
 namespace VALBERIO.Dashboard
@@ -10,14 +9,14 @@ namespace VALBERIO.Dashboard
     public partial class HeaderScreenLogic : AppControlAbs
     {
         private string mHeaderText;
-        private DbHandlerBase3 mDBHandler;
+        private VALBERIOSqliteDatabase3 mDBHandler;
 
         public HeaderScreenLogic(AppInfo info)
             : base(info, true)
         {
         }
 
-        public DbHandlerBase3 DB
+        public VALBERIOSqliteDatabase3 DB
         {
             get { return mDBHandler; }
             set { mDBHandler = value; }
@@ -69,8 +68,8 @@ namespace VALBERIO.Dashboard
 
         public override void OnKeyUpPreview(int k)
         {
-            // The cast keeps only the low 16 bits of k, so 0x10041 arrives as 'A' (0x41).
-            View().HandleKey((char)k);
+            // Typed keys reach HandleKey through OnKeyPressPreview; passing the key-up on as well
+            // would type every key twice.
         }
 
         public override void OnKeyPressPreview(char c)

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using VALBERIO.Model;
 
 namespace VALBERIO.Dashboard
 {

@@ -33,6 +33,9 @@ namespace VALBERIO.Dashboard
             if (m_instance == null)
             {
                 m_instance = VALBERIODevice.CreateBarcodeScannerInstance(true);
+                // No scanner for this model: nothing is delivered.
+                if (m_instance == null)
+                    return;
                 m_instance.Scanned += new ScannedEventHandler(OnScanned);
                 m_instance.Init();
             }

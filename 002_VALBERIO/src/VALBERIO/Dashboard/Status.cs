@@ -49,12 +49,13 @@ namespace VALBERIO.Dashboard
                                 NetworkStatus.Get();
                             }
 
-                            // Polls every 500 ms with no timeout, so if discovery never reports a
-                            // change this thread stays here.
-                            while (NetworkStatus.OneTimeNetDiscovery != null)
+                            // Polls every 500 ms for at most 10 s: outside OnDemand mode the pass
+                            // comes from the status timer, which resolves only on the P380.
+                            for (int i = 0; i < 20 && NetworkStatus.OneTimeNetDiscovery != null; i++)
                             {
                                 Thread.Sleep(500);
                             }
+                            NetworkStatus.OneTimeNetDiscovery = null;
                         }
                         catch
                         {
@@ -121,10 +122,11 @@ namespace VALBERIO.Dashboard
                                                         {
                                                             // Loading(Action) never stops the indicator itself;
                                                             // the action runs synchronously after the loading
-                                                            // state is set.
+                                                            // state is set, and stops it at its end.
                                                             Status.Loading(() =>
                                                             {
                                                                 VALBERIOData.CopyToSDCard();
+                                                                Status.StopLoading();
                                                             });
                                                         }
                                                         else
@@ -138,6 +140,7 @@ namespace VALBERIO.Dashboard
                                                             Status.Loading(() =>
                                                             {
                                                                 VALBERIOData.CopyVALBERIODataFolder();
+                                                                Status.StopLoading();
                                                             });
                                                         }
                                                         else
@@ -249,7 +252,9 @@ namespace VALBERIO.Dashboard
                     {
                         return;
                     }
-                    if (m_statusBar.SetBatteryStatus((int)CEPower.BatteryLifePercent))
+                    // An unknown percent (-1) is passed as -3: -1 shows AC power.
+                    int percent = CEPower.BatteryLifePercent;
+                    if (m_statusBar.SetBatteryStatus(percent == -1 ? -3 : percent))
                     {
                         update = true;
                     }
@@ -306,7 +311,7 @@ namespace VALBERIO.Dashboard
             m_sip = (byte)(~m_sip & 0x01);
         }
 
-        private static Timer m_timer;
+        private static Timer m_timer = new Timer(TimerCallback, null, -1, -1);
         private static byte m_sip = 1;
 
         public static void StartTimer(bool start)

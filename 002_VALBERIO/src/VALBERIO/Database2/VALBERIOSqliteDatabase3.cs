@@ -548,8 +548,8 @@ namespace VALBERIO.Database2
             this.OpenConnection();
             this.TableOpen(appInfo);
             #endregion
-            VALBERIO.Dashboard.HiddenFieldBase f1 = new VALBERIO.Dashboard.HiddenFieldBase() { Tag = fields[0], Text = "" };
-            VALBERIO.Dashboard.HiddenFieldBase f2 = new VALBERIO.Dashboard.HiddenFieldBase() { Tag = fields[1], Text = "" };
+            VALBERIO.DashUI.HiddenFieldBase f1 = new VALBERIO.DashUI.HiddenFieldBase() { Tag = fields[0], Text = "" };
+            VALBERIO.DashUI.HiddenFieldBase f2 = new VALBERIO.DashUI.HiddenFieldBase() { Tag = fields[1], Text = "" };
 
             bool unused;
             this.AddOrUpdateRow(new List<ICaptureField>() { f1, f2 }, out unused);

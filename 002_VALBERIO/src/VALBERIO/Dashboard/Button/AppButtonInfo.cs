@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Text;
 using System.Collections.Generic;
 using VALBERIO.Database2;
+using VALBERIO.Model;
 
 namespace VALBERIO.Dashboard.Button
 {
@@ -112,19 +113,19 @@ namespace VALBERIO.Dashboard.Button
                 return GetAppErrorMessage("1300228256\\0353852203243323372250242168131216538233075171220");
             // An unparsable main colour falls back to DimGray. The second colour then falls back
             // to the main colour, so the main one must be set first.
-            _RGBMain = AppMainInfo.StrToColorElseDefault(text, Color.DimGray);
+            _RGBMain = AppInfo.StrToColorElseDefault(text, Color.DimGray);
 
             /////////////////////////////////////////////
             // SECOND RGB
             if (!values.TryGetValue("1300228253\\0353852201403272352015213270382544153618237200582", out text))
                 return GetAppErrorMessage("1300228253\\0353852201403272352015213270382544153618237200582");
-            _RGBSecond = AppMainInfo.StrToColorElseDefault(text, _RGBMain);
+            _RGBSecond = AppInfo.StrToColorElseDefault(text, _RGBMain);
 
             /////////////////////////////////////////////
             // APP ORDER
             if (!values.TryGetValue("1300228102\\0513362009238242668132225", out text))
                 return GetAppErrorMessage("1300228102\\0513362009238242668132225");
-            _AppOrder = AppMainInfo.StrToByteElseZero(text);
+            _AppOrder = AppInfo.StrToByteElseZero(text);
             // An order of 0, whether missing or unparsable, becomes 255 so the button sorts last.
             // This matches ValidateStandardInfo.
             if (_AppOrder == 0)
@@ -133,7 +134,7 @@ namespace VALBERIO.Dashboard.Button
             /////////////////////////////////////////////
             // APPTYPE - OPTIONAL
             if(values.TryGetValue("1300228106\\034325157197902252", out text))
-                _AppType = (AppType)AppMainInfo.StrToByteElseZero(text);
+                _AppType = (AppType)AppInfo.StrToByteElseZero(text);
             else
                 _AppType = AppType.UserMade;
 

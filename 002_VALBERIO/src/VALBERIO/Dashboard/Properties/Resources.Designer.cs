@@ -2,7 +2,7 @@ namespace VALBERIO.Dashboard.Properties
 {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
-    public class Resources
+    public partial class Resources
     {
 
         private static global::System.Resources.ResourceManager resourceMan;

@@ -47,6 +47,7 @@ namespace VALBERIO.Dashboard.StatusBar
                 switch (Mode)
                 {
                     case NetStatMode.Active:
+                    case NetStatMode.OnDemand:
                         {
                             //update state
                             UpdateEnabled();
@@ -55,7 +56,7 @@ namespace VALBERIO.Dashboard.StatusBar
 
                     case NetStatMode.ResolveOnDisconnect:
                         // In this mode a new scan happens only when there is no connection or the
-                        // current one dropped; OnDemand and Disabled never scan here.
+                        // current one dropped; NoResolve and Disabled never scan here.
                         if (m_connInfo == null || !_isConnected(m_connInfo))
                         {
                             //update state
@@ -171,22 +172,21 @@ namespace VALBERIO.Dashboard.StatusBar
                 }
             }
 
-            // The callback fires only when the state flips between no connection and some
-            // connection, not when one connection replaces another.
             if (m_connInfo == null && connInfo != null)
             {
                 m_enabled = 1;
-                if (OneTimeNetDiscovery != null)
-                    OneTimeNetDiscovery();
             }
             else if (m_connInfo != null && connInfo == null)
             {
                 m_enabled = 0;
-                if (OneTimeNetDiscovery != null)
-                    OneTimeNetDiscovery();
             }
 
             m_connInfo = connInfo;
+
+            // The one-time callback runs after every discovery pass.
+            Action oneTime = OneTimeNetDiscovery;
+            if (oneTime != null)
+                oneTime();
         }
 
         private static bool _isConnected(ConnInfo ci)

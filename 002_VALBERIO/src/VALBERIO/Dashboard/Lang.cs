@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using VALBERIO.Model;
+
+namespace VALBERIO.Dashboard
+{
+	/// <summary>
+	/// The texts shown to the user, by key, in the device's language. A key with no text is shown as
+	/// it is; English is the only table, so other languages fall back to it.
+	/// </summary>
+	public static class Lang
+	{
+		private static string culture = "en-US";
+
+		private static readonly Dictionary<string, string> english = new Dictionary<string, string>
+		{
+			{ "Text0001", "OK" },
+			{ "Cancel", "Cancel" },
+			{ "Warning", "Warning" },
+			{ "Settings", "Settings" },
+			{ "NoSettingHandler", ": this setting has no program." },
+			{ "TypePassword", ": type the settings password." },
+			{ "WrongPassord", ": wrong password." },
+			{ "SDCancelWarn", "Shut the device down?" },
+		};
+
+		public static void Init(DeviceInfoXML deviceInfo)
+		{
+			if (deviceInfo != null && !string.IsNullOrEmpty(deviceInfo.Lang))
+				culture = deviceInfo.Lang;
+		}
+
+		public static string Get(string key)
+		{
+			string text;
+			if (key != null && english.TryGetValue(key, out text))
+				return text;
+			return key;
+		}
+
+		public static string GetCulture()
+		{
+			return culture;
+		}
+	}
+}

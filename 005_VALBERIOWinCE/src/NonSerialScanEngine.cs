@@ -1,0 +1,82 @@
+using System;
+
+namespace VALBERIO.WinCE
+{
+    /// <summary>
+    /// Scanner engine over the scanner driver (BarcodeScanner): the driver signals a named event
+    /// for each barcode. It also holds the scanner's COM handle for the feedback bytes.
+    /// </summary>
+    internal class NonSerialScanEngine : DisposableControlBase
+    {
+        private BarcodeScanner m_scanner;
+
+        /// <summary>
+        /// The scanner's COM port, open between Open and Dispose; INVALID_HANDLE_VALUE otherwise.
+        /// </summary>
+        internal int _comHndlr = CoreDLL.INVALID_HANDLE_VALUE;
+
+        public NonSerialScanEngine (bool hasForm, int readBufferSize)
+            : base (hasForm)
+        {
+            // The driver hands over one barcode of at most 64 bytes, so readBufferSize is not used.
+            // Raises go through this engine's hidden control.
+            m_scanner = new BarcodeScanner (false);
+            m_scanner.AddScanHandler (new ScannedEventHandler (OnScanned));
+        }
+
+        public void AddScanned (ScannedEventHandler handler)
+        {
+            Scanned += handler;
+        }
+
+        public void RemoveScanned (ScannedEventHandler handler)
+        {
+            Scanned -= handler;
+        }
+
+        public void PrepareEngine ()
+        {
+            Open ();
+        }
+
+        public override void Open ()
+        {
+            m_scanner.Initialize ();
+            if (_comHndlr == CoreDLL.INVALID_HANDLE_VALUE) {
+                _comHndlr = CoreDLL.CreateFile (@"CKM1:", CoreDLL.GENERIC_READ | CoreDLL.GENERIC_WRITE, 0, 0, CoreDLL.OPEN_EXISTING, 0, 0);
+            }
+        }
+
+        public override bool IsActive ()
+        {
+            return m_scanner.IsListening ();
+        }
+
+        public override void Initialize ()
+        {
+            m_scanner.StartListening ();
+        }
+
+        public override void Activate ()
+        {
+            m_scanner.StopListening ();
+        }
+
+        public override void Deactivate ()
+        {
+            m_scanner.EnableNotify ();
+        }
+
+        protected override void Dispose (bool disposing)
+        {
+            if (disposing) {
+                m_scanner.Dispose ();
+            }
+            if (_comHndlr != CoreDLL.INVALID_HANDLE_VALUE) {
+                CoreDLL.CloseHandle (_comHndlr);
+                _comHndlr = CoreDLL.INVALID_HANDLE_VALUE;
+            }
+            base.Dispose (disposing);
+        }
+    }
+}

@@ -3,7 +3,6 @@ using VALBERIO.Dashboard;
 using VALBERIO.Dashboard.Properties;
 using VALBERIO.Common;
 using System.Windows.Forms;
-using VALBERIO.Common.Drawing;
 using VALBERIO.DashUI;
 using VALBERIO.Model;
 

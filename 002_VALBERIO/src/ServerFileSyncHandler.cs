@@ -292,7 +292,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                         string resdevid = dev.ReadEncryptedFile(filepath);
                         if (resdevid == devId)
                         {
-                            Dashboard.SetFlags(DeviceFlags.HasDCUplinkLicense);
+                            Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
                             return true; //--->>
                         }
                     }
@@ -320,7 +320,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                     string line = sr.ReadLine();
                     if (line.IndexOf("used count.") > -1)
                     {
-                        Dashboard.SetFlags(DeviceFlags.HasDCUplinkLicense);
+                        Dashboard.SetFlag(DeviceFlags.HasDCUplinkLicense);
                         return true;
                     }
                 }

@@ -44,6 +44,9 @@ internal sealed class SettingsApp : AppControlAbs {
 	public override void DBOpen( string msg, Model.AppInfo appInfo, bool success ) {
 	}
 	protected override void OnCleanup() {
+		if ( checkProcTimer != null ) {
+			checkProcTimer.Dispose();
+		}
 	}
 	public override bool OnStart() {
 		this.setpw = Dashboard.LoadDCXML().SuiteInfo.SettingsPW;
@@ -60,7 +63,7 @@ internal sealed class SettingsApp : AppControlAbs {
 	public override void OnKeyPressPreview( char key ) {
 		if ( key == '\r' ) {
 			string resetKeys = resetBuffer.ToString();
-			if ( resetKeys.LastIndexOf( "@1@2@3" ) == resetKeys.Length - 3 ) {
+			if ( resetKeys.EndsWith( "@1@2@3" ) ) {
 				string wmacStr = null;
 				// A failure reading the Wi-Fi MAC is ignored; the message then shows "null" in its
 				// place.
@@ -170,13 +173,23 @@ internal sealed class SettingsApp : AppControlAbs {
 
 	private TimerEx checkProcTimer;
 	private void CheckWimConfigProcs() {
+		// The timer ticks on a pool thread; the check runs on the view's thread.
+		ISettingsView v = this.GetSettingsView();
+		if ( v.InvokeRequired ) {
+			v.BeginInvoke( new Action( this.CheckWimConfigProcs ) );
+			return;
+		}
 		try {
-			// Once the process has an id and is still running, polling stops and the dashboard
-			// hides behind it.
-			if ( LaunchedProcess.Id != 0 && !LaunchedProcess.HasExited ) {
+			// While the process runs the dashboard hides behind it; once it has ended, polling
+			// stops and the dashboard comes back.
+			if ( LaunchedProcess.HasExited ) {
 				checkProcTimer.Stop();
+				this.StopProcess();
+				Dashboard.SetVisible( true );
+				v.Enabled = true;
+				Delay.SuperYes = 0;
+			} else if ( LaunchedProcess.Id != 0 ) {
 				Dashboard.SetVisible( false );
-
 			}
 		} catch {
 			// A process query that throws is retried on the next tick; after 20 seconds the launch
@@ -265,19 +278,30 @@ internal sealed class SettingsApp : AppControlAbs {
 	/// the page.
 	/// </summary>
 	private void TackMgr( ISettingsBtn btn ) {
-		this.LaunchedProcess = Process.Start( "TaskMgr", "" );
+		this.StartTaskMgr( "" );
 	}
 	private void PowerMgr( ISettingsBtn btn ) {
-		this.LaunchedProcess = Process.Start( "TaskMgr", "power" );
+		this.StartTaskMgr( "power" );
 	}
 	private void About( ISettingsBtn btn ) {
-		this.LaunchedProcess = Process.Start( "TaskMgr", "about" );
+		this.StartTaskMgr( "about" );
+	}
+	/// <summary>
+	/// A program already started from here is closed first; a missing program is reported.
+	/// </summary>
+	private void StartTaskMgr( string page ) {
+		this.StopProcess();
+		try {
+			this.LaunchedProcess = Process.Start( "TaskMgr", page );
+		} catch {
+			Dashboard.ShowMessage( "Warning" + Lang.Get( "NoSettingHandler" ) );
+		}
 	}
 	private static void Calibrate( ISettingsBtn btn ) {
 		CEWin.TouchCalibrate();
 	}
 	private void Date_Time( ISettingsBtn btn ) {
-		this.LaunchedProcess = Process.Start( "TaskMgr", "DateTime" );
+		this.StartTaskMgr( "DateTime" );
 	}
 	private void ExitToOs( ISettingsBtn btn ) {
 		// An empty or missing password skips the prompt.
@@ -305,8 +329,9 @@ internal sealed class SettingsApp : AppControlAbs {
 		this.LaunchTarget();
 	}
 	private static void ShutDown( ISettingsBtn btn ) {
-		Dashboard.ShowMessage( Lang.Get( "Warning" ), Lang.Get( "SDCancelWarn" ), Lang.Get( "Cancel" ), delegate( PopupResult ret ) {
-			ret.Cancel = true;
+		// The first button confirms.
+		Dashboard.ShowMessage( "Warning" + Lang.Get( "SDCancelWarn" ), Lang.Get( "Text0001" ), Lang.Get( "Cancel" ), delegate( PopupResult ret ) {
+			ret.Cancel = ret.SelectedIndex != 0;
 			Dashboard.ShutDown( btn, ret );
 		} );
 	}

@@ -27,6 +27,9 @@ namespace VALBERIO.DashUI
                 this.Invoke(new Action(Create));
                 return;
             }
+            // a tap on the texts is a tap on the bar
+            m_labelTitle.MouseUp += new MouseEventHandler(this.FormStatusBar_MouseUp);
+            m_time.MouseUp += new MouseEventHandler(this.FormStatusBar_MouseUp);
             this.StartPosition = FormStartPosition.Manual;
             this.Location = new Point(0, 0);
             this.Show();

@@ -179,7 +179,7 @@ namespace VALBERIO.DashUI
 					_nextPage.Location = new Point(_nextPage.Location.X, _nextPage.Location.Y + 50);
 				}
 			}
-			else throw new Exception(Dashboard.LocalizeID(MsgKey.Panel_NullPageIndex));
+			else throw new Exception(global::VALBERIO.Dashboard.Dashboard.LocalizeID(MsgKey.Panel_NullPageIndex));
 		}
 
 		/// <summary>
@@ -192,6 +192,7 @@ namespace VALBERIO.DashUI
 			if(_panelPages.Count < 2)
 				return;
 
+			_pageIndex = 0;
 			if(_movePanels)
 			{
 				for(int i = 1; i < _panelPages.Count; i++)
@@ -205,8 +206,7 @@ namespace VALBERIO.DashUI
 			}
 		}
 		/// <summary>
-		/// Re-enabling also resets the layout to page 0 in view, but leaves the page index as it
-		/// was.
+		/// Re-enabling also resets the layout and the page index to page 0.
 		/// </summary>
 		public void EnablePages(bool enable)
 		{

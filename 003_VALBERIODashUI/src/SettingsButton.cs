@@ -63,11 +63,13 @@ namespace VALBERIO.DashUI
       // Refresh repaints straight away.
       GHelper.DoUIActionLater(this, () => { this.BackColor = hlc;
           this.Refresh(); }, 0);
+      if(Pressed != null)
+        Pressed(this);
 
     }
 
 		/// <summary>
-		/// Callback slot for a press; nothing in this class calls it.
+		/// Runs on an accepted press (a release that Delay lets through).
 		/// </summary>
 		public Action<ISettingsBtn> Pressed { get; set; }
 

@@ -3,6 +3,15 @@ using System.Windows.Forms;
 using VALBERIO.DashUI;
 using VALBERIO.WinCE;
 
+namespace VALBERIO.DashUI {
+	/// <summary>
+	/// Keys of the views' own messages.
+	/// </summary>
+	public enum MsgKey {
+		Panel_NullPageIndex
+	}
+}
+
 namespace VALBERIO.Dashboard {
 	/// <summary>
 	/// The device's hardware type. A desktop is none of the listed devices.
@@ -31,6 +40,13 @@ namespace VALBERIO.Dashboard {
 		/// Raised when the dashboard closes.
 		/// </summary>
 		public static event EventHandler CloseFormEvent;
+
+		/// <summary>
+		/// The text of a message known by its key, in the device's language.
+		/// </summary>
+		public static string LocalizeID(MsgKey key) {
+			return Lang.Get(key.ToString());
+		}
 
 		internal static void AddFlags(DeviceFlags flags) {
 			SetFlags(flags);

@@ -172,12 +172,16 @@ namespace VALBERIO.Dashboard
         /***************************************************************/
         // Data grid methods
         /***************************************************************/
-        public void InitDataGrid(IDataGridEx grid, AppInfo app, IAppView parentCntrl)
+        public bool InitDataGrid(IDataGridEx grid, AppInfo app, IAppView parentCntrl)
         {
+            // A driver whose table keeps no page (DataTable null) has no grid.
+            if (abp.DataTable == null)
+                return false;
             abq = grid;
             // The database's DataTable must exist before this call, since the grid binds to it.
             grid.Init((IControl)parentCntrl, app.RGBSelect, abp.DataTable,
                 (Func<char, bool>)abp.ReloadDataTable);  // pagination method
+            return true;
         }
 
         private void HandleGridNavigationKey(int key)

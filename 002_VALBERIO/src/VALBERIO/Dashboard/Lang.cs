@@ -21,6 +21,10 @@ namespace VALBERIO.Dashboard
 			{ "TypePassword", ": type the settings password." },
 			{ "WrongPassord", ": wrong password." },
 			{ "SDCancelWarn", "Shut the device down?" },
+			{ "Panel_NullPageIndex", "The page has no index." },
+			{ "BatteryCritical", "Battery critical: connect AC power." },
+			{ "SdNotMounted", ": no storage card." },
+			{ "NoUplinkLicense", "No DC uplink licence." },
 		};
 
 		public static void Init(DeviceInfoXML deviceInfo)

@@ -34,6 +34,8 @@ namespace VALBERIO.Dashboard
                     m_statusBar = UIHelp.CreateStatusBarDelegate(acronym);
                     StatusBar.RemoteControlAction.Watch(m_statusBar);
                     m_statusBar.Create();
+                    // The bar starts in the loading state: its end starts the status timer.
+                    StopLoading();
                     // Runs when the user forces a network refresh: it waits for one discovery
                     // pass, then offers administrators the sync and tools menus.
                     m_statusBar.EnableNetworkForceRefresh(delegate()

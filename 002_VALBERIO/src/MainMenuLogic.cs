@@ -43,7 +43,9 @@ sealed partial class MainMenuLogic
             else
                 tile = CntlHelp.CreateView(typeof(IAppTile)) as IAppTile;
             tile.Init(info.FriendlyName, info.RGBSecond, info.RGBMain, info.AppName, i);
-            ((CntrlAppButton)tile).PaintBackground = (g, size) => config.PaintAppTileBackground(g, size, info);
+            // A QuickBooks app's tile is painted by the QuickBooks app config.
+            DashboardConfig tileConfig = info.Driver == typeof(VALBERIO.QuickBooks.QBControl).FullName ? new VALBERIO.QuickBooks.QBAppConfig() : config;
+            ((CntrlAppButton)tile).PaintBackground = (g, size) => tileConfig.PaintAppTileBackground(g, size, info);
             if (Dashboard.IsJourneys())
                 tile.AppClicked += Dashboard.AppClickedJourneys;
             else

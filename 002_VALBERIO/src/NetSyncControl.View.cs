@@ -25,7 +25,7 @@ sealed partial class NetSyncControl
         v.Init(AppInfo.RGBSelect);
         licensed = ServerFileSyncHandler.IsDcUplinkLicensed();
         if (!licensed)
-            v.SetLicMessage(Lang.Get("NoDCUplinkLicense"));
+            v.SetLicMessage(Lang.Get("NoUplinkLicense"));
         v.SetVALBERIOBtnNames(string.Empty, Lang.Get("Send"), Lang.Get("Exit"));
         v.Btn2Text = Lang.Get("Send");
         v.SetPanel((int)dcType);
@@ -57,7 +57,7 @@ sealed partial class NetSyncControl
         }
         if (!licensed)
         {
-            View().SetLicMessage(Lang.Get("NoDCUplinkLicense"));
+            View().SetLicMessage(Lang.Get("NoUplinkLicense"));
             return;
         }
         List<object> tasks = new List<object>();

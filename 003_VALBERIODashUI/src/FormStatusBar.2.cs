@@ -11,6 +11,7 @@ namespace VALBERIO.DashUI
         private Action m_forceRefresh;
         private volatile bool m_refreshing;
         private string m_title;
+        private System.Windows.Forms.Timer m_hideSyncTimer;
 
         /// <summary>
         /// The bar never takes the focus from the main window when it is shown.
@@ -81,12 +82,23 @@ namespace VALBERIO.DashUI
                 base.BeginInvoke(new Action(ShowSync));
                 return;
             }
-            m_title = m_labelTitle.Text;
+            if (m_hideSyncTimer != null)
+            {
+                m_hideSyncTimer.Dispose();
+                m_hideSyncTimer = null;
+            }
+            if (m_title == null)
+            {
+                m_title = m_labelTitle.Text;
+            }
             m_time.Visible = false;
             m_labelTitle.Width = m_progress.X - 22;
             m_labelTitle.Text = string.Empty;
         }
 
+        /// <summary>
+        /// The last sync text stays readable for 3 s, then the title and the time come back.
+        /// </summary>
         public void HideSync()
         {
             if (this.InvokeRequired)
@@ -98,10 +110,19 @@ namespace VALBERIO.DashUI
             {
                 return;
             }
-            m_labelTitle.Text = m_title;
-            m_labelTitle.Width = 71;
-            m_time.Visible = true;
-            m_title = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 3000;
+            timer.Tick += delegate
+            {
+                timer.Dispose();
+                m_hideSyncTimer = null;
+                m_labelTitle.Text = m_title;
+                m_labelTitle.Width = 71;
+                m_time.Visible = true;
+                m_title = null;
+            };
+            timer.Enabled = true;
+            m_hideSyncTimer = timer;
         }
 
         /// <summary>

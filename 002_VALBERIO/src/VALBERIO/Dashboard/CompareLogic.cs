@@ -16,8 +16,8 @@ namespace VALBERIO.Dashboard
             CompareApp().Init();
             AppInfo ai = Logic.AppInfo;
             // Capturing needs a save target (path, file name or locked file) and more than two
-            // entries in Fields7.
-            CompareApp().CaptureData = (!string.IsNullOrEmpty(ai.SavePath) || !string.IsNullOrEmpty(ai.DataFileName) || ai.LockDataFile) && ai.Fields7.Count > 2;
+            // capture fields, since the third one takes the result.
+            CompareApp().CaptureData = (!string.IsNullOrEmpty(ai.SavePath) || !string.IsNullOrEmpty(ai.DataFileName) || ai.LockDataFile) && ai.GetSortedCaptureFields().Length > 2;
 
             if (Logic.Start(CompareApp(), true)) 
             {

@@ -24,6 +24,7 @@ namespace VALBERIO.Dashboard
         private List<IFocusField> m_focusFields = new List<IFocusField>();
         private int m_focusIndex = -1;
         private bool m_gridExpanded;
+        private SearchLookup m_lookup;
 
         public ControlLogic(AppControlAbs owner)
         {
@@ -178,7 +179,8 @@ namespace VALBERIO.Dashboard
                         fieldCntrls[fld] = cf;
                         IFocusField ff = c as IFocusField;
                         if (ff != null && fld.DefaultValType != DefaultValType.Constant
-                            && fld.DefaultValType != DefaultValType.TimeStamp)
+                            && fld.DefaultValType != DefaultValType.TimeStamp
+                            && fld.DefaultValType != DefaultValType.LookupField)
                             focusable.Add(ff);
                     }
                 }
@@ -258,7 +260,7 @@ namespace VALBERIO.Dashboard
         {
             if (m_gridExpanded)
                 return;
-            if (KeyPressed_ReturnTrueIfReady(c))
+            if (KeyPressed_ReturnTrueIfReady(c) && FieldLookedUp())
             {
                 if (!FocusOnNextField())
                 {
@@ -332,7 +334,7 @@ namespace VALBERIO.Dashboard
         /// </summary>
         public void Scanned(string barcode)
         {
-            if (!m_gridExpanded && SetBarcodeToFocusField(barcode, true))
+            if (!m_gridExpanded && SetBarcodeToFocusField(barcode, true) && FieldLookedUp())
             {
                 Scanner.GoodScanAction();
                 if (!FocusOnNextField())
@@ -458,6 +460,81 @@ namespace VALBERIO.Dashboard
         public void Dispose()
         {
             m_data.Cleanup();
+            if (m_lookup != null)
+                m_lookup.Dispose();
+        }
+
+        //////////////////////////////////////////////////////////////////////////
+        /// LOOKUP
+        //////////////////////////////////////////////////////////////////////////
+
+        /// <summary>
+        /// The lookup of the app's own lookup file (AppInfo.LookupFiles), if it has one.
+        /// </summary>
+        public void AddLookup()
+        {
+            if (AppInfo.LookupFiles.Count > 0)
+                AddLookup(AppInfo.LookupFiles.ConvertAll<IDbSearchFile>(delegate(LookupFileEx lu) { return lu; }));
+        }
+
+        /// <summary>
+        /// Looks the LookupMatch field up in the first file's table, in the column its default
+        /// value names; the LookupField fields (on the view or hidden) take the columns their
+        /// default values name. A file or table that cannot be read is shown.
+        /// </summary>
+        public void AddLookup(List<IDbSearchFile> files)
+        {
+            List<ICaptureField> fields = new List<ICaptureField>(m_captureFields);
+            foreach (IControl c in CntlHelp.GetIControls(m_view))
+            {
+                List<IControl> cs = c is IPanelEx ? CntlHelp.GetIControls(c) : new List<IControl> { c };
+                foreach (IControl f in cs)
+                {
+                    if (f is ICaptureField && f.Tag is FieldInfo && !fields.Contains((ICaptureField)f))
+                        fields.Add((ICaptureField)f);
+                }
+            }
+
+            ICaptureField match = null;
+            List<KeyValuePair<int, ICaptureField>> keys = new List<KeyValuePair<int, ICaptureField>>();
+            List<string> columns = new List<string>();
+            foreach (ICaptureField f in fields)
+            {
+                FieldInfo fld = (FieldInfo)f.Tag;
+                if (fld.DefaultValType == DefaultValType.LookupMatch && match == null)
+                    match = f;
+                else if (fld.DefaultValType == DefaultValType.LookupField)
+                {
+                    keys.Add(new KeyValuePair<int, ICaptureField>(columns.Count, f));
+                    columns.Add(fld.DefaultValue);
+                }
+            }
+            if (match == null || files == null || files.Count == 0)
+                return;
+
+            try
+            {
+                m_lookup = new SearchLookup(keys, match, files, columns);
+            }
+            catch (Exception ex)
+            {
+                Dashboard.ShowMessage(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// When the completed focus field is the lookup's match field, the lookup fields take the
+        /// matching row; a key with no match is shown and the field keeps the focus.
+        /// </summary>
+        private bool FieldLookedUp()
+        {
+            IFocusField ff = FocusField;
+            if (m_lookup == null || !m_lookup.IsMatchField(ff))
+                return true;
+            if (m_lookup.Search())
+                return true;
+            Dashboard.ShowMessage(ff.Text + Lang.Get("LookupNoMatch"));
+            return false;
         }
 
         //////////////////////////////////////////////////////////////////////////

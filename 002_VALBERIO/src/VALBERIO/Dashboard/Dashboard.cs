@@ -32,9 +32,18 @@ namespace VALBERIO.Dashboard {
 
 	public static partial class Dashboard {
 		/// <summary>
-		/// The hardware type (stand-in for the device detection: a desktop is no known device).
+		/// The hardware type. Stand-in for the device's detection: the setting VALBERIO_DEVICE_TYPE
+		/// (environment) names it; none or an unknown name is Unknown.
 		/// </summary>
-		public static DeviceType Device { get; private set; }
+		public static DeviceType Device {
+			get {
+				string name = Environment.GetEnvironmentVariable("VALBERIO_DEVICE_TYPE");
+				foreach (DeviceType t in Enum.GetValues(typeof(DeviceType)))
+					if (string.Equals(t.ToString(), name, StringComparison.OrdinalIgnoreCase))
+						return t;
+				return DeviceType.Unknown;
+			}
+		}
 
 		/// <summary>
 		/// Raised when the dashboard closes.

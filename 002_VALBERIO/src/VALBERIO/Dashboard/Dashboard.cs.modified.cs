@@ -512,9 +512,14 @@ namespace VALBERIO.Dashboard {
     {
       if (beep)
         Scanner.DefaultAlertAction();
+      CntlHelp.Popup(message, inputable, ret, buttons);
     }
+    // Asks for a text (such as the password); the answer reaches ret.
     private static void ShowMessage(string password, string message, bool inputable, bool beep, Action<PopupResult> ret)
     {
+      if (beep)
+        Scanner.DefaultAlertAction();
+      CntlHelp.Popup(message, true, ret, Lang.Get("Text0001"), Lang.Get("Cancel"));
     }
 
     #endregion
@@ -637,11 +642,12 @@ namespace VALBERIO.Dashboard {
       AppControlAbs temp = GetActiveAppControl();
       AppControlAbs ctrl = AppControlAbs.CreateViewApp(dashboard_config, info);
 
-      if (ctrl != null)
+      if (ctrl == null)
       {
-        // The previous control is disposed only once a replacement has been created. If creation
-        // fails, the old one stays active.
-        if (temp != null) temp.Dispose();    // 需要及时释放以前的APP控件
+        ShowMessage(Resources.InvalidApp);
+        return false;
+      }
+      {
         ctrl.OnModifyFieldInfo();
         try
         {
@@ -673,6 +679,9 @@ namespace VALBERIO.Dashboard {
         }
       }
       SetActiveAppControl(ctrl);
+      // The previous control is disposed only once its replacement is open and active. If that
+      // fails, the old one stays active.
+      if (temp != null) temp.Dispose();    // 需要及时释放以前的APP控件
       if (GetActiveAppControl().App != null)
       {
         SetupAppBasic();
@@ -695,9 +704,12 @@ namespace VALBERIO.Dashboard {
       AppControlAbs temp = GetActiveAppControl();
       AppControlAbs ctrl = AppControlAbs.CreateApp(dashboard_config, info, binNo);
 
-      if (ctrl != null)
+      if (ctrl == null)
       {
-        if (temp != null) temp.Dispose();    // 需要及时释放以前的APP控件
+        ShowMessage(Resources.InvalidApp);
+        return false;
+      }
+      {
         ctrl.OnModifyFieldInfo();
         try
         {
@@ -727,6 +739,9 @@ namespace VALBERIO.Dashboard {
         }
       }
       SetActiveAppControl(ctrl);
+      // The previous control is disposed only once its replacement is open and active. If that
+      // fails, the old one stays active.
+      if (temp != null) temp.Dispose();    // 需要及时释放以前的APP控件
       if (GetActiveAppControl().App != null)
       {
         SetupAppBasic();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -99,10 +100,24 @@ namespace VALBERIO.Dashboard
 			return GetAcronym() == "Journeys";
 		}
 
+		/// <summary>
+		/// The driver names the app's control class (e.g. VALBERIO.Dashboard.CompareLogic), which is
+		/// created with the app's info; null when the program has no such class.
+		/// </summary>
 		public override AppControlAbs GetCustomApp(AppInfo info)
 		{
-			// TODO(lookup helper): create the program's own app control named by info.Driver.
-			return null;
+			try
+			{
+				return new ReflectionInvoker(typeof(AppControlAbs).Assembly.FullName, info.Driver, new object[] { info }).Instance as AppControlAbs;
+			}
+			catch (TypeLoadException)
+			{
+				return null;
+			}
+			catch (MissingMethodException)
+			{
+				return null;
+			}
 		}
 
 		public override bool UseDataFileSelect(AppInfo info, ref AppControlAbs ctrl)

@@ -20,11 +20,21 @@ namespace VALBERIO.Dashboard
 			{ "NoSettingHandler", ": this setting has no program." },
 			{ "TypePassword", ": type the settings password." },
 			{ "WrongPassord", ": wrong password." },
-			{ "SDCancelWarn", "Shut the device down?" },
+			{ "SDCancelWarn", ": shut the device down?" },
 			{ "Panel_NullPageIndex", "The page has no index." },
 			{ "BatteryCritical", "Battery critical: connect AC power." },
 			{ "SdNotMounted", ": no storage card." },
 			{ "NoUplinkLicense", "No DC uplink licence." },
+			{ "NoFileSelected", "No file chosen." },
+			{ "LookupNoMatch", ": not in the lookup file." },
+			{ "calibrate", "Calibrate" },
+			{ "taskmgr", "Task Manager" },
+			{ "datetime", "Date/Time" },
+			{ "powermgr", "Power" },
+			{ "about", "About" },
+			{ "configure", "Configure" },
+			{ "shutdown", "Shut Down" },
+			{ "exitapp", "Exit to OS" },
 		};
 
 		public static void Init(DeviceInfoXML deviceInfo)

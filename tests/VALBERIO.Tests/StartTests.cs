@@ -15,6 +15,8 @@ using Xunit;
 
 namespace VALBERIO.Tests
 {
+    using Dashboard = VALBERIO.Dashboard.Dashboard;
+
     /// <summary>
     /// Runs the program's own start (Dashboard.Run) on a thread of its own and closes it again.
     /// </summary>

@@ -39,6 +39,7 @@ namespace VALBERIO.DashUI
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.KeyPreview = true;
             this.Location = new System.Drawing.Point(0, 15);
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "FormMain";

@@ -178,6 +178,8 @@ namespace VALBERIO.DashUI
             lstFiles.Location = new Point(0, 50);
             lstFiles.Size = new Size(240, 110);
 
+            lstReport.BackColor = Color.White;
+            lstReport.ForeColor = Color.Black;
             lstReport.Location = new Point(0, 162);
             lstReport.Size = new Size(240, 82);
             lstReport.Click += ReportLine_Click;

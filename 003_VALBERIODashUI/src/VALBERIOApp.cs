@@ -141,6 +141,19 @@ namespace VALBERIO.DashUI
                     }
                 }
             }
+            if (_state == AppState.View)
+                EnablePages(false);
+        }
+
+        private AppState _state = AppState.Standard;
+
+        /// <summary>
+        /// In view mode the records are only shown: the field pages take no input.
+        /// </summary>
+        public override void SetState(int state)
+        {
+            _state = (AppState)state;
+            EnablePages(_state != AppState.View);
         }
 
         /// <summary>

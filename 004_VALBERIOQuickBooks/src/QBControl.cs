@@ -98,6 +98,8 @@ namespace VALBERIO.QuickBooks
       /// <param name="key">The character as converted by the windows api.</param>
       public override void OnKeyPressPreview(char key)
       {
+         // Nothing is modified: the key goes on to the capture.
+         base.Logic.KeyPressPreview(key);
       }
 
       /// <summary>

@@ -239,6 +239,9 @@ public class LookupTests
         app.Logic.Scanned("501234");
         Assert.Equal("Tools:Hammer", Find<TextBoxPlus>(app, "Item").Text);
         app.Logic.Scanned("2");
+        Find<TextBoxPlus>(app, "Barcode").Text = "501234";   // typed
+        app.OnKeyPressPreview('\r');
+        Assert.Equal("Tools:Hammer", Find<TextBoxPlus>(app, "Item").Text);
         Assert.Equal(new List<string> { "501234|Tools:Hammer|12|2" }, Rows(file));
         app.Dispose();
         File.Delete(qb);

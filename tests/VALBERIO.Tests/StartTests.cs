@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using VALBERIO.Common;
 using VALBERIO.Dashboard;
 using VALBERIO.DashUI;
 using VALBERIO.Model;
 using VALBERIO.WinCE;
+using Microsoft.Win32;
 using Xunit;
 
 // The program has one main view and one active control at a time: the tests take turns.
@@ -24,12 +27,18 @@ namespace VALBERIO.Tests
     {
         public static T Running<T>(Func<T> whileRunning)
         {
-            Thread ui = new Thread(() => Dashboard.Run(new VALBERIOAppConfig()));
+            return Running(new VALBERIOAppConfig(), whileRunning);
+        }
+
+        public static T Running<T>(DashboardConfig config, Func<T> whileRunning)
+        {
+            object before = Dashboard._mainView;
+            Thread ui = new Thread(() => Dashboard.Run(config));
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             try
             {
-                Assert.True(WaitFor(() => Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
+                Assert.True(WaitFor(() => Dashboard._mainView != before && Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
                 return OnUI(whileRunning);
             }
             finally
@@ -151,6 +160,125 @@ namespace VALBERIO.Tests
             }
             using (CEMutex again = new CEMutex())
                 Assert.True(again.Create("VALBERIOTestsInstance"));
+        }
+    
+        [Fact]
+        public void TheStartSetsTheScannerRegistryMarksPrepricedDataFilesAndWritesTheDeviceInfo()
+        {
+            DCSuiteXML suite = new DCSuiteXML();
+            suite.SuiteInfo.Lang_Obsolete = "de-DE";
+            suite.Apps.Add(Program.CaptureApp("Inventory", 1));
+            suite.SaveToPath(Dashboard.GetExePath());
+            File.Delete(Path.Combine(Dashboard.GetExePath(), DeviceInfoXML.FileName));
+            File.Delete(Path.Combine(Dashboard.GetExePath(), DataFileXML.FileName));
+            Directory.CreateDirectory(Dashboard.GetDataPath());
+            string priced = Path.Combine(Dashboard.GetDataPath(), "x.Inventory.prepricing");
+            string other = Path.Combine(Dashboard.GetDataPath(), "x.Other.prepricing");
+            File.WriteAllText(priced, "");
+            File.WriteAllText(other, "");
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"Drivers\BuiltIn\ScanDelay"))
+                k.SetValue("Dll", "ScanDelay.dll");
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"Software\Scanner\Params\Plugin"))
+            {
+                k.SetValue("Delay", 4000000, RegistryValueKind.DWord);
+                k.SetValue("Timeout", 5, RegistryValueKind.DWord);
+                k.SetValue("Flags", 7, RegistryValueKind.DWord);
+            }
+            Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", "P380");
+            Environment.SetEnvironmentVariable("COREDLL_SERIAL", "SN4711");
+            try
+            {
+                Program.Running(() => 0);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", null);
+                Environment.SetEnvironmentVariable("COREDLL_SERIAL", null);
+                File.Delete(priced);
+                File.Delete(other);
+            }
+
+            using (RegistryKey k = Registry.LocalMachine.OpenSubKey(@"Drivers\BuiltIn\ScanDelay"))
+                Assert.Equal("Scanner.dll", k.GetValue("Dll"));
+            using (RegistryKey k = Registry.LocalMachine.OpenSubKey(@"Software\Scanner\Params\Plugin"))
+            {
+                Assert.Equal(16278, k.GetValue("Delay"));
+                Assert.Equal(0, k.GetValue("Timeout"));
+                Assert.Equal(7, k.GetValue("Flags"));
+            }
+            DataFileXML.DataFile marked = DataFileXML.LoadFromPath(Dashboard.GetExePath()).Files.Single();
+            Assert.Equal(priced, marked.Name);
+            Assert.Equal(1, marked.Rows);
+            DeviceInfoXML info = DeviceInfoXML.LoadFromPath(Dashboard.GetExePath());
+            Assert.Equal("SN4711", info.SerialNum);
+            Assert.Equal("1.0", info.DCVersion);
+            Assert.Equal("de-DE", info.Lang);
+        }
+
+        [Fact]
+        public void AUtilityTileStartsItsProgramAndTheMenuStaysUsable()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "utility" + Guid.NewGuid().ToString("N"));
+            string utility = marker + ".sh";
+            File.WriteAllText(utility, "#!/bin/sh\ntouch " + marker + "\n");
+            Process.Start("chmod", "+x " + utility).WaitForExit();
+            DCSuiteXML suite = new DCSuiteXML();
+            AppInfo app = Program.CaptureApp("Utility", 1);
+            app.AppType = AppType.DeviceUtility;
+            app.Driver = utility;
+            suite.Apps.Add(app);
+            suite.SaveToPath(Dashboard.GetExePath());
+
+            bool usable = Program.Running(() =>
+            {
+                Dashboard.AppClicked(0);
+                return !Delay.Yes && Dashboard.GetActiveAppControl() is MainMenuLogic;
+            });
+
+            Assert.True(usable);
+            Assert.True(Program.WaitFor(() => File.Exists(marker)));
+        }
+
+        class JourneysConfig : VALBERIOAppConfig
+        {
+            public override string GetAcronym() { return "Journeys"; }
+        }
+
+        [Fact]
+        public void JourneysOpensAnAppOnADataFileInViewOrEditMode()
+        {
+            DCSuiteXML suite = new DCSuiteXML();
+            AppInfo app = Program.CaptureApp("Bins", 1);
+            suite.Apps.Add(app);
+            suite.SaveToPath(Dashboard.GetExePath());
+            Directory.CreateDirectory(Dashboard.GetDataPath());
+            string file = Path.Combine(Dashboard.GetDataPath(), "Bins" + Guid.NewGuid().ToString("N") + ".db");
+
+            bool[] enabled = Program.Running(new JourneysConfig(), () =>
+            {
+                Assert.True(Dashboard.IsJourneys());
+                Func<bool> fieldsEnabled = () =>
+                {
+                    Control view = (Control)Dashboard.GetActiveAppControl().App;
+                    return Descendants(view).OfType<TextBoxPlus>().First().Enabled;
+                };
+                Assert.True(Dashboard.LoadJourneysViewApp(file, false, app));
+                bool inView = fieldsEnabled();
+                Assert.True(Dashboard.LoadJourneysEditApp(file, true, app, "B1"));
+                return new[] { inView, fieldsEnabled() };
+            });
+
+            Assert.Equal(new[] { false, true }, enabled);
+        }
+
+        static IEnumerable<Control> Descendants(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control d in Descendants(child))
+                    yield return d;
+            }
         }
     }
 }

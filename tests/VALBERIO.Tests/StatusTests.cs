@@ -97,7 +97,7 @@ public class StatusTests
             Assert.True(Tick(DateTime.Now.AddMinutes(-1)));
 
             // the network (polled on the P380): resolving paused while an app loads, then resumed
-            typeof(Dashboard).GetProperty("Device").SetValue(null, DeviceType.P380, null);
+            Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", "P380");
             NetworkStatus.Mode = NetStatMode.ResolveAlways;
             Tick();
             int connected = NetworkStatus.Get();
@@ -109,7 +109,7 @@ public class StatusTests
             Assert.False(Tick());
             NetworkStatus.Mode = NetStatMode.ResolveAlways;
             Assert.True(Tick());
-            typeof(Dashboard).GetProperty("Device").SetValue(null, DeviceType.Unknown, null);
+            Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", null);
             Battery(null);
         }
     }

@@ -12,7 +12,9 @@ namespace VALBERIO.DashUI.Device
 		{
 			try
 			{
-				Process.Start(driver);
+				ProcessStartInfo psi = new ProcessStartInfo(driver);
+				psi.UseShellExecute = false;
+				Process.Start(psi);
 			}
 			catch (Exception ex)
 			{

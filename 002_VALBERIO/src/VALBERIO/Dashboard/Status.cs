@@ -207,6 +207,7 @@ namespace VALBERIO.Dashboard
                 if (null != m_statusBar)
                 {
                     m_statusBar.Destroy();
+                    m_statusBar = null;
                 }
             }
         }

@@ -12,17 +12,17 @@ using Xunit;
 
 // The status bar as the program builds it: Status.Init on a running main window (its own UI
 // thread, as Application.Run gives the program), the bar made by UIHelp on that thread.
-public class StatusTests
+public class StatusTests : IDisposable
 {
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-    static readonly object padLock = new object();
-    static FormMain s_main;
-    static FormStatusBar s_bar;
+    readonly FormMain m_main;
+    readonly FormStatusBar m_bar;
+    readonly Thread m_ui;
 
     static object Get(Type t, object o, string name) { return t.GetField(name, Any).GetValue(o); }
     static void Set(Type t, object o, string name, object v) { t.GetField(name, Any).SetValue(o, v); }
 
-    static T OnUI<T>(Func<T> f) { return (T)s_main.Invoke(f); }
+    T OnUI<T>(Func<T> f) { return (T)m_main.Invoke(f); }
 
     static void WaitFor(Func<bool> cond, int ms)
     {
@@ -32,41 +32,43 @@ public class StatusTests
         Assert.True(cond());
     }
 
-    static FormStatusBar Bar()
+    public StatusTests()
     {
-        lock (padLock)
+        FormMain main = null;
+        ManualResetEvent ready = new ManualResetEvent(false);
+        m_ui = new Thread(delegate()
         {
-            if (s_bar != null)
-                return s_bar;
-            ManualResetEvent ready = new ManualResetEvent(false);
-            Thread ui = new Thread(delegate()
-            {
-                s_main = new FormMain();
-                IntPtr h = s_main.Handle;
-                ready.Set();
-                Application.Run(s_main);
-            });
-            ui.IsBackground = true;
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            ready.WaitOne();
-            Set(typeof(Dashboard), null, "_mainView", s_main);
-            Status.Init("T");
-            WaitFor(() => Get(typeof(Status), null, "m_statusBar") != null, 10000);
-            FormStatusBar bar = (FormStatusBar)Get(typeof(Status), null, "m_statusBar");
-            WaitFor(() => Get(typeof(FormStatusBar), bar, "m_forceRefresh") != null, 10000);
-            // the tests tick the status themselves
-            OnUI(() => { bar.LoadingDone = delegate() { }; return 0; });
-            Status.StartTimer(false);
-            s_bar = bar;
-            return bar;
-        }
+            main = new FormMain();
+            IntPtr h = main.Handle;
+            ready.Set();
+            Application.Run(main);
+        });
+        m_ui.SetApartmentState(ApartmentState.STA);
+        m_ui.Start();
+        ready.WaitOne();
+        m_main = main;
+        Set(typeof(Dashboard), null, "_mainView", m_main);
+        Status.Init("T");
+        WaitFor(() => Get(typeof(Status), null, "m_statusBar") != null, 10000);
+        m_bar = (FormStatusBar)Get(typeof(Status), null, "m_statusBar");
+        WaitFor(() => Get(typeof(FormStatusBar), m_bar, "m_forceRefresh") != null, 10000);
+        // the tests tick the status themselves
+        OnUI(() => { m_bar.LoadingDone = delegate() { }; return 0; });
+        Status.StartTimer(false);
+    }
+
+    public void Dispose()
+    {
+        Status.Destroy();
+        OnUI(() => { m_main.Close(); return 0; });
+        m_ui.Join(10000);
+        Set(typeof(Dashboard), null, "_mainView", null);
     }
 
     // One status tick as the timer runs it; true when the bar was redrawn.
-    static bool Tick(DateTime shown)
+    bool Tick(DateTime shown)
     {
-        Label time = (Label)Get(typeof(FormStatusBar), Bar(), "m_time");
+        Label time = (Label)Get(typeof(FormStatusBar), m_bar, "m_time");
         return OnUI(() =>
         {
             Set(typeof(Status), null, "dateTimeNow", shown);
@@ -76,16 +78,14 @@ public class StatusTests
         });
     }
 
-    static bool Tick() { return Tick(DateTime.Now); }
+    bool Tick() { return Tick(DateTime.Now); }
 
     static void Battery(string value) { Environment.SetEnvironmentVariable("COREDLL_BATTERY", value); }
 
     [Fact]
     public void BatteryNetworkAndMinuteChangesRedrawRepeatsDoNot()
     {
-        lock (padLock)
         {
-            Bar();
             Battery("50");
             Tick();
             Assert.False(Tick());
@@ -117,9 +117,7 @@ public class StatusTests
     [Fact]
     public void CriticalBatteryAlertIsRaisedOnceAndDismissedOnAC()
     {
-        lock (padLock)
         {
-            Bar();
             Battery("critical");
             Tick();
             ACPowerNotification alert = (ACPowerNotification)Get(typeof(Status), null, "m_criticalBatteryNotification");
@@ -142,9 +140,9 @@ public class StatusTests
 
     // Taps the bar outside the indicator (a forced network refresh) and answers its dialogs:
     // title, option, in order. Returns the titles of the dialogs shown.
-    static string Refresh(params string[] answers)
+    string Refresh(params string[] answers)
     {
-        FormStatusBar bar = Bar();
+        FormStatusBar bar = m_bar;
         string shown = "";
         Stopwatch sw = Stopwatch.StartNew();
         typeof(FormStatusBar).GetMethod("ForceNetworkRefresh", Any).Invoke(bar, null);
@@ -185,7 +183,6 @@ public class StatusTests
     [Fact]
     public void ForcedRefreshFinishesAndOffersTheOptionsToAnAdministratorOnly()
     {
-        lock (padLock)
         {
             NetworkStatus.Mode = NetStatMode.OnDemand;
             Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
@@ -200,7 +197,6 @@ public class StatusTests
     [Fact]
     public void SdBackupThenRestoreBringsADataFileBack()
     {
-        lock (padLock)
         {
             string card = Path.Combine(Path.GetTempPath(), "status-card-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(card);

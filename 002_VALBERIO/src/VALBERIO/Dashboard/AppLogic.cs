@@ -36,7 +36,8 @@ namespace VALBERIO.Dashboard
             }
         }
 
-        public override void DBOpen(string dataSource, AppInfo app, bool append) { }
+        // Drivers that open the file on the control itself (Demo) open it on the logic here.
+        public override void DBOpen(string dataSource, AppInfo app, bool append) { Logic.DBOpen(dataSource, app, append); }
 
         public override void OnKeyPressPreview(char c) { Logic.KeyPressPreview(c); }
 

@@ -235,12 +235,12 @@ namespace VALBERIO.Dashboard
             {
                 app.TitleLabel.Text = AppInfo.FriendlyName;
                 app.TitleLabel.BackColor = AppInfo.RGBMain;
-                app.SetVALBERIOBtnNames("Home", "Grid", string.Empty);
+                app.SetVALBERIOBtnNames(string.Empty, "Grid", "Home");
                 foreach (VALBERIOButton btn in new VALBERIOButton[] { app.VALBERIOButton1, app.VALBERIOButton2, app.VALBERIOButton3 })
                     btn.SetBtnColors(AppInfo.RGBMain, System.Drawing.Color.White, AppInfo.RGBSelect);
-                app.VALBERIOButton1.Released += delegate { Dashboard.ExitApp(); };
+                app.VALBERIOButton1.CountMode = true;
                 app.VALBERIOButton2.Released += delegate { GridExpand(!m_gridExpanded); };
-                app.VALBERIOButton3.CountMode = true;
+                app.VALBERIOButton3.Released += delegate { Dashboard.ExitApp(); };
                 UpdateCounts();
             }
 
@@ -659,7 +659,7 @@ namespace VALBERIO.Dashboard
         }
 
         /// <summary>
-        /// Shows the selected record and the record count on the third button.
+        /// Shows the selected record and the record count on the first button.
         /// </summary>
         private void UpdateCounts()
         {
@@ -667,9 +667,9 @@ namespace VALBERIO.Dashboard
             if (app == null || !m_data.IsConnected)
                 return;
             if (m_data.UsingGridView && m_grid.IsRowSelected)
-                app.VALBERIOButton3.SetCountData(m_data.SelectedRecord, m_data.RecordCount);
+                app.VALBERIOButton1.SetCountData(m_data.SelectedRecord, m_data.RecordCount);
             else
-                app.VALBERIOButton3.SetCountData(m_data.RecordCount);
+                app.VALBERIOButton1.SetCountData(m_data.RecordCount);
         }
     }
 }

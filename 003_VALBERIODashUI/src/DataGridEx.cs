@@ -95,6 +95,8 @@ namespace VALBERIO.DashUI
             
             // Starts with a white/black selection so no row looks highlighted until
             // DataGridRowSelect applies the select colour.
+            // The device's grid has no caption bar.
+            CaptionVisible = false;
             SelectionBackColor =Color.White;
             SelectionForeColor = Color.Black;
             SetSelectColor(select);
@@ -387,6 +389,8 @@ namespace VALBERIO.DashUI
             // For the columns in the data set, create a mapping in the data table style of this data grid           
             DataGridTableStyle dgts = new DataGridTableStyle();
             dgts.MappingName = GetDataTable().TableName;
+            // A desktop table style has its own row headers; the grid's setting is kept.
+            dgts.RowHeadersVisible = RowHeadersVisible;
 
             DataGridTextBoxColumn dgc;
             for (int i = 0; i < GetDataTable().Columns.Count; i++)

@@ -178,6 +178,8 @@ namespace VALBERIO.DashUI
 			textLabel.Size = new Size(80, 20);
 			textLabel.Text = StaticState.bd(-2061150634);
 			textLabel.TextAlign = ContentAlignment.TopCenter;
+			textLabel.MouseDown += Label_MouseDown;
+			textLabel.MouseUp += Label_MouseUp;
 			AutoScaleMode = AutoScaleMode.None;
 			BackColor = Color.Black;
 			Controls.Add(textLabel);

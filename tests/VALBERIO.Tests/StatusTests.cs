@@ -55,6 +55,7 @@ public class StatusTests : IDisposable
         // the tests tick the status themselves
         OnUI(() => { m_bar.LoadingDone = delegate() { }; return 0; });
         Status.StartTimer(false);
+        Thread.Sleep(200); // a timer tick already under way ends
     }
 
     public void Dispose()
@@ -85,57 +86,53 @@ public class StatusTests : IDisposable
     [Fact]
     public void BatteryNetworkAndMinuteChangesRedrawRepeatsDoNot()
     {
-        {
-            Battery("50");
-            Tick();
-            Assert.False(Tick());
-            Battery("60");
-            Assert.True(Tick());
-            Assert.False(Tick());
+        Battery("50");
+        Tick();
+        Assert.False(Tick());
+        Battery("60");
+        Assert.True(Tick());
+        Assert.False(Tick());
 
-            // the clock: a new minute redraws
-            Assert.True(Tick(DateTime.Now.AddMinutes(-1)));
+        // the clock: a new minute redraws
+        Assert.True(Tick(DateTime.Now.AddMinutes(-1)));
 
-            // the network (polled on the P380): resolving paused while an app loads, then resumed
-            Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", "P380");
-            NetworkStatus.Mode = NetStatMode.ResolveAlways;
-            Tick();
-            int connected = NetworkStatus.Get();
-            Assert.NotEqual(0, connected); // this host has a network interface besides loopback
-            Assert.False(Tick());
-            NetworkStatus.Mode = NetStatMode.NoResolve;
-            Set(typeof(NetworkStatus), null, "m_connInfo", null);
-            Assert.True(Tick());
-            Assert.False(Tick());
-            NetworkStatus.Mode = NetStatMode.ResolveAlways;
-            Assert.True(Tick());
-            Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", null);
-            Battery(null);
-        }
+        // the network (polled on the P380): resolving paused while an app loads, then resumed
+        Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", "P380");
+        NetworkStatus.Mode = NetStatMode.ResolveAlways;
+        Tick();
+        int connected = NetworkStatus.Get();
+        Assert.NotEqual(0, connected); // this host has a network interface besides loopback
+        Assert.False(Tick());
+        NetworkStatus.Mode = NetStatMode.NoResolve;
+        Set(typeof(NetworkStatus), null, "m_connInfo", null);
+        Assert.True(Tick());
+        Assert.False(Tick());
+        NetworkStatus.Mode = NetStatMode.ResolveAlways;
+        Assert.True(Tick());
+        Environment.SetEnvironmentVariable("VALBERIO_DEVICE_TYPE", null);
+        Battery(null);
     }
 
     [Fact]
     public void CriticalBatteryAlertIsRaisedOnceAndDismissedOnAC()
     {
-        {
-            Battery("critical");
-            Tick();
-            ACPowerNotification alert = (ACPowerNotification)Get(typeof(Status), null, "m_criticalBatteryNotification");
-            Assert.True(alert.Shown);
-            Tick();
-            Assert.Same(alert, Get(typeof(Status), null, "m_criticalBatteryNotification"));
+        Battery("critical");
+        Tick();
+        ACPowerNotification alert = (ACPowerNotification)Get(typeof(Status), null, "m_criticalBatteryNotification");
+        Assert.True(alert.Shown);
+        Tick();
+        Assert.Same(alert, Get(typeof(Status), null, "m_criticalBatteryNotification"));
 
-            // no battery setting: this host runs on mains
-            Battery(null);
-            Assert.True(Tick());
-            Assert.False(alert.Shown);
-            Assert.Null(Get(typeof(Status), null, "m_criticalBatteryNotification"));
+        // no battery setting: this host runs on mains
+        Battery(null);
+        Assert.True(Tick());
+        Assert.False(alert.Shown);
+        Assert.Null(Get(typeof(Status), null, "m_criticalBatteryNotification"));
 
-            // an unknown percent is not shown as AC
-            Battery("-1");
-            Assert.True(Tick());
-            Battery(null);
-        }
+        // an unknown percent is not shown as AC
+        Battery("-1");
+        Assert.True(Tick());
+        Battery(null);
     }
 
     // Taps the bar outside the indicator (a forced network refresh) and answers its dialogs:
@@ -183,45 +180,41 @@ public class StatusTests : IDisposable
     [Fact]
     public void ForcedRefreshFinishesAndOffersTheOptionsToAnAdministratorOnly()
     {
-        {
-            NetworkStatus.Mode = NetStatMode.OnDemand;
-            Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
-            Assert.Equal("", Refresh());
-            Environment.SetEnvironmentVariable("VALBERIO_ADMIN", "1");
-            Assert.Equal("Admin Options;", Refresh("Admin Options", "Back"));
-            Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
-            NetworkStatus.Mode = NetStatMode.ResolveAlways;
-        }
+        NetworkStatus.Mode = NetStatMode.OnDemand;
+        Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
+        Assert.Equal("", Refresh());
+        Environment.SetEnvironmentVariable("VALBERIO_ADMIN", "1");
+        Assert.Equal("Admin Options;", Refresh("Admin Options", "Back"));
+        Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
+        NetworkStatus.Mode = NetStatMode.ResolveAlways;
     }
 
     [Fact]
     public void SdBackupThenRestoreBringsADataFileBack()
     {
+        string card = Path.Combine(Path.GetTempPath(), "status-card-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(card);
+        string data = Dashboard.GetDataPath();
+        Directory.CreateDirectory(data);
+        string file = Path.Combine(data, "status-test.db");
+        File.WriteAllText(file, "record 1");
+        NetworkStatus.Mode = NetStatMode.OnDemand;
+        Environment.SetEnvironmentVariable("VALBERIO_ADMIN", "1");
+        Environment.SetEnvironmentVariable("VALBERIO_SDCARD", card);
+        try
         {
-            string card = Path.Combine(Path.GetTempPath(), "status-card-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(card);
-            string data = Dashboard.GetDataPath();
-            Directory.CreateDirectory(data);
-            string file = Path.Combine(data, "status-test.db");
-            File.WriteAllText(file, "record 1");
-            NetworkStatus.Mode = NetStatMode.OnDemand;
-            Environment.SetEnvironmentVariable("VALBERIO_ADMIN", "1");
-            Environment.SetEnvironmentVariable("VALBERIO_SDCARD", card);
-            try
-            {
-                Refresh("Admin Options", "Tools", "Admin Tools", "SD Backup");
-                File.Delete(file);
-                Refresh("Admin Options", "Tools", "Admin Tools", "SD Restore");
-                Assert.Equal("record 1", File.ReadAllText(file));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
-                Environment.SetEnvironmentVariable("VALBERIO_SDCARD", null);
-                NetworkStatus.Mode = NetStatMode.ResolveAlways;
-                File.Delete(file);
-                Directory.Delete(card, true);
-            }
+            Refresh("Admin Options", "Tools", "Admin Tools", "SD Backup");
+            File.Delete(file);
+            Refresh("Admin Options", "Tools", "Admin Tools", "SD Restore");
+            Assert.Equal("record 1", File.ReadAllText(file));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
+            Environment.SetEnvironmentVariable("VALBERIO_SDCARD", null);
+            NetworkStatus.Mode = NetStatMode.ResolveAlways;
+            File.Delete(file);
+            Directory.Delete(card, true);
         }
     }
 }

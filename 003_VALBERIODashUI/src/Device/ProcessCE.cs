@@ -28,15 +28,15 @@ namespace VALBERIO.DashUI.Device
 			foreach (Process p in Process.GetProcesses())
 			{
 				ProcessInfo info = new ProcessInfo();
-				info.Id = p.Id;
 				try
 				{
+					info.Id = p.Id;
 					info.FullPath = p.MainModule.FileName;
 				}
 				catch (Exception)
 				{
-					// a process that ended or that this user may not read: known by its name only
-					info.FullPath = p.ProcessName;
+					// a process that ended meanwhile, or one this user may not read
+					continue;
 				}
 				list.Add(info);
 			}

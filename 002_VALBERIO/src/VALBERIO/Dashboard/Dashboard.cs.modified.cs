@@ -794,7 +794,8 @@ namespace VALBERIO.Dashboard {
 						ctrl.Dispose();
 						return false;
 					}
-				}
+				} else
+					return false;
 				SetActiveAppControl(ctrl);
 			}
 			if (GetActiveAppControl().App != null) {
@@ -1110,6 +1111,10 @@ namespace VALBERIO.Dashboard {
 						_mainView.SetView(app);
 						app.Visible = true;
 						app.BringToFront();
+						// The input starts in the app's focus field.
+						Focus();
+						// The focus field takes the keys once its view is shown.
+						Focus();
 
 						// The key handlers are cached so that the same delegate instances are
 						// reused on every app switch.

@@ -106,6 +106,9 @@ namespace VALBERIO.Dashboard
 		/// </summary>
 		public override AppControlAbs GetCustomApp(AppInfo info)
 		{
+			// The Demo driver's app is a capture app that opens its file on the control.
+			if (info.Driver == VALBERIO.Dashboard.Properties.Resources.DemoApp_Driver)
+				return new AppLogic(info);
 			try
 			{
 				return new ReflectionInvoker(typeof(AppControlAbs).Assembly.FullName, info.Driver, new object[] { info }).Instance as AppControlAbs;

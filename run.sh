@@ -8,6 +8,7 @@ export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="$PWD/build/registry"
 export PATH="$PWD/stubs/bin:$PATH"
 cd build/VALBERIO/bin
+export LD_PRELOAD="$PWD/libptyfix.so"
 if [ -z "$DISPLAY" ]; then
   exec xvfb-run -a mono VALBERIO.exe "$@"
 fi

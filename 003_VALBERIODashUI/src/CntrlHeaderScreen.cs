@@ -13,7 +13,7 @@ namespace VALBERIO.DashUI
     public class CntrlHeaderScreen : AppViewBase, IHeaderScreen
     {
         private LabelEx lblTitle;
-        private Label lblHeader;
+        private TextBox lblHeader;
         private VALBERIOButton btnHome;
         private VALBERIOButton btnOk;
 
@@ -56,7 +56,7 @@ namespace VALBERIO.DashUI
         public bool Start()
         {
             Show();
-            Focus();
+            lblHeader.Focus();
             return true;
         }
 
@@ -69,7 +69,7 @@ namespace VALBERIO.DashUI
         private void InitializeComponent()
         {
             lblTitle = new LabelEx();
-            lblHeader = new Label();
+            lblHeader = new TextBox();
             btnHome = new VALBERIOButton();
             btnOk = new VALBERIOButton();
             SuspendLayout();
@@ -80,8 +80,10 @@ namespace VALBERIO.DashUI
             lblTitle.Size = new Size(240, 20);
             lblTitle.Text = "Header";
             lblTitle.TextAlign = ContentAlignment.TopCenter;
+            // Read-only: the keys reach the header through HandleKey, once each.
+            lblHeader.ReadOnly = true;
+            lblHeader.Multiline = true;
             lblHeader.BackColor = Color.White;
-            lblHeader.BorderStyle = BorderStyle.FixedSingle;
             lblHeader.Font = CEDraw.GetFont(14, FontStyle.Regular);
             lblHeader.Location = new Point(12, 40);
             lblHeader.Size = new Size(216, 84);

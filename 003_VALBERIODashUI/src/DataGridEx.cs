@@ -95,8 +95,9 @@ namespace VALBERIO.DashUI
             
             // Starts with a white/black selection so no row looks highlighted until
             // DataGridRowSelect applies the select colour.
-            // The device's grid has no caption bar.
+            // The device's grid has no caption bar and takes no edits.
             CaptionVisible = false;
+            ReadOnly = true;
             SelectionBackColor =Color.White;
             SelectionForeColor = Color.Black;
             SetSelectColor(select);

@@ -137,7 +137,7 @@ namespace VALBERIO.Tests
             SyncTests.WithProgram(() =>
             {
                 SettingsButton configure = OpenSettings().First();
-                Tap(configure);
+                Assert.Empty(Answering(() => Tap(configure)));
                 SettingsApp app = (SettingsApp)Dashboard.GetActiveAppControl();
                 Assert.True(Program.WaitFor(() => !MainVisible()), "the dashboard stayed in front");
                 Assert.Equal(1, Delay.SuperYes);

@@ -217,8 +217,6 @@ namespace VALBERIO.Tests
         /// </summary>
         internal static void WithProgram(Action steps)
         {
-            // A new start in this process gets a status bar of its own, as a new process would.
-            typeof(Status).GetField("m_statusBar", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Thread ui = new Thread(() => Dashboard.Run(new VALBERIOAppConfig()));
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();

@@ -625,7 +625,11 @@ namespace VALBERIO.Dashboard
             char typed = c;
             int pos = (tbx.Text ?? string.Empty).Length - tbx.SelectionLength;
             if (!CharAllowed(tbx, pos, ref typed, true))
+            {
+                // The field takes the keys again after the message.
+                SetFocusField();
                 return true;
+            }
             if (typed != c)
             {
                 TextBox box = tbx as TextBox;

@@ -926,7 +926,10 @@ namespace VALBERIO.Dashboard {
 							SetupAppBasic();
 							return;
 						} else {
-							if (appInfo.AppType == AppType.Demo) {
+							// Null also comes back when CreateCaptureApp has opened the app on its
+							// data file itself; the app is not opened a second time then.
+							AppControlAbs opened = GetActiveAppControl();
+							if (appInfo.AppType == AppType.Demo && (opened == null || opened.AppInfo != appInfo)) {
 								SetMainView(AppControlAbs.CreateApp(dashboard_config, appInfo));
 								GetActiveAppControl().OnModifyFieldInfo();
 								SetupAppBasic();

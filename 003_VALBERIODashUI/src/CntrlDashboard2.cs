@@ -58,7 +58,7 @@ namespace VALBERIO.DashUI
 			string logoImagePath, Color backColor)
 		{
 			this.BackColor = backColor;
-			this.settings.ForeColor = GHelper.GetFontColor(backColor);
+			this.settings.ForeColor = this.pageUp.ForeColor = this.pageDown.ForeColor = GHelper.GetFontColor(backColor);
 			if (File.Exists(settingsImagePath))
 				this.SetSettingsImage(new Bitmap(settingsImagePath));
 			if (File.Exists(logoImagePath))

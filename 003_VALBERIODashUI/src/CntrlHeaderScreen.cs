@@ -60,6 +60,12 @@ namespace VALBERIO.DashUI
             return true;
         }
 
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            lblHeader.Focus();
+        }
+
         private static void Raise(Action a)
         {
             if (a != null)

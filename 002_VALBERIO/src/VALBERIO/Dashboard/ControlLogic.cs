@@ -303,7 +303,7 @@ namespace VALBERIO.Dashboard
         public bool SetBarcodeToFocusField(string barcode, bool checkChars)
         {
             IFocusField ff = FocusField;
-            if (ff == null || barcode == null)
+            if (ff == null || barcode == null || !ff.Unlocked())
                 return false;
             FieldInfo fld = ff.Tag as FieldInfo;
             if (fld != null && fld.AllowedInput == AllowedInputType.KeyboardOnly)
@@ -386,11 +386,16 @@ namespace VALBERIO.Dashboard
             FocusOnNextField();
         }
 
+        /// <summary>
+        /// Gives the focus back to the focus field, or to the view when it has none.
+        /// </summary>
         public void SetFocusField()
         {
             IFocusField ff = FocusField;
             if (ff != null)
                 ff.FieldFocus();
+            else if (m_view != null)
+                m_view.Focus();
         }
 
         //////////////////////////////////////////////////////////////////////////
@@ -646,7 +651,15 @@ namespace VALBERIO.Dashboard
         {
             PictureBoxPlus pb = sender as PictureBoxPlus;
             if (pb != null && pb.TbxIndex != null)
+            {
                 pb.TbxIndex.LockField(pb.TbxIndex.Unlocked());
+                // A locked field keeps its value: the input goes on to the next field.
+                if (pb.TbxIndex == FocusField && !pb.TbxIndex.Unlocked() && !FocusOnNextField())
+                {
+                    m_focusIndex = -1;
+                    FocusOnNextField();
+                }
+            }
         }
 
         private void GridExpand(bool expand)

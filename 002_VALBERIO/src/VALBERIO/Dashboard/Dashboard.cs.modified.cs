@@ -1116,8 +1116,6 @@ namespace VALBERIO.Dashboard {
 						app.BringToFront();
 						// The input starts in the app's focus field.
 						Focus();
-						// The focus field takes the keys once its view is shown.
-						Focus();
 
 						// The key handlers are cached so that the same delegate instances are
 						// reused on every app switch.

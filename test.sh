@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 dotnet build tests/VALBERIO.Tests -nologo -v q
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="$PWD/build/registry"
-LD_PRELOAD="$PWD/build/Tests/bin/libptyfix.so" xvfb-run -a dotnet test tests/VALBERIO.Tests --no-build "$@"
+LD_PRELOAD="$PWD/build/Tests/bin/libptyfix.so" timeout 1800 xvfb-run -a dotnet test tests/VALBERIO.Tests --no-build "$@"

@@ -110,37 +110,6 @@ public class CaptureTests
         return rows;
     }
 
-    // Closes each message popup as it comes up; returns the count shown.
-    static int WithPopupsClosed(Action a)
-    {
-        int shown = 0;
-        bool done = false;
-        Thread closer = new Thread(delegate()
-        {
-            while (!Volatile.Read(ref done))
-            {
-                try
-                {
-                    foreach (Form f in Application.OpenForms)
-                        if (f is FormPopup && f.Visible)
-                        {
-                            f.BeginInvoke((Action)f.Close);
-                            Interlocked.Increment(ref shown);
-                            Thread.Sleep(200);
-                            break;
-                        }
-                }
-                catch (InvalidOperationException) { }
-                Thread.Sleep(20);
-            }
-        });
-        closer.IsBackground = true;
-        closer.Start();
-        try { a(); }
-        finally { Volatile.Write(ref done, true); closer.Join(); }
-        return shown;
-    }
-
     // The dashboard as the program has set it up when an app is opened.
     static void DashboardUp(AppControlAbs active)
     {
@@ -203,10 +172,10 @@ public class CaptureTests
             AppLogic app = Open(info, file, false);
             TextBoxPlus qty = Find<TextBoxPlus>(app, "Qty");
 
-            Assert.Equal(1, WithPopupsClosed(() => Assert.True(qty.KeyPressAct(qty, 'x'))));
+            Assert.Single(VALBERIO.Tests.Program.Popups(() => Assert.True(qty.KeyPressAct(qty, 'x'))));
             Assert.False(qty.KeyPressAct(qty, '5'));
             qty.Text = "5x";
-            Assert.Equal(1, WithPopupsClosed(() => app.OnKeyPressPreview('\r')));
+            Assert.Single(VALBERIO.Tests.Program.Popups(() => app.OnKeyPressPreview('\r')));
             Assert.False(app.Logic.SetBarcodeToFocusField("12a", true));
             Assert.Equal(0, app.Logic.DataHandler.RecordCount);
             Assert.Equal("5x", qty.Text);

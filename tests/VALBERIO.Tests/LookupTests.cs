@@ -100,37 +100,6 @@ public class LookupTests
         return null;
     }
 
-    // Closes each message popup as it comes up; returns the texts shown.
-    static List<string> Popups(Action a)
-    {
-        List<string> shown = new List<string>();
-        bool done = false;
-        Thread closer = new Thread(delegate()
-        {
-            while (!Volatile.Read(ref done))
-            {
-                try
-                {
-                    foreach (Form f in Application.OpenForms)
-                        if (f is FormPopup && f.Visible)
-                        {
-                            Label msg = (Label)f.Controls.Find("lblMsg", true)[0];
-                            f.BeginInvoke((Action)delegate { lock (shown) shown.Add(msg.Text.Trim()); f.Close(); });
-                            Thread.Sleep(200);
-                            break;
-                        }
-                }
-                catch (InvalidOperationException) { }
-                Thread.Sleep(20);
-            }
-        });
-        closer.IsBackground = true;
-        closer.Start();
-        try { a(); }
-        finally { Volatile.Write(ref done, true); closer.Join(); }
-        return shown;
-    }
-
     // The item app: the scanned code is looked up; the description is shown, the price hidden.
     static AppInfo ItemApp(string lookupName)
     {
@@ -190,14 +159,14 @@ public class LookupTests
         app.Logic.ResetFields();
         TextBoxPlus code = Find<TextBoxPlus>(app, "Code");
 
-        List<string> shown = Popups(() => app.Logic.Scanned("9999"));
+        List<string> shown = VALBERIO.Tests.Program.Popups(() => app.Logic.Scanned("9999"));
         Assert.Equal(new List<string> { "9999" + Lang.Get("LookupNoMatch") }, shown);
         Assert.Equal("", Find<TextBoxPlus>(app, "Desc").Text);
         Assert.Equal("", app.Logic.CaptureFields[2].Text);
 
         // Typed, too; the next scan still goes to the code.
         code.Text = "12";
-        Assert.Single(Popups(() => app.OnKeyPressPreview('\r')));
+        Assert.Single(VALBERIO.Tests.Program.Popups(() => app.OnKeyPressPreview('\r')));
         app.Logic.Scanned("2001");
         Assert.Equal("2001", code.Text);
         Assert.Equal("Paper", Find<TextBoxPlus>(app, "Desc").Text);
@@ -211,7 +180,7 @@ public class LookupTests
     {
         string file = TempDb();
         AppControlAbs app = null;
-        Assert.Single(Popups(() => app = Open(ItemApp("LkNone"), file)));
+        Assert.Single(VALBERIO.Tests.Program.Popups(() => app = Open(ItemApp("LkNone"), file)));
         app.Logic.Scanned("1001");
         app.Logic.Scanned("2");
         Assert.Equal(new List<string> { "1001|||2" }, Rows(file));

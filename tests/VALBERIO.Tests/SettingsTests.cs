@@ -15,25 +15,10 @@ namespace VALBERIO.Tests
 {
     using Dashboard = VALBERIO.Dashboard.Dashboard;
 
-    public class SettingsTests : IDisposable
+    public class SettingsTests : SuiteFileKept
     {
         const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
         const string Esc = "\u001b";
-        readonly string suiteFile = Path.Combine(Dashboard.GetExePath(), DCSuiteXML.FileName);
-        readonly string saved;
-
-        public SettingsTests()
-        {
-            saved = File.Exists(suiteFile) ? File.ReadAllText(suiteFile) : null;
-        }
-
-        public void Dispose()
-        {
-            if (saved != null)
-                File.WriteAllText(suiteFile, saved);
-            else
-                File.Delete(suiteFile);
-        }
 
         static void Suite(string password, params string[] buttons)
         {

@@ -62,6 +62,37 @@ namespace VALBERIO.Tests
             return done();
         }
 
+        // Closes each message popup as it comes up; returns the texts shown.
+        public static List<string> Popups(Action a)
+        {
+            List<string> shown = new List<string>();
+            bool done = false;
+            Thread closer = new Thread(delegate()
+            {
+                while (!Volatile.Read(ref done))
+                {
+                    try
+                    {
+                        foreach (Form f in Application.OpenForms)
+                            if (f is FormPopup && f.Visible)
+                            {
+                                Label msg = (Label)f.Controls.Find("lblMsg", true)[0];
+                                f.BeginInvoke((Action)delegate { lock (shown) shown.Add(msg.Text.Trim()); f.Close(); });
+                                Thread.Sleep(200);
+                                break;
+                            }
+                    }
+                    catch (InvalidOperationException) { }
+                    Thread.Sleep(20);
+                }
+            });
+            closer.IsBackground = true;
+            closer.Start();
+            try { a(); }
+            finally { Volatile.Write(ref done, true); closer.Join(); }
+            return shown;
+        }
+
         public static AppInfo CaptureApp(string name, byte order)
         {
             AppInfo app = new AppInfo();
@@ -80,12 +111,15 @@ namespace VALBERIO.Tests
         }
     }
 
-    public class StartTests : IDisposable
+    /// <summary>
+    /// A test that writes its own suite file beside the exe: the one there before comes back after.
+    /// </summary>
+    public abstract class SuiteFileKept : IDisposable
     {
         readonly string suiteFile = Path.Combine(Dashboard.GetExePath(), DCSuiteXML.FileName);
         readonly string saved;
 
-        public StartTests()
+        protected SuiteFileKept()
         {
             saved = File.Exists(suiteFile) ? File.ReadAllText(suiteFile) : null;
         }
@@ -97,6 +131,10 @@ namespace VALBERIO.Tests
             else
                 File.Delete(suiteFile);
         }
+    }
+
+    public class StartTests : SuiteFileKept
+    {
 
         [Fact]
         public void TheStartShowsATileForEachAppOfTheSuiteInTheirOrder()

@@ -29,7 +29,7 @@ namespace VALBERIO.Model
             {
                 if (File.Exists(file))
                     using (FileStream fs = File.OpenRead(file))
-                        data = (DataFileXML)new XmlSerializer(typeof(DataFileXML)).Deserialize(fs);
+                        data = SerializeHelp.Deserialize<DataFileXML>(fs);
             }
             catch (Exception) { }
             if (data == null)
@@ -52,8 +52,7 @@ namespace VALBERIO.Model
 
         public void Save()
         {
-            using (FileStream fs = File.Create(path))
-                new XmlSerializer(typeof(DataFileXML)).Serialize(fs, this);
+            File.WriteAllBytes(path, SerializeHelp.Serialize(this));
         }
     }
 }

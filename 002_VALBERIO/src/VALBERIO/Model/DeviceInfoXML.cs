@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Xml.Serialization;
 
 namespace VALBERIO.Model
 {
@@ -47,7 +46,7 @@ namespace VALBERIO.Model
             {
                 if (File.Exists(file))
                     using (FileStream fs = File.OpenRead(file))
-                        info = (DeviceInfoXML)new XmlSerializer(typeof(DeviceInfoXML)).Deserialize(fs);
+                        info = SerializeHelp.Deserialize<DeviceInfoXML>(fs);
             }
             catch (Exception) { }
             if (info == null)
@@ -65,8 +64,7 @@ namespace VALBERIO.Model
         {
             if (!modified)
                 return;
-            using (FileStream fs = File.Create(path))
-                new XmlSerializer(typeof(DeviceInfoXML)).Serialize(fs, this);
+            File.WriteAllBytes(path, SerializeHelp.Serialize(this));
             modified = false;
         }
 

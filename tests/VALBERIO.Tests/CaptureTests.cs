@@ -111,7 +111,7 @@ public class CaptureTests
     }
 
     // The dashboard as the program has set it up when an app is opened.
-    static void DashboardUp(AppControlAbs active)
+    internal static void DashboardUp(AppControlAbs active)
     {
         typeof(Dashboard).GetField("dashboard_config", Any).SetValue(null, new VALBERIOAppConfig());
         if (s_main == null)
@@ -120,7 +120,7 @@ public class CaptureTests
         typeof(Dashboard).GetMethod("SetActiveAppControl", Any).Invoke(null, new object[] { active });
     }
 
-    static AppControlAbs Active()
+    internal static AppControlAbs Active()
     {
         return (AppControlAbs)typeof(Dashboard).GetMethod("GetActiveAppControl", Any).Invoke(null, null);
     }
@@ -246,19 +246,22 @@ public class CaptureTests
                 return d;
             };
 
-            // no file yet: a new name makes a new file and the app opens on it
+            // no file yet: Back goes to the main menu; a new name makes a new file and the app opens on it
             IDataFileSelect view = (IDataFileSelect)chooser().App;
+            view.PressBtn(1);
+            Assert.IsType<MainMenuLogic>(Active());
+            view = (IDataFileSelect)chooser().App;
             view.EnteredText = "Mon";
             view.PressBtn(3);
             AppLogic app = Assert.IsType<AppLogic>(Active());
-            string file = Path.Combine(Dashboard.GetDataPath(), "Mon." + DataLogic.make(info.AppName));
+            string file = Path.Combine(Dashboard.GetDataPath(), "Mon." + info.AppName + ".db");
             Assert.True(File.Exists(file));
             app.Logic.Scanned("X");
             Assert.Equal(1, app.Logic.DataHandler.RecordCount);
 
             // chosen and appended: the row stays
             view = (IDataFileSelect)chooser().App;
-            Assert.Equal(new object[] { "Mon." + DataLogic.make(info.AppName) }, view.GetItems().ToArray());
+            Assert.Equal(new object[] { "Mon." + info.AppName + ".db" }, view.GetItems().ToArray());
             view.PressBtn(3);
             view.PressBtn(3);
             Assert.Equal(1, ((AppLogic)Active()).Logic.DataHandler.RecordCount);
@@ -270,7 +273,14 @@ public class CaptureTests
             view.PressBtn(3);
             Assert.Equal(0, ((AppLogic)Active()).Logic.DataHandler.RecordCount);
             Active().Dispose();
+
+            // the app's default file is listed with its other files
+            string main = Path.Combine(Dashboard.GetDataPath(), DataLogic.make(info.AppName));
+            File.WriteAllBytes(main, new byte[0]);
+            Assert.Equal(new object[] { info.AppName + "." + info.AppName + ".db", "Mon." + info.AppName + ".db" }, ((IDataFileSelect)chooser().App).GetItems().ToArray());
+            Active().Dispose();
             IOHelp.FileDelete(file);
+            IOHelp.FileDelete(main);
         }
     }
 

@@ -254,7 +254,17 @@ public class LookupTests
         Assert.Equal(Color.Red, result.BackColor);
         app.OnKeyPressPreview('x');
         Assert.Equal(Color.WhiteSmoke, result.BackColor);
-        app.Dispose();
+
+        // The bottom buttons: the saved count, an empty middle one and Home back to the menu.
+        VALBERIOApp view = (VALBERIOApp)app.App;
+        Assert.Equal(new[] { "", "", "Home" }, new[] { view.VALBERIOButton1.Text, view.VALBERIOButton2.Text, view.VALBERIOButton3.Text });
+        Assert.True(view.VALBERIOButton1.CountMode);
+        Assert.Equal("2", typeof(VALBERIOButton).GetField("totalCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view.VALBERIOButton1));
+        CaptureTests.DashboardUp(app);
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(view.VALBERIOButton3, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+        Assert.IsType<MainMenuLogic>(CaptureTests.Active());
+        Dashboard.SetActiveAppControl(null);
     }
 
     [Fact]
@@ -269,6 +279,7 @@ public class LookupTests
         Assert.Equal(Color.Red, Find<Panel>(app, "flpResult").BackColor);
         Assert.Equal("", Find<TextBoxPlus>(app, "txtEnter").Text);
         Assert.Empty(Rows(file));
+        Assert.False(((VALBERIOApp)app.App).VALBERIOButton1.CountMode);
         app.Dispose();
     }
 }

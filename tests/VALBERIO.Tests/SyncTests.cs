@@ -217,12 +217,13 @@ namespace VALBERIO.Tests
         /// </summary>
         internal static void WithProgram(Action steps)
         {
+            object before = Dashboard._mainView;
             Thread ui = new Thread(() => Dashboard.Run(new VALBERIOAppConfig()));
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             try
             {
-                Assert.True(Program.WaitFor(() => Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
+                Assert.True(Program.WaitFor(() => Dashboard._mainView != before && Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
                 steps();
             }
             finally
@@ -255,6 +256,7 @@ namespace VALBERIO.Tests
                 suite.Apps.Add(Program.CaptureApp("Inventory", 2));
                 suite.SaveToPath(exe);
                 string data = DataFile("Day.Inventory.db", 10);
+                DataFile(DataLogic.make("Lookup"), 10);   // a locked app's default data file
 
                 WithProgram(() =>
                 {
@@ -265,7 +267,9 @@ namespace VALBERIO.Tests
                     INetSyncView view = (INetSyncView)Dashboard.GetActiveAppControl().App;
                     Label lic = (Label)typeof(Network_Sync).GetField("lblLic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
                     Assert.Equal("No DC uplink licence.", Program.OnUI(() => lic.Visible ? lic.Text : null));
-                    Assert.Contains("Day (Inventory)", Program.OnUI(() => view.GetItems().Select(i => i.Text).ToList()));
+                    List<string> listed = Program.OnUI(() => view.GetItems().Select(i => i.Text).ToList());
+                    Assert.Contains("Day (Inventory)", listed);
+                    Assert.Contains("Lookup (Lookup)", listed);
 
                     Program.OnUI(() => { view.Btn2Click(); return 0; });
                     Thread.Sleep(1000);

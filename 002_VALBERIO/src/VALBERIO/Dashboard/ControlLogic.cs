@@ -231,14 +231,15 @@ namespace VALBERIO.Dashboard
             }
 
             VALBERIOApp app = view as VALBERIOApp;
-            if (app != null && !fixedView)
+            if (app != null)
             {
                 app.TitleLabel.Text = AppInfo.FriendlyName;
                 app.TitleLabel.BackColor = AppInfo.RGBMain;
-                app.SetVALBERIOBtnNames(string.Empty, "Grid", "Home");
+                // A fixed view has no grid: its middle button stays empty.
+                app.SetVALBERIOBtnNames(string.Empty, fixedView ? string.Empty : "Grid", "Home");
                 foreach (VALBERIOButton btn in new VALBERIOButton[] { app.VALBERIOButton1, app.VALBERIOButton2, app.VALBERIOButton3 })
                     btn.SetBtnColors(AppInfo.RGBMain, System.Drawing.Color.White, AppInfo.RGBSelect);
-                app.VALBERIOButton1.CountMode = true;
+                app.VALBERIOButton1.CountMode = !(view is ICompare) || ((ICompare)view).CaptureData;
                 app.VALBERIOButton2.Released += delegate { GridExpand(!m_gridExpanded); };
                 app.VALBERIOButton3.Released += delegate { Dashboard.ExitApp(); };
                 UpdateCounts();

@@ -22,11 +22,12 @@ namespace VALBERIO.Dashboard
         public DataLogic(AppInfo info) : base(info, false) { }
 
         /// <summary>
-        /// The app's default data-file name; a named data file of the app is "name." + this.
+        /// The app's default data-file name, "AppName.AppName.db"; a named data file of the app is
+        /// "name.AppName.db", the form the sync takes (PredefinedFriendlyName.AssociatedApp.Extension).
         /// </summary>
         public static string make(string appName)
         {
-            return appName + DATA_EXT;
+            return appName + "." + appName + DATA_EXT;
         }
 
         private IDataFileSelect View()
@@ -43,10 +44,11 @@ namespace VALBERIO.Dashboard
             string path = Dashboard.GetDataPath();
             if (Directory.Exists(path))
             {
-                foreach (string f in Directory.GetFiles(path, "*" + make(AppInfo.AppName)))
+                string ext = "." + AppInfo.AppName + DATA_EXT;
+                foreach (string f in Directory.GetFiles(path, "*" + ext))
                 {
                     string name = Path.GetFileName(f);
-                    if (name == make(AppInfo.AppName) || name.EndsWith("." + make(AppInfo.AppName)))
+                    if (name.EndsWith(ext))
                         files.Add(name);
                 }
             }
@@ -150,6 +152,8 @@ namespace VALBERIO.Dashboard
                     {
                         if (View().GetItems().Count > 0)
                             SetState(FileSelectState.SelectName);
+                        else
+                            Dashboard.ExitApp();
                     }
                     else if (num == 3)
                         NewFile((View().EnteredText ?? string.Empty).Trim());
@@ -171,7 +175,7 @@ namespace VALBERIO.Dashboard
                 Dashboard.ShowMessage("Enter a file name without \\ / : * ? \" < > |");
                 return;
             }
-            mFile = name + "." + make(AppInfo.AppName);
+            mFile = name + "." + AppInfo.AppName + DATA_EXT;
             if (File.Exists(Path.Combine(Dashboard.GetDataPath(), mFile)))
                 SetState(FileSelectState.AppendOrClear);
             else

@@ -79,6 +79,7 @@ namespace VALBERIO.Tests
             File.WriteAllBytes(Path.Combine(m_devroot, "CKM1:"), new byte[0]);
             List<string> got = new List<string>();
             Scanner.Start(delegate(string s) { got.Add(s); });
+            Thread.Sleep(200);   // the listener resets the event before it waits: a signal before that is lost
 
             DriverScan("4711");
             Assert.True(Pump(delegate { return got.Count == 1; }, 5000), "no scan arrived");

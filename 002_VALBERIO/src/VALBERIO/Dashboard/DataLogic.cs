@@ -27,7 +27,15 @@ namespace VALBERIO.Dashboard
         /// </summary>
         public static string make(string appName)
         {
-            return appName + "." + appName + DATA_EXT;
+            return appName + FileEnd(appName);
+        }
+
+        /// <summary>
+        /// The end of every data-file name of the app: ".AppName.db".
+        /// </summary>
+        private static string FileEnd(string appName)
+        {
+            return "." + appName + DATA_EXT;
         }
 
         private IDataFileSelect View()
@@ -44,7 +52,7 @@ namespace VALBERIO.Dashboard
             string path = Dashboard.GetDataPath();
             if (Directory.Exists(path))
             {
-                string ext = "." + AppInfo.AppName + DATA_EXT;
+                string ext = FileEnd(AppInfo.AppName);
                 foreach (string f in Directory.GetFiles(path, "*" + ext))
                 {
                     string name = Path.GetFileName(f);
@@ -175,7 +183,7 @@ namespace VALBERIO.Dashboard
                 Dashboard.ShowMessage("Enter a file name without \\ / : * ? \" < > |");
                 return;
             }
-            mFile = name + "." + AppInfo.AppName + DATA_EXT;
+            mFile = name + FileEnd(AppInfo.AppName);
             if (File.Exists(Path.Combine(Dashboard.GetDataPath(), mFile)))
                 SetState(FileSelectState.AppendOrClear);
             else

@@ -96,7 +96,7 @@ namespace VALBERIO.Tests
         public void TheSettingsScreenShowsTheSuitesButtonsThenExitAndHomeGoesBack()
         {
             Suite("", "Calibrate", "ExitApp", "Nonsense", "Configure", "ShutDown");
-            SyncTests.WithProgram(() =>
+            Program.WithProgram(() =>
             {
                 List<SettingsButton> btns = OpenSettings();
                 Assert.Equal(new[] { "Calibrate", "Configure", "Shut Down", "Exit to OS" }, btns.Select(b => b.Text));
@@ -119,7 +119,7 @@ namespace VALBERIO.Tests
         {
             Environment.SetEnvironmentVariable("CONFIGURE_SECONDS", "3");
             Suite("", "Configure");
-            SyncTests.WithProgram(() =>
+            Program.WithProgram(() =>
             {
                 SettingsButton configure = OpenSettings().First();
                 Assert.Empty(Answering(() => Tap(configure)));
@@ -137,7 +137,7 @@ namespace VALBERIO.Tests
         public void ExitToTheOsTakesOnlyTheSettingsPassword()
         {
             Suite("4321");
-            SyncTests.WithProgram(() =>
+            Program.WithProgram(() =>
             {
                 SettingsButton exit = OpenSettings().Last();
                 List<string> shown = Answering(() => Tap(exit), "1234", "");
@@ -154,7 +154,7 @@ namespace VALBERIO.Tests
         public void OnlyTheSecretKeysThenEnterShowTheSerialAndMac()
         {
             Suite("");
-            SyncTests.WithProgram(() =>
+            Program.WithProgram(() =>
             {
                 OpenSettings();
                 AppControlAbs app = Dashboard.GetActiveAppControl();

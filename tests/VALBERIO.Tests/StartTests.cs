@@ -32,6 +32,21 @@ namespace VALBERIO.Tests
 
         public static T Running<T>(DashboardConfig config, Func<T> whileRunning)
         {
+            T result = default(T);
+            WithProgram(config, () => result = OnUI(whileRunning));
+            return result;
+        }
+
+        public static void WithProgram(Action steps)
+        {
+            WithProgram(new VALBERIOAppConfig(), steps);
+        }
+
+        /// <summary>
+        /// Steps run on the test's thread while the program runs.
+        /// </summary>
+        public static void WithProgram(DashboardConfig config, Action steps)
+        {
             object before = Dashboard._mainView;
             Thread ui = new Thread(() => Dashboard.Run(config));
             ui.SetApartmentState(ApartmentState.STA);
@@ -39,7 +54,7 @@ namespace VALBERIO.Tests
             try
             {
                 Assert.True(WaitFor(() => Dashboard._mainView != before && Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
-                return OnUI(whileRunning);
+                steps();
             }
             finally
             {

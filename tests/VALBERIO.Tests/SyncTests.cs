@@ -212,28 +212,6 @@ namespace VALBERIO.Tests
             return got == buf.Length;
         }
 
-        /// <summary>
-        /// Runs the program's own start on a thread of its own; steps run on the test's thread.
-        /// </summary>
-        internal static void WithProgram(Action steps)
-        {
-            object before = Dashboard._mainView;
-            Thread ui = new Thread(() => Dashboard.Run(new VALBERIOAppConfig()));
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            try
-            {
-                Assert.True(Program.WaitFor(() => Dashboard._mainView != before && Dashboard.GetActiveAppControl() is MainMenuLogic), "no main menu");
-                steps();
-            }
-            finally
-            {
-                Dashboard.OnClose(false);
-                Assert.True(ui.Join(10000), "the program did not close");
-                Dashboard.SetActiveAppControl(null);
-            }
-        }
-
         [Fact]
         public void WithoutALicenceTheSyncAppListsTheFilesButSendsNothing()
         {
@@ -258,7 +236,7 @@ namespace VALBERIO.Tests
                 string data = DataFile("Day.Inventory.db", 10);
                 DataFile(DataLogic.make("Lookup"), 10);   // a locked app's default data file
 
-                WithProgram(() =>
+                Program.WithProgram(() =>
                 {
                     Assert.False(Program.OnUI(() =>
                         ((Control)Dashboard.GetActiveAppControl().App).Controls.OfType<IDCUplinkTile>().Single().Licensed));

@@ -8,6 +8,7 @@ using Microsoft.Win32;
 
 internal sealed class BatteryWatcher {
 	private Timer TMR_EN_BT_FILE;
+	private Timer TMR_REPEAT_CHECK;
 
 	public BatteryWatcher() {
 	}
@@ -20,18 +21,21 @@ internal sealed class BatteryWatcher {
 		if ( enableShutDown == RadioKind.Primary || enableShutDown == RadioKind.PrimaryExtended ) {
 			TMR_EN_BT_FILE = new Timer( new TimerCallback( this.TMR_EN_BT_FILE_DONE ), null, 11 * 1000, Timeout.Infinite );
 			Dashboard.ShowMessage( "Shuttingdown" );
-			StopTimer();
 		} else {
 			Dashboard.ShowMessage( "CanNotShutdown" );
 		}
 		// Re-arms itself: RepeatCheck runs this again 300 seconds (5 minutes) later.
-		TMR_EN_BT_FILE = new Timer( new TimerCallback( this.RepeatCheck ), null, 300 * 1000, Timeout.Infinite );
+		TMR_REPEAT_CHECK = new Timer( new TimerCallback( this.RepeatCheck ), null, 300 * 1000, Timeout.Infinite );
 	}
 
 	public void StopTimer() {
 		if ( TMR_EN_BT_FILE != null ) {
 			TMR_EN_BT_FILE.Dispose();
 			TMR_EN_BT_FILE = null;
+		}
+		if ( TMR_REPEAT_CHECK != null ) {
+			TMR_REPEAT_CHECK.Dispose();
+			TMR_REPEAT_CHECK = null;
 		}
 	}
 

@@ -113,8 +113,8 @@ namespace VALBERIO.Dashboard {
 		}
 
 		private static void SetupScannerDelay() {
-			// RemoveLock deletes the delay executable when it is present. The branch below only
-			// runs if that file still exists afterwards.
+			// RemoveLock ends the lock program and deletes its executable; the delay executable
+			// stays for the branch below.
 			RemoveLock();
 			if (File.Exists(Resources.delayExeFullPath)) {
 				RegistryKey rk = Registry.LocalMachine.OpenSubKey(Resources.ads_hklm_path, true);
@@ -185,8 +185,8 @@ namespace VALBERIO.Dashboard {
 			if (process_found) {
 				ProcessCE.FindAndKill(process_path);
 			}
-			if (File.Exists(Resources.delayExeFullPath)) {
-				File.Delete(Resources.delayExeFullPath);
+			if (File.Exists(Resources.ads_lock_exe_path)) {
+				File.Delete(Resources.ads_lock_exe_path);
 			}
 		}
 

@@ -12,6 +12,7 @@ namespace VALBERIO.Dashboard
         private static object padLock = new object();
         private static IStatusBar m_statusBar = null;
         private static ACPowerNotification m_criticalBatteryNotification = null;
+        private static bool m_initStarted = false;
         
         /// <summary>
         /// Builds the status bar on a background thread and returns at once; later calls do nothing
@@ -22,13 +23,14 @@ namespace VALBERIO.Dashboard
             lock (padLock)
             {
                 //init the status bar once
-                if (null != m_statusBar)
+                if (null != m_statusBar || m_initStarted)
                 {
                     return;
                 }
 
-                // m_statusBar is assigned inside the thread, so a second Init arriving before that
-                // thread runs also passes the null check.
+                // m_statusBar is assigned inside the thread; the flag keeps a second Init arriving
+                // before that from building another bar.
+                m_initStarted = true;
                 Thread thrd = new Thread(new ThreadStart(delegate()
                 {
                     m_statusBar = UIHelp.CreateStatusBarDelegate(acronym);
@@ -73,7 +75,8 @@ namespace VALBERIO.Dashboard
                             bool adminCanceled = false;
                             // Closing the dashboard form marks the dialog as cancelled so the
                             // chosen option is not run.
-                            Dashboard.CloseFormEvent += new EventHandler(delegate { adminCanceled = true; });
+                            EventHandler onClose = delegate { adminCanceled = true; };
+                            Dashboard.CloseFormEvent += onClose;
                             string[] adminOpts = { "Back", "Sync", "Tools" };
 
                             string option = CEWin.ShowInputBoxList("Admin Options", "Open Option", adminOpts, ref adminCanceled);
@@ -156,6 +159,7 @@ namespace VALBERIO.Dashboard
                                         break;
                                 }
                             }
+                            Dashboard.CloseFormEvent -= onClose;
                         }
 
                         // Runs after every forced refresh whether or not the user is an admin,
@@ -204,6 +208,7 @@ namespace VALBERIO.Dashboard
             lock (padLock)
             {
                 StartTimer(false);
+                m_initStarted = false;
                 if (null != m_statusBar)
                 {
                     m_statusBar.Destroy();

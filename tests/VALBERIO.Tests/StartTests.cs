@@ -280,15 +280,30 @@ namespace VALBERIO.Tests
             app.AppType = AppType.DeviceUtility;
             app.Driver = utility;
             suite.Apps.Add(app);
+            // apps whose control cannot be made (an unknown driver), with and without a data file
+            for (byte i = 2; i <= 3; i++)
+            {
+                AppInfo broken = Program.CaptureApp("Broken" + i, i);
+                broken.AppType = AppType.Custom_DLL;
+                broken.Driver = "NoSuchControl";
+                broken.LockDataFile = i == 3;
+                if (i == 2)
+                    broken.Fields.Clear();
+                suite.Apps.Add(broken);
+            }
             suite.SaveToPath(Dashboard.GetExePath());
 
-            bool usable = Program.Running(() =>
+            Func<bool> menuUsable = () => !Delay.Yes && Dashboard.GetActiveAppControl() is MainMenuLogic
+                && !((Control)Dashboard.GetActiveAppControl().App).IsDisposed;
+            Program.WithProgram(() =>
             {
-                Dashboard.AppClicked(0);
-                return !Delay.Yes && Dashboard.GetActiveAppControl() is MainMenuLogic;
+                Assert.True(Program.OnUI(() => { Dashboard.AppClicked(0); return menuUsable(); }));
+                for (int i = 1; i <= 2; i++)
+                {
+                    Assert.NotEmpty(Program.Popups(() => Program.OnUI(() => { Dashboard.AppClicked(i); return 0; })));
+                    Assert.True(Program.OnUI(menuUsable), "the menu is gone after app " + i);
+                }
             });
-
-            Assert.True(usable);
             Assert.True(Program.WaitFor(() => File.Exists(marker)));
         }
 

@@ -864,7 +864,10 @@ namespace VALBERIO.Dashboard {
 					a = () => { SetMainView(ctrl); });
 				return;
 			}
-			// The new control becomes the active one; the one it replaces is done with.
+			// The new control becomes the active one; the one it replaces is done with. A control
+			// that could not be created (null) leaves the current one active.
+			if (ctrl == null)
+				return;
 			AppControlAbs old = GetActiveAppControl();
 			SetActiveAppControl(ctrl);
 			if (old != null && old != ctrl)

@@ -333,6 +333,16 @@ namespace VALBERIO.Tests
                 Assert.True(Dashboard.LoadJourneysViewApp(file, false, app));
                 bool inView = fieldsEnabled();
                 Assert.True(Dashboard.LoadJourneysEditApp(file, true, app, "B1"));
+                // a file that cannot be opened leaves the app before it active and whole
+                AppControlAbs edit = Dashboard.GetActiveAppControl();
+                string missing = Path.Combine(file + ".none", "x.db");
+                Assert.Equal(2, Program.Popups(() =>
+                {
+                    Assert.False(Dashboard.LoadJourneysViewApp(missing, false, app));
+                    Assert.False(Dashboard.LoadJourneysEditApp(missing, true, app, "B1"));
+                }).Count);
+                Assert.Same(edit, Dashboard.GetActiveAppControl());
+                Assert.False(((Control)edit.App).IsDisposed);
                 return new[] { inView, fieldsEnabled() };
             });
 

@@ -825,8 +825,8 @@ namespace VALBERIO.Model
 
         public AppType AppType
         {
-            // Unknown is reported as Standard. Code that checks for Unknown must read through
-            // CreateFromXMLNode's own logic, because this getter never returns Unknown.
+            // Unknown is reported as Standard. Code that checks for Unknown must read
+            // RawAppType, because this getter never returns Unknown.
             get { return appType == AppType.Unknown ? AppType.Standard : appType; }
             set { appType = value; }
         }

@@ -42,8 +42,8 @@ namespace VALBERIO.Dashboard
                     // pass, then offers administrators the sync and tools menus.
                     m_statusBar.EnableNetworkForceRefresh(delegate()
                     {
-                        // UpdateEnabled calls this only when the connection appears or disappears;
-                        // the wait loop below relies on that call setting the field back to null.
+                        // UpdateEnabled calls this after each discovery pass; the wait loop below
+                        // relies on that call setting the field back to null.
                         NetworkStatus.OneTimeNetDiscovery = (Action)StatusBar.State.ShowLoadIndicator;
 
                         try

@@ -189,6 +189,18 @@ namespace VALBERIO.Tests
             read.Apps.Add(Program.CaptureApp("No fields", 2));
             read.Apps[1].Fields.Clear();
             Assert.NotNull(read.SortApps());
+            // a field whose names and default value were never set
+            FieldInfo note = new FieldInfo { CntrlType = ControlType.TextOnly, AllowedInput = AllowedInputType.KeyboardOnly, DefaultValType = DefaultValType.Constant };
+            read.Apps[1].Fields.Add(note);
+            Assert.Contains("Display name cannot be left blank", read.SortApps());
+            note.DisplayName = "Note";
+            Assert.Null(read.SortApps());
+            note.CntrlType = ControlType.RadioButtons;
+            note.MaxLength = 2;
+            Assert.Contains("display values count", read.SortApps());
+            note.CntrlType = ControlType.LargeTextBox;
+            note.DefaultValType = DefaultValType.LookupMatch;
+            Assert.Contains("lookup requires", read.SortApps());
             Assert.Null(DCSuiteXML.LoadFromPath__(Path.Combine(dir, "none")));
         }
 

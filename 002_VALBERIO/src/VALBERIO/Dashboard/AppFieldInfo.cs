@@ -10,19 +10,19 @@ namespace VALBERIO.Model
 	public class FieldInfo
 	{
 		/// <summary>
-		/// New fields start with both sizing flags set and every other setting at its type's
-		/// default.
+		/// New fields start with both sizing flags set, the names and the default value empty, and
+		/// every other setting at its type's default.
 		/// </summary>
 		private FieldFlags		m_Flags			= FieldFlags.SizeOnDispWindow | FieldFlags.SizeOnReception;
 		private AllowedCharType	m_AllowedChars;
 		private AllowedInputType m_AllowedInput;
-		private string			m_dbColName;
+		private string			m_dbColName		= string.Empty;
 		private byte			m_CaptureOrder;
 		private CharCaseType	m_CharCase;
 		private ControlType		m_CntrlType;
 		private DefaultValType	m_DefaultValType;
-		private string			m_DefaultValue;
-		private string			m_DispName;
+		private string			m_DefaultValue	= string.Empty;
+		private string			m_DispName		= string.Empty;
 		private byte			m_DispOrder;
 		private LockType		m_LockType;
 		private byte			m_MaxLength;

@@ -60,7 +60,7 @@ sealed class FileUtil
         StreamReader sr = new StreamReader(path);//创建文件读取流     
 
         string line = sr.ReadLine();//从流的当前位置到行的末尾 (\r\n) 
-        while (!string.IsNullOrEmpty(line))
+        while (line != null)
         {
             ar.Add(line);
             line = sr.ReadLine();
@@ -84,7 +84,7 @@ sealed class FileUtil
         StreamReader sr = new StreamReader(path, encoding);//创建文件读取流     
 
         string line = sr.ReadLine();//从流的当前位置到行的末尾 (\r\n) 
-        while (!string.IsNullOrEmpty(line))
+        while (line != null)
         {
             ar.Add(line);
             line = sr.ReadLine();
@@ -212,11 +212,11 @@ sealed class FileUtil
 
     public static void SetCreationTime(string fullFileName, System.DateTime t)
     {
-        SetCreationTimeUtc(fullFileName, t.ToLocalTime());
+        SetCreationTimeUtc(fullFileName, t.ToUniversalTime());
     }
     public static void SetCreationTimeUtc(string fullFileName, System.DateTime t)
     {
-        byte[] ft = BitConverter.GetBytes(t.ToFileTime());
+        byte[] ft = BitConverter.GetBytes(t.ToFileTimeUtc());
         IntPtr fileHandle = IntPtr.Zero;
         ValidatePath(fullFileName);
             
@@ -235,11 +235,11 @@ sealed class FileUtil
 
     public static void SetLastAccessTime(string fullFileName, System.DateTime t)
     {
-        SetLastAccessTimeUtc(fullFileName, t.ToLocalTime());
+        SetLastAccessTimeUtc(fullFileName, t.ToUniversalTime());
     }
     public static void SetLastAccessTimeUtc(string fullFileName, System.DateTime t)
     {
-        byte[] ft = BitConverter.GetBytes(t.ToFileTime());
+        byte[] ft = BitConverter.GetBytes(t.ToFileTimeUtc());
         IntPtr fileHandle = IntPtr.Zero;
         ValidatePath(fullFileName);
         
@@ -258,12 +258,12 @@ sealed class FileUtil
 
     public static void SetLastWriteTime(string fullFileName, System.DateTime t)
     {
-        SetLastWriteTimeUtc(fullFileName, t.ToLocalTime());
+        SetLastWriteTimeUtc(fullFileName, t.ToUniversalTime());
     }
 
     public static void SetLastWriteTimeUtc(string fullFileName, System.DateTime t)
     {
-        byte[] ft = BitConverter.GetBytes(t.ToFileTime());
+        byte[] ft = BitConverter.GetBytes(t.ToFileTimeUtc());
         IntPtr fileHandle = IntPtr.Zero;
         ValidatePath(fullFileName);
             

@@ -109,7 +109,7 @@ namespace VALBERIO.Dashboard
         protected override Network.SvrTaskType SetOutgoingValues(XmlDocument doc, XmlNode node)
         {
             // Only the file name is sent to the server.
-            XmlDocHelp.AddNewNode(doc, AHelp.XML_NET_FILENAME, node, FileName);
+            XmlDocHelp.AddNewNode(doc, FILE_NAME, node, FileName);
             return Network.SvrTaskType.NetDataFile;
         }
     }

@@ -53,20 +53,20 @@ namespace VALBERIO.Dashboard
 				{
 					m_CountMode = true;
 					// Count mode grows the button 5 pixels upward, from y 259 and height 46 to y
-					// 254 and height 51, so its bottom edge stays at 305.
-					this.Location = new Point(0, 254);
+					// 254 and height 51, so its bottom edge stays at 305; x stays as it is.
+					this.Location = new Point(this.Left, 254);
 					this.Size = new Size(80, 51);
 					ButtonLabel_Control.Visible = false;
 					// The Graphics object is created once and reused for every later count draw;
-					// only the finalizer releases it.
+					// Dispose, or else the finalizer, releases it.
 					if (m_Graphics == null)
 						m_Graphics = this.CreateGraphics();
 				}
 				else if (!value && m_CountMode)
 				{
-					// Leaving count mode restores the designer position and size and shows the
-					// label again.
-					this.Location = new Point(0, 259);
+					// Leaving count mode moves the button back down to y 259 with the designer size
+					// and shows the label again.
+					this.Location = new Point(this.Left, 259);
 					this.Size = new Size(80, 46);
 					ButtonLabel_Control.Visible = true;
 					m_CountMode = false;
@@ -219,6 +219,8 @@ namespace VALBERIO.Dashboard
 		{
 			if (disposing && (components != null))
 				components.Dispose();
+			if (disposing && (m_Graphics != null))
+				m_Graphics.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -239,6 +241,8 @@ namespace VALBERIO.Dashboard
 				this.ButtonLabel_Control.Size = new System.Drawing.Size(80, 20);
 				this.ButtonLabel_Control.Text = "BUTTON";
 				this.ButtonLabel_Control.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+				this.ButtonLabel_Control.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnMouseDown);
+				this.ButtonLabel_Control.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnMouseUp);
 				// 
 				// VALBERIOButton
 				// 

@@ -68,7 +68,8 @@ namespace VALBERIO.Database2
 
         protected virtual void Dispose(bool disposing)
 		{
-			Close();
+			if (disposing)
+				Close();
 		}
 
 		//methods

@@ -209,6 +209,7 @@ namespace VALBERIO.Database2
                         }
                         string strRowId = iRowId.ToString();
                         row[0] = strRowId;
+                        RowId = iRowId;
 
                         // New rows go on top of the cached page; beyond 10 the oldest cached row
                         // is dropped.
@@ -244,7 +245,8 @@ namespace VALBERIO.Database2
                 if (m_datatable != null)
                     m_datatable.AcceptChanges();
 
-                // RowId is never assigned a row id, so a successful call always returns 0.
+                // Only an insert with the data table fetches the new row id; an update or an insert
+                // without the data table returns 0.
                 if (RowId < 0)
                 {
                     RowId = 0;

@@ -155,6 +155,10 @@ namespace VALBERIO.WinCE
                 m_isEnabled       = true;
                 m_isContinuesScan = true;
 
+                // Signals from before listening are dropped here, not by the worker, so one sent
+                // while the worker starts is not lost.
+                m_evt.Reset();
+
                 m_worker = new System.Threading.Thread(new System.Threading.ThreadStart(Listen));
                 m_worker.Start();
             }
@@ -165,14 +169,16 @@ namespace VALBERIO.WinCE
             while (!m_exit)
             {
                 try {
-                    // Reset before waiting, so each pass blocks until a new signal. Wait errors
-                    // are swallowed and the loop goes on.
-                    m_evt.Reset();
+                    // Reset after waking, so a signal sent before the wait (a scan, or StopListening
+                    // after the exit check) is still seen. Wait errors are swallowed and the loop
+                    // goes on.
                     m_evt.WaitOne();
+                    m_evt.Reset();
                 }
                 catch {}
 
-                if (m_onScanned != null && m_isContinuesScan) {
+                ScannedEventHandler onScanned = m_onScanned;
+                if (onScanned != null && m_isContinuesScan) {
 
                     string barcode = GetLastScan();
                     if (barcode != null) {
@@ -185,12 +191,12 @@ namespace VALBERIO.WinCE
                         m_isContinuesScan = false;
 
                         if (m_form == null) {
-                           m_onScanned(barcode);
+                           onScanned(barcode);
                         }
                         else {
                            // BeginInvoke posts to the thread that created the control and returns
                            // at once, so the listener runs there and not on the worker.
-                           m_form.BeginInvoke(m_onScanned, new object[] { barcode } );
+                           m_form.BeginInvoke(onScanned, new object[] { barcode } );
                         }
                     }
                 }

@@ -79,7 +79,6 @@ namespace VALBERIO.Tests
             File.WriteAllBytes(Path.Combine(m_devroot, "CKM1:"), new byte[0]);
             List<string> got = new List<string>();
             Scanner.Start(delegate(string s) { got.Add(s); });
-            Thread.Sleep(200);   // the listener resets the event before it waits: a signal before that is lost
 
             DriverScan("4711");
             Assert.True(Pump(delegate { return got.Count == 1; }, 5000), "no scan arrived");
@@ -97,6 +96,13 @@ namespace VALBERIO.Tests
             // The good-scan blink goes to the side scanner's port.
             Scanner.GoodScanAction();
             Assert.True(Pump(delegate { return Length(Path.Combine(m_devroot, "CKM1:")) == 1; }, 3000), "no blink");
+            // A device event (a blink and a vibration) sends the same bytes on each run.
+            VALBERIO.WinCE.M7225.DeviceEvent deviceEvent = new VALBERIO.WinCE.M7225.DeviceEvent();
+            deviceEvent.AddBlink((VALBERIO.WinCE.M7225.BlinkColor)0x52);
+            deviceEvent.SetVibrateDuration(100);
+            deviceEvent.Run();
+            deviceEvent.Run();
+            Assert.Equal(new byte[] { (byte)'G', 0x52, 0x56, 10, 0x52, 0x56, 10 }, File.ReadAllBytes(Path.Combine(m_devroot, "CKM1:")));
             Scanner.Stop();
         }
 

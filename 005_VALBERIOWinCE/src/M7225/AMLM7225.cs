@@ -109,11 +109,13 @@ namespace VALBERIO.WinCE.M7225 {
         /// </summary>
         private byte[] getEventBuffer() {
             if(eventValues != null) {
+                // A copy, so the stored blinks do not grow by the vibration on each Run.
+                List<byte> buffer = new List<byte>(eventValues);
                 if(duration > 0) {
-                    eventValues.Add(0x56);
-                    eventValues.Add(duration);
+                    buffer.Add(0x56);
+                    buffer.Add(duration);
                 }
-                return eventValues.ToArray();
+                return buffer.ToArray();
             } else if(duration > 0) {
                 return new byte[] { 0x56, duration }; ;
             }

@@ -231,8 +231,9 @@ namespace VALBERIO.WinCE {
             PlaySound(filename, 0, 0x00020001);
         }
         public static void PlaySound(byte[] buffer) {
-            // SND_ASYNC | SND_NODEFAULT | SND_MEMORY plays from the buffer with no fallback sound.
-            PlaySound(buffer, 0, (0x00000001 | 0x00000002 | 0x00000004));
+            // SND_NODEFAULT | SND_MEMORY plays from the buffer with no fallback sound. Not SND_ASYNC:
+            // the buffer is pinned only during the call, so the call returns when the sound ends.
+            PlaySound(buffer, 0, (0x00000002 | 0x00000004));
         }
         /// <summary>
         /// 設置播放音量。

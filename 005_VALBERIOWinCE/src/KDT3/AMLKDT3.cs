@@ -71,8 +71,11 @@ namespace VALBERIO.WinCE.KDT3 {
         /// </summary>
         ~KDT3BarcodeScanner() {
             // Runs even when Init was never called. It restores wedge mode, which may start the
-            // wedge program on the finalizer thread.
-            Device.KeyboardWedgeEnabled = true;
+            // wedge program on the finalizer thread; a failed start is dropped, as a throw here
+            // would end the process.
+            try {
+                Device.KeyboardWedgeEnabled = true;
+            } catch { }
         }
 
         #region IBarcodeScanner Methods

@@ -80,6 +80,7 @@ namespace VALBERIO.WinCE
                     }
 
                     CoreDLL.CloseHandle (handle);
+                    handle = -1;
 
                     if (read > 0) {
                         // Here index picks among all four bytes read, 0 to 3, unlike the two-byte

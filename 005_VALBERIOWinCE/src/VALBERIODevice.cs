@@ -159,7 +159,7 @@ public static class VALBERIODevice {
     /// <summary>
     /// entries and values are paired by index, and every value is written as a DWORD. A values
     /// array shorter than entries throws inside the try, so false comes back after the earlier
-    /// pairs were already written.
+    /// pairs were already written. A missing key writes nothing and gives false.
     /// </summary>
     internal static bool SetRegistryValues(String itemp, string[] entries, int[] values) {
         RegistryKey prk = null;
@@ -170,7 +170,7 @@ public static class VALBERIODevice {
                     prk.SetValue(entries[i], values[i], RegistryValueKind.DWord);
                 }
             }
-            return true;
+            return prk != null;
         } catch {
             return false;
         } finally {

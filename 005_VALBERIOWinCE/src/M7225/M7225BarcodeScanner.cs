@@ -128,7 +128,7 @@ namespace VALBERIO.WinCE.M7225
                 _impl.Dispose();
             }
 
-            VALBERIODevice.SetDeviceValues(new[] { StringTable.LookupString(-217966356), StringTable.LookupString(-217965670), StringTable.LookupString(-217965648) },
+            VALBERIODevice.SetDeviceValues(new[] { StringTable.LookupString(-217966356), StringTable.LookupString(-217965586), StringTable.LookupString(-217965670), StringTable.LookupString(-217965648) },
                                     new[] { 1, 1, 1, 1 });
         }
 

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using VALBERIO.Common;
 using VALBERIO.Dashboard;
 using VALBERIO.DashUI;
 using VALBERIO.Model;
@@ -248,6 +249,13 @@ namespace VALBERIO.Tests
                     List<string> listed = Program.OnUI(() => view.GetItems().Select(i => i.Text).ToList());
                     Assert.Contains("Day (Inventory)", listed);
                     Assert.Contains("Lookup (Lookup)", listed);
+                    // A tap on the second row unticks the second file; a tap below the last row selects none.
+                    OwnerDrawnListBox files = (OwnerDrawnListBox)typeof(Network_Sync).GetField("lstFiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                    MethodInfo down = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Func<int, int> tap = y => { down.Invoke(files, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 30, y, 0) }); return files.SelectedIndex; };
+                    Assert.Equal(1, Program.OnUI(() => tap(27)));
+                    Assert.Equal(new[] { true, false }, Program.OnUI(() => view.GetItems().Take(2).Select(i => i.Checked).ToArray()));
+                    Assert.Equal(-1, Program.OnUI(() => tap(18 * listed.Count + 5)));
 
                     Program.OnUI(() => { view.Btn2Click(); return 0; });
                     Thread.Sleep(1000);

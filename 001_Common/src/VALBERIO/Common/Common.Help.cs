@@ -39,8 +39,8 @@ namespace VALBERIO.Common
 
             if (control != null && !control.IsDisposed)
             {
-                // BeginInvoke still throws if the control is disposed after the check.
-                try { control.BeginInvoke(action); } catch (ObjectDisposedException) { }
+                // BeginInvoke still throws if the control is disposed (its handle gone) after the check.
+                try { control.BeginInvoke(action); } catch (InvalidOperationException) { }
             }
         }
 

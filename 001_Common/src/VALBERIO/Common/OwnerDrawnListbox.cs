@@ -70,9 +70,11 @@ namespace VALBERIO.Common
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			// Adds the row under the pointer to the first visible item. With Value 3, Y 45 and
-			// height 20 this selects 5.
-			SelectedIndex = _VScrollBar.Value + (e.Y / ItemHeight);
+			// height 20 this selects 5; a row below the last item selects none.
+			int index = _VScrollBar.Value + (e.Y / ItemHeight);
+			SelectedIndex = index < _Items.Count ? index : -1;
 			Refresh();
+			base.OnMouseDown(e);
 		}
 
 		protected void ScrollValueChanged(object o, System.EventArgs e)
@@ -175,6 +177,8 @@ namespace VALBERIO.Common
 
 			// Set up our scroll position
 			_VScrollBar.Bounds = new Rectangle(ClientSize.Width - 20, 0, 20, ClientSize.Height);
+			if (_OffScreen != null)
+				_OffScreen.Dispose();
 			if (_Items.Count > (bmpHeight / ItemHeight))
 			{
 				// Enable scroll bar and bitmap to display
@@ -193,8 +197,11 @@ namespace VALBERIO.Common
 			}
 
 			// Value holds the index of the first visible item, so its range is the item indices.
-			// An empty list gives -1.
+			// An empty list gives -1, which takes Minimum and Value down with it: Minimum is set
+			// back to 0 first, so the first item is row 0 again once there are items.
+			_VScrollBar.Minimum = 0;
 			_VScrollBar.Maximum = _Items.Count - 1;
+			base.OnResize(e);
 		}
 	}
 }

@@ -6,8 +6,9 @@ Frames are a 4-byte little-endian length and the payload; the receiver echoes th
 once the payload is whole (and, for a file, once it is stored). A session: the device's
 WS8800Setting.xml and device-info file (kept in ROOT/device/), its 8-byte packet count, then one
 task list per item: PutPacketFile uploads a data file (stored in ROOT/uploads/; the answer asks the
-device to delete its copy unless --keep), PutLookupFile downloads ROOT/lookups/NAME to the device
-and then a config file (ROOT/WS8800Setting.xml if there is one, else the device's own).
+device to delete its copy unless --keep), PutLookupFile uploads the device's copy of a lookup that
+the PC holds as ROOT/lookups/NAME over it, and is answered with a config file
+(ROOT/WS8800Setting.xml if there is one, else the device's own).
 
 usage: syncserver.py [--port N] [--root DIR] [--keep] [--once]
 Port 0 takes a free port; the first line printed names the port it listens on.
@@ -94,15 +95,15 @@ def session(conn, root, keep, log):
                 send_frame(conn, task_xml(kind, "No lookup file " + name, "Failed"))
                 continue
             send_frame(conn, task_xml(kind, name, "Success"))
-            with open(source, "rb") as f:
-                send_frame(conn, f.read())
+            if recv_frame(conn, lambda d: write_file(source, d)) is None:
+                raise Desync("no lookup file")
             send_frame(conn, task_xml(kind, name, "Success"))
             config = os.path.join(root, "WS8800Setting.xml")
             if os.path.isfile(config):
                 with open(config, "rb") as f:
                     setting = f.read()
             send_frame(conn, setting)
-            log("sent lookup file " + source)
+            log("stored lookup file " + source)
         else:
             send_frame(conn, task_xml(kind, "Unknown task", "Failed"))
 

@@ -108,11 +108,9 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         }
 
         TellStatus("Sending lookup...");
-        Exception ex = StreamHelper.SaveFileFromStreamWithProgress(stream, filename, 1024, watch, 10);
-        if (null != ex)
+        if (!StreamHelper.WriteTextWithProgress(stream, filename, 1024, watch, 10))
         {
             TellStatus("Lookup file error:");
-            Step(ex.Message);
             return false; //--->>
         }
 
@@ -131,7 +129,7 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                 Step(task.Message);
             return true; //--->>
         }
-        ex = StreamHelper.SaveFileFromStream(stream, cfgFile, 1024);
+        Exception ex = StreamHelper.SaveFileFromStream(stream, cfgFile, 1024);
         if (null != ex)
         {
             TellStatus("Server handle WS error");

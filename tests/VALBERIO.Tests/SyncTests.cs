@@ -123,12 +123,13 @@ namespace VALBERIO.Tests
         }
 
         [Fact]
-        public void ASessionUploadsADataFileAndFetchesALookup()
+        public void ASessionUploadsADataFileAndALookup()
         {
             using (SyncServer server = new SyncServer(false))
             {
                 byte[] lookup = Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray();
-                File.WriteAllBytes(Path.Combine(server.Dir, "lookups", "SyncItems.db"), lookup);
+                File.WriteAllBytes(Path.Combine(server.Dir, "lookups", "SyncItems.db"), new byte[] { 1 });
+                File.WriteAllBytes(Path.Combine(exe, "SyncItems.db"), lookup);
                 File.WriteAllText(Path.Combine(server.Dir, "WS8800Setting.xml"), "<WS8800Setting Store=\"2\" />");
                 string data = DataFile("Count.Inventory.db", 5000);
                 byte[] sent = File.ReadAllBytes(data);
@@ -141,7 +142,7 @@ namespace VALBERIO.Tests
                 Assert.Equal("  File upload finished!", said.Last());
                 Assert.Equal(sent, File.ReadAllBytes(Path.Combine(server.Dir, "uploads", "Count.Inventory.db")));
                 Assert.False(File.Exists(data), "the server asked for the local copy to go");
-                Assert.Equal(lookup, File.ReadAllBytes(Path.Combine(exe, "SyncItems.db")));
+                Assert.Equal(lookup, File.ReadAllBytes(Path.Combine(server.Dir, "lookups", "SyncItems.db")));
                 Assert.Equal("<WS8800Setting Store=\"2\" />", File.ReadAllText(Path.Combine(exe, "WS8800Setting.xml")));
                 Assert.Equal("<DeviceInfoXML />", File.ReadAllText(Path.Combine(server.Dir, "device", "DeviceInfo.xml")));
             }

@@ -107,11 +107,10 @@ namespace VALBERIO.DashUI
         /// <returns></returns>
         public bool Verify2 ()
         {
-            // With case on, the texts must be exactly equal to pass. With it off, the test is
-            // reversed and only differing texts pass, so equal texts fail. The comparison is
-            // ordinal either way; there is no case folding.
-            var bGood = (txtConfirm.Text != txtEnter.Text) && (!_caseOn) ||
-                        (txtConfirm.Text == txtEnter.Text) && (_caseOn);
+            // With case on, the texts must be exactly equal to pass. With it off, they are
+            // compared ignoring case.
+            var bGood = String.Equals (txtConfirm.Text, txtEnter.Text,
+                        _caseOn ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
 
             if (bGood) {
                 pbxResult.Image = imgChkAff;

@@ -278,6 +278,16 @@ public class LookupTests
         app.Scanned("B");
         Assert.Equal(Color.Red, Find<Panel>(app, "flpResult").BackColor);
         Assert.Equal("", Find<TextBoxPlus>(app, "txtEnter").Text);
+
+        // The case option off: a match ignores case, different codes still fail.
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(Find<PictureBox>(app, "lblCaseOption"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+        app.Scanned("ab");
+        app.Scanned("AB");
+        Assert.Equal(Color.Green, Find<Panel>(app, "flpResult").BackColor);
+        app.Scanned("A");
+        app.Scanned("B");
+        Assert.Equal(Color.Red, Find<Panel>(app, "flpResult").BackColor);
         Assert.Empty(Rows(file));
         Assert.False(((VALBERIOApp)app.App).VALBERIOButton1.CountMode);
         app.Dispose();

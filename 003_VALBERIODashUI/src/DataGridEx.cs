@@ -118,6 +118,8 @@ namespace VALBERIO.DashUI
                     gridHScrollBar.Height = 0;
                 }
             }
+            // Mono adds the grid's own horizontal bar to Controls only once it is needed.
+            gridHScrollBar = HorizScrollBar as HScrollBar;
             // The current bounds are saved so DataGridExpand(false) can restore them after the
             // expanded layout.
             normalLocation = Location;
@@ -229,11 +231,11 @@ namespace VALBERIO.DashUI
             }
         }
         /// <summary>
-        /// The move stops two rows before the end, so a call from row Count-2 does nothing.
+        /// The move stops at the last row.
         /// </summary>
         public void MoveToAndSelectNext()
         {
-            if(CurrentRowIndex<GetDataTable().Rows.Count-2)
+            if(CurrentRowIndex<GetDataTable().Rows.Count-1)
             CurrentRowIndex += 1;
         }
         public void MoveToAndSelectPrev()
@@ -250,6 +252,8 @@ namespace VALBERIO.DashUI
                 DataGridRowDeselect();
 
                 CurrentRowIndex = GetDataTable().Rows.Count - 1;
+                // Already on the last row, the assignment fires no cell change to reselect it.
+                DataGridRowSelect();
             }
         }
         public void DataGridFocus()
@@ -279,8 +283,8 @@ namespace VALBERIO.DashUI
     
         #region SCROLLBAR
         /// <summary>
-        /// The left/right buttons shift the built-in bar by one LargeChange. No range check is done
-        /// here, so the bar's own Minimum/Maximum rules apply.
+        /// The left/right buttons shift the built-in bar by one LargeChange, kept within its
+        /// Minimum and Maximum.
         /// </summary>
         void dgHScrollOnMouseUp(object sender, MouseEventArgs e)
         {
@@ -288,11 +292,11 @@ namespace VALBERIO.DashUI
 
             if (hScrollBar.IsMouseOnLeftTopBtn(x, y))
             {
-                gridHScrollBar.Value = (int)(gridHScrollBar.Value - gridHScrollBar.LargeChange);
+                gridHScrollBar.Value = Math.Max(gridHScrollBar.Minimum, gridHScrollBar.Value - gridHScrollBar.LargeChange);
             }
             else if (hScrollBar.IsMouseOnRightBottomBtn(x, y))
             {
-                gridHScrollBar.Value = (int)(gridHScrollBar.Value + gridHScrollBar.LargeChange);
+                gridHScrollBar.Value = Math.Min(gridHScrollBar.Maximum, gridHScrollBar.Value + gridHScrollBar.LargeChange);
             }
         }
 

@@ -210,10 +210,12 @@ public class CaptureTests
             for (int i = 1; i <= 25; i++)
                 app.Logic.Scanned(i.ToString());
             DataTable dt = Grid(app);
-            Control strip = null;
+            Control strip = null, cols = null;
             foreach (Control c in ((Control)app.App).Controls)
                 if (c.GetType().Name == "Horizontal")
                     strip = c;
+                else if (c.GetType().Name == "Vertical")
+                    cols = c;
             MethodInfo up = typeof(Control).GetMethod("OnMouseUp", Any);
             Func<int, string> press = y =>
             {
@@ -227,6 +229,15 @@ public class CaptureTests
             Assert.Equal("10:15", press(60));                   // newer page
             Assert.Equal("10:25", press(5));                    // newest
             Assert.Equal("5:5", press(strip.Height - 5));       // oldest
+
+            // the left and right buttons stop at the first and the last column
+            ScrollBar bar = null;
+            foreach (Control c in All((Control)app.App))
+                if (c is DataGridEx)
+                    bar = (ScrollBar)typeof(DataGrid).GetProperty("HorizScrollBar", Any).GetValue(c, null);
+            foreach (int x in new[] { 5, 196, 196, 196, 196, 196 })
+                up.Invoke(cols, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+            Assert.Equal(bar.Maximum, bar.Value);
             app.Dispose();
         }
     }

@@ -267,6 +267,20 @@ namespace VALBERIO.DashUI
                 components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing)
+            {
+                // a running outline stops with the bar; its graphics and font go with it
+                if (m_outlineTimer != null)
+                {
+                    m_outlineTimer.Dispose();
+                    m_outlineTimer = null;
+                }
+                if (m_graphicsPer10ms != null)
+                {
+                    m_graphicsPer10ms.Dispose();
+                }
+                smallBrickFontTable.Dispose();
+            }
         }
 
         private void InitializeComponent()

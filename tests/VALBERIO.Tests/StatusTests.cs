@@ -187,6 +187,15 @@ public class StatusTests : IDisposable
         Assert.Equal("Admin Options;", Refresh("Admin Options", "Back"));
         Environment.SetEnvironmentVariable("VALBERIO_ADMIN", null);
         NetworkStatus.Mode = NetStatMode.ResolveAlways;
+
+        // the load indicator ends once, even started twice, and not once the bar is gone
+        int done = 0;
+        OnUI(() => { m_bar.LoadingDone = delegate() { done++; }; m_bar.LoadState(true); m_bar.LoadState(true); m_bar.LoadState(false); return 0; });
+        WaitFor(() => done == 1, 5000);
+        OnUI(() => { m_bar.LoadState(true); m_bar.LoadState(false); return 0; });
+        Status.Destroy();
+        Thread.Sleep(2000);
+        Assert.Equal(1, done);
     }
 
     [Fact]

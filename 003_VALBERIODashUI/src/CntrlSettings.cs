@@ -100,7 +100,7 @@ namespace VALBERIO.DashUI
                 p.Y = p.Y + btn.Height;
             }
 
-            lblHome.Text = version;
+            lblHome.Text = homeText + " " + version;
             // The lambda is added on every call to Init, so calling Init twice paints the banner
             // lines twice per repaint.
             picHome.Paint += (s, e) => {

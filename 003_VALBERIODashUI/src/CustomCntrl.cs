@@ -62,12 +62,12 @@ namespace VALBERIO.DashUI {
         /// <param name="right">right text value</param>
         public void SetText (string left, string center, string right)
         {
-            // The side strings are stored before base.Text is set. The TextChanged that follows
-            // then repaints with all three. If center equals the current text, no TextChanged
-            // fires and the new side strings wait for the next repaint.
+            // The side strings are stored before base.Text is set. The control is repainted
+            // even when center equals the current text and no TextChanged fires.
             _leftText = left;
             _rightText = right;
             base.Text = center;
+            Invalidate ();
         }
         #endregion
 

@@ -97,6 +97,8 @@ namespace VALBERIO.DashUI
                 pbSplash.Location = new Point();
                 pbSplash.Size = Size;
                 pbSplash.Image = img;
+                // the picture box does not dispose its image
+                pbSplash.Disposed += delegate { img.Dispose(); };
                 Controls.Add(pbSplash);
             }
         }

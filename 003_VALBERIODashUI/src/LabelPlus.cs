@@ -16,6 +16,15 @@ namespace VALBERIO.DashUI
             m_pen = new Pen(Color.Black);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_pen.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         // Label
         public string DefaultValue { get { return m_default; } set { m_default = value; } }
 

@@ -21,6 +21,16 @@ namespace VALBERIO.DashUI
             m_foreColorBrush = new SolidBrush(ForeColor);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_foreColorBrush != null)
+            {
+                m_foreColorBrush.Dispose();
+                m_foreColorBrush = null;
+            }
+            base.Dispose(disposing);
+        }
+
         // IFocusField
         public bool IsFocused { get { return Focused; } }
         public int FocusIndex { get { return m_focusIndex; } set { m_focusIndex = value; } }

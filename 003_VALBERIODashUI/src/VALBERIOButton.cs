@@ -164,6 +164,11 @@ namespace VALBERIO.DashUI
 			{
 				components.Dispose();
 			}
+			if (disposing && countGraphics != null)
+			{
+				countGraphics.Dispose();
+				countGraphics = null;
+			}
 			base.Dispose(disposing);
 		}
 

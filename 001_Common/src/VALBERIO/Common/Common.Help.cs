@@ -18,16 +18,16 @@ namespace VALBERIO.Common
         {
             if (control == null || action == null) return;
 
-            object[] nv = new object[] { control, action, delay };
+            object[] args = new object[] { control, action, delay };
 
-            System.Threading.ThreadPool.QueueUserWorkItem(DoUIActionLater, nv);
+            System.Threading.ThreadPool.QueueUserWorkItem(DoUIActionLater, args);
         }
-        static void DoUIActionLater(object nv)
+        static void DoUIActionLater(object state)
         {
-            object[] ps = nv as object[];
-            Control control = ps[0] as Control;
-            Action action = ps[1] as Action;
-            int delay = (int)ps[2];
+            object[] args = state as object[];
+            Control control = args[0] as Control;
+            Action action = args[1] as Action;
+            int delay = (int)args[2];
 
             // The wait happens on a pool thread, so the UI thread stays responsive during the
             // delay.

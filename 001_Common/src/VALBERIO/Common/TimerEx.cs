@@ -17,8 +17,8 @@ namespace VALBERIO.Common {
 
       #region CTor
       public TimerEx(){
-         // Due time and period of -1 create the timer disabled until Start is called.
-         timerHandler=new Timer(new TimerCallback(waitingData),null,-1,-1);
+         // Infinite due time and period create the timer disabled until Start is called.
+         timerHandler=new Timer(new TimerCallback(OnTimer),null,Timeout.Infinite,Timeout.Infinite);
       }
       #endregion
 
@@ -35,7 +35,7 @@ namespace VALBERIO.Common {
       #endregion
 
       #region Methoden
-      private void waitingData(object state){
+      private void OnTimer(object state){
          // Adds the configured interval per callback, so Elapsed counts nominal milliseconds, e.g.
          // five ticks at 200 give 1000.
          elapsedTime+=intervalTime;
@@ -59,7 +59,7 @@ namespace VALBERIO.Common {
       /// Stopt den Timer
       /// </summary>
       public void Stop(){
-         timerHandler.Change(-1,-1);
+         timerHandler.Change(Timeout.Infinite,Timeout.Infinite);
       }
 
       /// <summary>

@@ -17,12 +17,12 @@ namespace VALBERIO.QuickBooks
       }
 
       /// <summary>
-      /// Called from the base constructor before this constructor runs, so it returns a literal
+      /// Called from the base constructor before this constructor runs, so it returns a constant
       /// instead of reading fields.
       /// </summary>
       public override string GetTableName()
       {
-         return "ItemInventory";
+         return TABLE_NAME;
       }
    }
 }

@@ -43,7 +43,7 @@ namespace VALBERIO.QuickBooks
                     p.Color = Color.White;
 
                     g.DrawLine(p, x+1, y, x+1+1, y);
-                    g.DrawLine(p, x+1, y+4, x + 1+1, x + 4);
+                    g.DrawLine(p, x+1, y+4, x + 1+1, y + 4);
                     g.DrawLine(p, x, y+1, x, y+3);
                     g.DrawLine(p, x+3, y+1, x+3, y+1+2);
                     g.FillRectangle(fgB, x+3,y+3+2,1,1);

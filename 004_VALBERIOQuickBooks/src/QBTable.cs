@@ -126,7 +126,7 @@ namespace VALBERIO.QuickBooks
          {
             return new string[]
             {
-               QBTable.GetDbFilename(id, "ItemInventory")
+               QBTable.GetDbFilename(id, ItemInventoryTable.TABLE_NAME)
             };
          }
          else

@@ -48,10 +48,5 @@ namespace VALBERIO.WinCE
         public static void EnsureSupported(bool throwIfNot)
         {
         }
-
-        public static void ak(bool throwIfNot)
-        {
-            EnsureSupported(throwIfNot);
-        }
     }
 }

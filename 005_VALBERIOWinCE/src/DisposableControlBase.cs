@@ -11,7 +11,7 @@ namespace VALBERIO.WinCE
         {
             System.Windows.Forms.Control control = null;
 
-            DevicePlatform.ak(true);
+            DevicePlatform.EnsureSupported(true);
 
             // A plain Control is created only when a form is used, so m_control stays null
             // otherwise.

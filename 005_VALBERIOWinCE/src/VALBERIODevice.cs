@@ -128,8 +128,8 @@ public static class VALBERIODevice {
     /// </summary>
     public static void DefaultAlertAction() {
         if(defaultAlertActionCallback == null)
-            defaultAlertActionCallback = new WaitCallback(doss);
-        // Runs on a pool thread, so the caller is not held by the tint delay in doss.
+            defaultAlertActionCallback = new WaitCallback(ShowAlert);
+        // Runs on a pool thread, so the caller is not held by the tint delay in ShowAlert.
         ThreadPool.QueueUserWorkItem(defaultAlertActionCallback);
     }
 
@@ -229,7 +229,7 @@ public static class VALBERIODevice {
     /// Body of DefaultAlertAction, run on a pool thread. TDX20 shares the LDX10 tint and sound
     /// calls.
     /// </summary>
-    private static void doss(object state) {
+    private static void ShowAlert(object state) {
         switch(DevicePlatform.GetModel()) {
             case DeviceModel.Intermec_LDX10 :
             case DeviceModel.Intermec_TDX20:

@@ -151,8 +151,8 @@ namespace VALBERIO.WinCE.LDX10 {
         /// </summary>
         public void DefaultGoodScanAction() {
             if(defaultGoodScanCallback == null)
-                defaultGoodScanCallback = new WaitCallback(showgg);
-            // Queued so the 100 ms sleep in showgg runs on a pool thread, not on the caller's
+                defaultGoodScanCallback = new WaitCallback(ShowGoodScan);
+            // Queued so the 100 ms sleep in ShowGoodScan runs on a pool thread, not on the caller's
             // thread.
             ThreadPool.QueueUserWorkItem(defaultGoodScanCallback);
         }
@@ -163,24 +163,24 @@ namespace VALBERIO.WinCE.LDX10 {
         /// </summary>
         public void DefaultBadScanAction() {
             if(defaultBadScanCallback == null)
-                defaultBadScanCallback = new WaitCallback(shoobg);
+                defaultBadScanCallback = new WaitCallback(ShowBadScan);
             ThreadPool.QueueUserWorkItem(defaultBadScanCallback);
         }
         /// <summary>
         /// Green tint and the good sound, held 100 ms, then the tint is cleared. Overlapping queued
         /// calls can clear each other's tint early.
         /// </summary>
-        private static void showgg(Object state) {
+        private static void ShowGoodScan(Object state) {
             Device.TintScreen(TintColor.Green);
             Device.PlaySound(Sound.Good);
             Thread.Sleep(100);
             Device.TintScreen(TintColor.None);
         }
         /// <summary>
-        /// Same sequence as showgg with red and the bad sound. DefaultAlertAction in VALBERIODevice
+        /// Same sequence as ShowGoodScan with red and the bad sound. DefaultAlertAction in VALBERIODevice
         /// adds five beeps on top of this.
         /// </summary>
-        private static void shoobg(Object state) {
+        private static void ShowBadScan(Object state) {
             Device.TintScreen(TintColor.Red);
             Device.PlaySound(Sound.Bad);
             Thread.Sleep(100);

@@ -55,18 +55,18 @@ namespace VALBERIO.WinCE.Phoenix {
             bs.Deactivate();
         }
         public void DefaultGoodScanAction() {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(showgg));
+            ThreadPool.QueueUserWorkItem(new WaitCallback(ShowGoodScan));
         }
         public void DefaultBadScanAction() {
-            ThreadPool.QueueUserWorkItem(new WaitCallback(shoobg));
+            ThreadPool.QueueUserWorkItem(new WaitCallback(ShowBadScan));
         }
-        private static void showgg(Object state) {
+        private static void ShowGoodScan(Object state) {
             Device.TintScreen(TintColor.Green);
             Device.PlaySound(Sound.Good);
             Thread.Sleep(100);
             Device.TintScreen(TintColor.None);
         }
-        private static void shoobg(Object state) {
+        private static void ShowBadScan(Object state) {
             Device.TintScreen(TintColor.Red);
             Device.PlaySound(Sound.Bad);
             Thread.Sleep(100);

@@ -16,7 +16,7 @@ namespace VALBERIO.WinCE
 
         public bool IsRunning()
         {
-            return IsActive();
+            return IsListening();
         }
 
         public abstract void Open();

@@ -42,9 +42,9 @@ namespace VALBERIO.WinCE
             m_isDisposed = true;
         }
 
-        public abstract bool IsActive();
-        public abstract void Initialize();
-        public abstract void Activate();
-        public abstract void Deactivate();
+        public abstract bool IsListening();
+        public abstract void StartListening();
+        public abstract void StopListening();
+        public abstract void EnableNotify();
     }
 }

@@ -47,22 +47,22 @@ namespace VALBERIO.WinCE
             }
         }
 
-        public override bool IsActive ()
+        public override bool IsListening ()
         {
             return m_scanner.IsListening ();
         }
 
-        public override void Initialize ()
+        public override void StartListening ()
         {
             m_scanner.StartListening ();
         }
 
-        public override void Activate ()
+        public override void StopListening ()
         {
             m_scanner.StopListening ();
         }
 
-        public override void Deactivate ()
+        public override void EnableNotify ()
         {
             m_scanner.EnableNotify ();
         }

@@ -6,7 +6,7 @@ namespace VALBERIO.WinCE
 {
     /// <summary>
     /// Reads barcodes from a serial scanner on a worker thread: each burst of characters is one
-    /// barcode, and only one is delivered until Deactivate arms the engine again.
+    /// barcode, and only one is delivered until EnableNotify arms the engine again.
     /// </summary>
     internal class SerialScanEngine : DisposableControlBase
     {
@@ -55,7 +55,7 @@ namespace VALBERIO.WinCE
             }
         }
 
-        public override bool IsActive ()
+        public override bool IsListening ()
         {
             return m_isEnabled;
         }
@@ -63,7 +63,7 @@ namespace VALBERIO.WinCE
         /// <summary>
         /// Starts listening; needs Open first, and a second call while listening does nothing.
         /// </summary>
-        public override void Initialize ()
+        public override void StartListening ()
         {
             if (m_port.IsOpen && !m_isEnabled) {
                 m_isEnabled = true;
@@ -79,7 +79,7 @@ namespace VALBERIO.WinCE
         /// <summary>
         /// Stops listening and waits for the worker to end; the port stays open.
         /// </summary>
-        public override void Activate ()
+        public override void StopListening ()
         {
             if (m_isEnabled) {
                 m_exit = true;
@@ -92,7 +92,7 @@ namespace VALBERIO.WinCE
         /// <summary>
         /// Arms the engine for the next barcode.
         /// </summary>
-        public override void Deactivate ()
+        public override void EnableNotify ()
         {
             m_isContinuesScan = true;
         }
@@ -132,7 +132,7 @@ namespace VALBERIO.WinCE
         protected override void Dispose (bool disposing)
         {
             if (disposing) {
-                Activate ();
+                StopListening ();
                 m_port.Dispose ();
             }
             base.Dispose (disposing);

@@ -124,19 +124,19 @@ namespace VALBERIO.WinCE.KDT900 {
         /// 開始運行
         /// </summary>
         public void Start() {
-            bs.Initialize();
+            bs.StartListening();
         }
         /// <summary>
         /// 停止運行
         /// </summary>
         public void Stop() {
-            bs.Activate();
+            bs.StopListening();
         }
         /// <summary>
         /// 重置掃描
         /// </summary>
         public void ResetScanned() {
-            bs.Deactivate();
+            bs.EnableNotify();
         }
         /// <summary>
         /// 默認正確掃描後的操作

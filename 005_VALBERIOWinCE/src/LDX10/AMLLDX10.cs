@@ -126,19 +126,19 @@ namespace VALBERIO.WinCE.LDX10 {
         /// 開始掃描器
         /// </summary>
         public void Start() {
-            bs.Initialize();
+            bs.StartListening();
         }
         /// <summary>
         /// 停止掃描器
         /// </summary>
         public void Stop() {
-            bs.Activate();
+            bs.StopListening();
         }
         /// <summary>
         /// 重置掃描，掃描結果保留
         /// </summary>
         public void ResetScanned() {
-            bs.Deactivate();
+            bs.EnableNotify();
         }
         /// <summary>
         /// Static, so all instances share one delegate. Two racing first calls only create a second

@@ -134,17 +134,17 @@ namespace VALBERIO.WinCE.M7225
 
         public void Start()
         {
-            _impl.Initialize();
+            _impl.StartListening();
         }
 
         public void Stop()
         {
-            _impl.Activate();
+            _impl.StopListening();
         }
 
         public void ResetScanned()
         {
-            _impl.Deactivate();
+            _impl.EnableNotify();
         }
 
         public void DefaultGoodScanAction()

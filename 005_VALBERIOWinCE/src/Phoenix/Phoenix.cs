@@ -107,21 +107,21 @@ namespace VALBERIO.WinCE.Phoenix {
         /// 开始运行
         /// </summary>
         public void Start() {
-            bs.Initialize();
+            bs.StartListening();
         }
 
         /// <summary>
         /// 停止运行
         /// </summary>
         public void Stop() {
-            bs.Activate();
+            bs.StopListening();
         }
 
         /// <summary>
         /// 重置掃描
         /// </summary>
         public void ResetRead() {
-            bs.Deactivate();
+            bs.EnableNotify();
         }
     }
 }

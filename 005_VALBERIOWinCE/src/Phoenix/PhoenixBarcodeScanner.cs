@@ -46,13 +46,13 @@ namespace VALBERIO.WinCE.Phoenix {
             disposed = true;
         }
         public void Start() {
-            bs.Initialize();
+            bs.StartListening();
         }
         public void Stop() {
-            bs.Activate();
+            bs.StopListening();
         }
         public void ResetScanned() {
-            bs.Deactivate();
+            bs.EnableNotify();
         }
         public void DefaultGoodScanAction() {
             ThreadPool.QueueUserWorkItem(new WaitCallback(ShowGoodScan));

@@ -13,7 +13,7 @@ namespace VALBERIO.WinCE
         /// <summary>
         /// The scanner's COM port, open between Open and Dispose; INVALID_HANDLE_VALUE otherwise.
         /// </summary>
-        internal int _comHndlr = CoreDLL.INVALID_HANDLE_VALUE;
+        internal int m_comHandle = CoreDLL.INVALID_HANDLE_VALUE;
 
         public NonSerialScanEngine (bool hasForm, int readBufferSize)
             : base (hasForm)
@@ -42,8 +42,8 @@ namespace VALBERIO.WinCE
         public override void Open ()
         {
             m_scanner.Initialize ();
-            if (_comHndlr == CoreDLL.INVALID_HANDLE_VALUE) {
-                _comHndlr = CoreDLL.CreateFile (@"CKM1:", CoreDLL.GENERIC_READ | CoreDLL.GENERIC_WRITE, 0, 0, CoreDLL.OPEN_EXISTING, 0, 0);
+            if (m_comHandle == CoreDLL.INVALID_HANDLE_VALUE) {
+                m_comHandle = CoreDLL.CreateFile (@"CKM1:", CoreDLL.GENERIC_READ | CoreDLL.GENERIC_WRITE, 0, 0, CoreDLL.OPEN_EXISTING, 0, 0);
             }
         }
 
@@ -72,9 +72,9 @@ namespace VALBERIO.WinCE
             if (disposing) {
                 m_scanner.Dispose ();
             }
-            if (_comHndlr != CoreDLL.INVALID_HANDLE_VALUE) {
-                CoreDLL.CloseHandle (_comHndlr);
-                _comHndlr = CoreDLL.INVALID_HANDLE_VALUE;
+            if (m_comHandle != CoreDLL.INVALID_HANDLE_VALUE) {
+                CoreDLL.CloseHandle (m_comHandle);
+                m_comHandle = CoreDLL.INVALID_HANDLE_VALUE;
             }
             base.Dispose (disposing);
         }

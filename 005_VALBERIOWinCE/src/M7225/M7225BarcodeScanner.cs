@@ -170,7 +170,7 @@ namespace VALBERIO.WinCE.M7225
             byte[] data = new byte[1];
 
             data[0] = (byte)'G';
-            CoreDLL.WriteFile(_impl._comHndlr, data, 1, ref dwBytesWritten, 0 /*Overlapped::NULL*/);
+            CoreDLL.WriteFile(_impl.m_comHandle, data, 1, ref dwBytesWritten, 0 /*Overlapped::NULL*/);
 
             #endregion
         }
@@ -182,7 +182,7 @@ namespace VALBERIO.WinCE.M7225
 
             Int32 dwBytesWritten = 0;
             // The length argument must match the array: three bytes, the last a line feed.
-            CoreDLL.WriteFile(_impl._comHndlr, new[] { (byte)'R', (byte)'V', (byte)0x0A }, 3, ref dwBytesWritten, 0 /*Overlapped::NULL*/);
+            CoreDLL.WriteFile(_impl.m_comHandle, new[] { (byte)'R', (byte)'V', (byte)0x0A }, 3, ref dwBytesWritten, 0 /*Overlapped::NULL*/);
 
             #endregion
         }

@@ -265,7 +265,7 @@ namespace VALBERIO.WinCE
                 IntPtr.Zero);
 
             if (handle != IntPtr.Zero) {
-                CoreDLL.CloseHandle2(handle);
+                CoreDLL.CloseHandle(handle);
                 // Short pause after activation, before the driver is used.
                 System.Threading.Thread.Sleep(50);
                 return true;

@@ -31,7 +31,7 @@ namespace VALBERIO.WinCE {
             // 183 is ERROR_ALREADY_EXISTS. The handle is valid but names an existing mutex, so it
             // is closed and Create reports false.
             if (Marshal.GetLastWin32Error() == 183) { // 軟件以運行
-                CoreDLL.CloseHandle2(m_mutex);
+                CoreDLL.CloseHandle(m_mutex);
                 m_mutex = IntPtr.Zero;
             }
             return (m_mutex != IntPtr.Zero);
@@ -56,7 +56,7 @@ namespace VALBERIO.WinCE {
             // harmless.
             if (m_mutex != IntPtr.Zero) {
                 ReleaseMutex(m_mutex);
-                CoreDLL.CloseHandle2(m_mutex);
+                CoreDLL.CloseHandle(m_mutex);
                 m_mutex = IntPtr.Zero;
             }
         }
@@ -95,7 +95,7 @@ namespace VALBERIO.WinCE {
         /// OpenEvent.
         /// </summary>
         [DllImport("coredll.dll", EntryPoint = "CloseHandle")]
-        internal static extern bool CloseHandle2(IntPtr hObject);
+        internal static extern bool CloseHandle(IntPtr hObject);
         [DllImport("coredll.dll")]
         internal static extern int DeviceIoControl(int hDevice, uint dwIoControlCode, byte[] lpInBuffer, int nInBufferSize, byte[] lpOutBuffer, int nOutBufferSize, int lpBytesReturned, IntPtr lpOverlapped);
         [DllImport("CoreDll.dll")]
@@ -126,7 +126,7 @@ namespace VALBERIO.WinCE {
         private sealed class BatteryStatus {
             public byte ACLineStatus;
             public byte BatteryFlag;
-            public byte BatteryLifePercent2;
+            public byte BatteryLifePercent;
             public byte ReservedByte1;
             public uint BatteryLifeTime;
             public uint BatteryFullLifeTime;
@@ -168,7 +168,7 @@ namespace VALBERIO.WinCE {
         /// <summary>
         /// 電池電量。單位：%
         /// </summary>
-        public static int BatteryLifePercent { get { return (state.BatteryLifePercent2 == 0xff) ? -1 : state.BatteryLifePercent2; } }
+        public static int BatteryLifePercent { get { return (state.BatteryLifePercent == 0xff) ? -1 : state.BatteryLifePercent; } }
         /// <summary>
         /// 如果電池耗盡则返回真，否则假
         /// </summary>
@@ -202,7 +202,7 @@ namespace VALBERIO.WinCE {
             if (rk != null)
                 rk.Close();
             if (pdwPwr != IntPtr.Zero)
-                CoreDLL.CloseHandle2(pdwPwr);
+                CoreDLL.CloseHandle(pdwPwr);
             return ret;
         }
     }

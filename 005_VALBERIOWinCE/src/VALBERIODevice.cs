@@ -100,13 +100,12 @@ public static class VALBERIODevice {
         // Write-only. LDX10 and TDX20 use the "Enable" value and M7225 uses "iTrig_Enable_Status"
         // under ScannerBase. Other models are ignored, and the result of the write is discarded.
         set {
-            DeviceModel d = DevicePlatform.GetModel();
-            switch(d) {
+            switch(DevicePlatform.GetModel()) {
                 case DeviceModel.Intermec_LDX10:
                 case DeviceModel.Intermec_TDX20 :
-                    string[] ss = { "Enable" };
-                    int[] vv = { value ? 1 : 0 };
-                    SetDeviceValues(ss, vv);
+                    string[] enableItems = { "Enable" };
+                    int[] enableValues = { value ? 1 : 0 };
+                    SetDeviceValues(enableItems, enableValues);
                     break;
                 case DeviceModel.Unitech_M7225:
                     string[] items = { "iTrig_Enable_Status" };
@@ -149,9 +148,9 @@ public static class VALBERIODevice {
         return GetRegistryValue(RegistryValues.ScannerBase, entry);
     }
 
-    internal static void SetRegistryDword(String itemp, string entry, int value) {
+    internal static void SetRegistryDword(String keyPath, string entry, int value) {
         VALBERIODevice.SetRegistryValues(
-            itemp,
+            keyPath,
             new string[] { entry },
             new int[] { value });
     }
@@ -161,10 +160,10 @@ public static class VALBERIODevice {
     /// array shorter than entries throws inside the try, so false comes back after the earlier
     /// pairs were already written. A missing key writes nothing and gives false.
     /// </summary>
-    internal static bool SetRegistryValues(String itemp, string[] entries, int[] values) {
+    internal static bool SetRegistryValues(String keyPath, string[] entries, int[] values) {
         RegistryKey prk = null;
         try {
-            prk = Registry.LocalMachine.OpenSubKey(itemp, true);
+            prk = Registry.LocalMachine.OpenSubKey(keyPath, true);
             if(prk != null) {
                 for(int i = 0; i < entries.Length; ++i) {
                     prk.SetValue(entries[i], values[i], RegistryValueKind.DWord);
@@ -183,11 +182,11 @@ public static class VALBERIODevice {
     /// Returns null when the key or value is missing or the read fails. Callers that cast the
     /// result to int will then throw.
     /// </summary>
-    internal static object GetRegistryValue(string itemp, string entry) {
+    internal static object GetRegistryValue(string keyPath, string entry) {
         RegistryKey prk = null;
         object ret = null;
         try {
-            prk = Registry.LocalMachine.OpenSubKey(itemp);
+            prk = Registry.LocalMachine.OpenSubKey(keyPath);
             if(prk != null) {
                 ret = prk.GetValue(entry);
             }

@@ -47,13 +47,13 @@ namespace VALBERIO.WinCE {
         internal static void QueueCommandAsync (byte index, int val) {
             // Returns at once, and the send runs later on a pool thread. Callers get no result,
             // and commands queued this way may reach the driver in any order.
-            WriteRequest async = new WriteRequest ();
-            async.Command = index;
-            async.Value = val;
-            System.Threading.ThreadPool.QueueUserWorkItem (async.Send);
+            WriteRequest request = new WriteRequest ();
+            request.Command = index;
+            request.Value = val;
+            System.Threading.ThreadPool.QueueUserWorkItem (request.Send);
         }
 
-        internal static void SendCommand (byte B) {
+        internal static void SendCommand (byte argument) {
             int hdl = CoreDLL.CreateFile (
                 StringTable.LookupString (-217965961),	 
 				GenericWrite,	
@@ -66,14 +66,14 @@ namespace VALBERIO.WinCE {
             if (hdl != -1) {
                 // Type 4 packet. Data is left at 0.
                 byte[] buffer = StructureToByteArray(new CommandPacket() {Type = 4, 
-                                                        Argument = B});
+                                                        Argument = argument});
                 int cb_write = 0;
                 CoreDLL.WriteFile (hdl, buffer, buffer.Length, ref cb_write, 0);
                 CoreDLL.CloseHandle (hdl);
             }
         }
 
-        internal static void SendFlagByte (byte B) {
+        internal static void SendFlagByte (byte flag) {
             int hdl = CoreDLL.CreateFile (
                 StringTable.LookupString (-217965957),	 
 				GenericWrite,	
@@ -85,11 +85,10 @@ namespace VALBERIO.WinCE {
 
             if (hdl != -1) {
                 int cb_write = 0;
-                int write = hdl;
 
                 // A single raw byte with no packet header, sent to a different device than the
                 // command packets.
-                CoreDLL.WriteFile (write, new byte[]{B}, 1, ref cb_write, 0);
+                CoreDLL.WriteFile (hdl, new byte[]{flag}, 1, ref cb_write, 0);
 
                 CoreDLL.CloseHandle (hdl);
             }

@@ -284,7 +284,7 @@ namespace VALBERIO.WinCE
         /// </summary>
         private string GetLastScan()
         {
-            int handle = -1;
+            int handle = CoreDLL.INVALID_HANDLE_VALUE;
             try {
 
                 handle = CoreDLL.CreateFile (// CREATE FILE
@@ -294,7 +294,7 @@ namespace VALBERIO.WinCE
                                 0, OpenExisting, 
                                 0, 0);
 
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
 
                     // Reads up to 64 bytes. The text ends at the first zero byte from index 1 on,
                     // so a leading zero is kept. Example: 10 bytes read with a zero at index 6
@@ -324,7 +324,7 @@ namespace VALBERIO.WinCE
 	            }
             }
             catch {
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                    CoreDLL.CloseHandle (handle);
                 }
             }

@@ -11,7 +11,7 @@ namespace VALBERIO.WinCE
 
         internal static bool WriteFlagByte (int index, bool val) {
             
-            int handle = -1;
+            int handle = CoreDLL.INVALID_HANDLE_VALUE;
 
             try {
                 handle = CoreDLL.CreateFile (StringTable.LookupString (-217965987),
@@ -20,7 +20,7 @@ namespace VALBERIO.WinCE
                                 0, OpenExisting, 
                                 0, 0);
 
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                    
                     // Read file
 
@@ -53,7 +53,7 @@ namespace VALBERIO.WinCE
                 }
             }
             catch {
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                    CoreDLL.CloseHandle (handle);
                 }
             }
@@ -62,7 +62,7 @@ namespace VALBERIO.WinCE
         }
 
         internal static int ReadFlagByte (int index) {
-            int handle = -1;
+            int handle = CoreDLL.INVALID_HANDLE_VALUE;
             try {
                 handle = CoreDLL.CreateFile (StringTable.LookupString (-217965987),
                                 GenericReadWrite,
@@ -70,7 +70,7 @@ namespace VALBERIO.WinCE
                                 0, OpenExisting, 
                                 0, 0);
 
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                     
                     byte[] buff = new byte[4];
                     int read = 0;
@@ -80,7 +80,7 @@ namespace VALBERIO.WinCE
                     }
 
                     CoreDLL.CloseHandle (handle);
-                    handle = -1;
+                    handle = CoreDLL.INVALID_HANDLE_VALUE;
 
                     if (read > 0) {
                         // Here index picks among all four bytes read, 0 to 3, unlike the two-byte
@@ -90,7 +90,7 @@ namespace VALBERIO.WinCE
                 }
             }
             catch {
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                    CoreDLL.CloseHandle (handle);
                 }
             }

@@ -32,7 +32,7 @@ namespace VALBERIO.WinCE {
 				0,
 				0);
 
-            if (hdl != -1) {
+            if (hdl != CoreDLL.INVALID_HANDLE_VALUE) {
                 byte[] buffer = StructureToByteArray(new CommandPacket() {Type = 3, 
                                                         Argument = index, Data = val});
                 int cb_write = 0;
@@ -63,7 +63,7 @@ namespace VALBERIO.WinCE {
 				0,
 				0);
 
-            if (hdl != -1) {
+            if (hdl != CoreDLL.INVALID_HANDLE_VALUE) {
                 // Type 4 packet. Data is left at 0.
                 byte[] buffer = StructureToByteArray(new CommandPacket() {Type = 4, 
                                                         Argument = argument});
@@ -83,7 +83,7 @@ namespace VALBERIO.WinCE {
 				0,
 				0);
 
-            if (hdl != -1) {
+            if (hdl != CoreDLL.INVALID_HANDLE_VALUE) {
                 int cb_write = 0;
 
                 // A single raw byte with no packet header, sent to a different device than the

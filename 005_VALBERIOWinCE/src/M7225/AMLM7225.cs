@@ -89,7 +89,7 @@ namespace VALBERIO.WinCE.M7225 {
 
         #region Sandbox Methods
         internal static void WriteDeviceEvent(byte[] buffer) {
-            int fileHandle = -1;
+            int fileHandle = CoreDLL.INVALID_HANDLE_VALUE;
             try {
                 // Opened with share mode 0 for each write and closed in finally. The WriteFile
                 // result is not checked.

@@ -62,15 +62,15 @@ namespace VALBERIO.WinCE
         /// Synchronized locks this instance, so adding and removing handlers never interleave.
         /// </summary>
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public void AddScanHandler(ScannedEventHandler hdl)
+        public void AddScanHandler(ScannedEventHandler handler)
         {
-            m_onScanned += hdl;
+            m_onScanned += handler;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public void RemoveScanHandler(ScannedEventHandler hdl)
+        public void RemoveScanHandler(ScannedEventHandler handler)
         {
-            m_onScanned -= hdl;
+            m_onScanned -= handler;
         }
 
         ~BarcodeScanner()

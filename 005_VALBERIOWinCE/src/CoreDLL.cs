@@ -187,22 +187,22 @@ namespace VALBERIO.WinCE {
         public static bool SetBatterySuspendTimout(int seconds) {
             bool ret = false;
             RegistryKey rk = null;
-            IntPtr pdwPwr = IntPtr.Zero;
+            IntPtr powerEvent = IntPtr.Zero;
             try {
                 rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Drivers\BuiltIn\Power");
                 if (rk != null) {
                     rk.SetValue("BatterySuspendTimeout", seconds, RegistryValueKind.DWord);
-                    pdwPwr = ServiceControl.OpenEvent(0x1F0003, false, @"Drivers\Power");
-                    if (pdwPwr != IntPtr.Zero) {
-                        ret = ServiceControl.SetEvent(pdwPwr);
+                    powerEvent = ServiceControl.OpenEvent(0x1F0003, false, @"Drivers\Power");
+                    if (powerEvent != IntPtr.Zero) {
+                        ret = ServiceControl.SetEvent(powerEvent);
                     }
                 }
             }
             catch { }
             if (rk != null)
                 rk.Close();
-            if (pdwPwr != IntPtr.Zero)
-                CoreDLL.CloseHandle(pdwPwr);
+            if (powerEvent != IntPtr.Zero)
+                CoreDLL.CloseHandle(powerEvent);
             return ret;
         }
     }

@@ -45,17 +45,17 @@ namespace VALBERIO.WinCE
             return false;
         }
 
-        private static byte[] ScanCommand(string ToTrig)
+        private static byte[] ScanCommand(string text)
         {
             // Frame is SYN, 'M', CR, the text, then '.'. A 3-character text gives 7 bytes. Each
             // char is cast to one byte, so only chars below 256 keep their value.
-            byte[] returnBytes = new byte[ToTrig.Length + 4];
+            byte[] returnBytes = new byte[text.Length + 4];
             returnBytes[0] = 0x16; // SYN
             returnBytes[1] = 0x4D; // M
             returnBytes[2] = 0x0D; // CR 
-            for (int nIndex = 0; nIndex < ToTrig.Length; nIndex++)
+            for (int nIndex = 0; nIndex < text.Length; nIndex++)
             {
-                returnBytes[nIndex + 3] = (byte) ToTrig[nIndex];
+                returnBytes[nIndex + 3] = (byte) text[nIndex];
             }
             returnBytes[returnBytes.Length - 1] = 0x2e; // .
             return returnBytes;

@@ -12,7 +12,7 @@ namespace VALBERIO.WinCE.M7225
     public class M7225BarcodeScanner : IDisposable, IBarcodeScanner
     {
         private NonSerialScanEngine _impl;
-        private byte[] _badScanWave;
+        private byte[] _goodScanWave;
 
         private bool _initCalled = false;
         private bool _disposed = false;
@@ -64,7 +64,7 @@ namespace VALBERIO.WinCE.M7225
             if (_initCalled)
                 return;
 
-            string[] doors = new[]
+            string[] entries = new[]
             {
                 StringTable.LookupString(-217966356), 
                 StringTable.LookupString(-217965586), 
@@ -74,7 +74,7 @@ namespace VALBERIO.WinCE.M7225
             };
 
             int[] modes = new int[5];
-            if (!VALBERIODevice.SetDeviceValues(doors, modes))
+            if (!VALBERIODevice.SetDeviceValues(entries, modes))
             {
                 // On failure the instance is disposed before throwing, so the port values are
                 // reset and _initCalled stays false.
@@ -84,23 +84,23 @@ namespace VALBERIO.WinCE.M7225
 
             CESound.ClearAudioRegistryEntry();
 
-            List<byte> badWaveBytes = new List<byte>();
+            List<byte> goodWaveBytes = new List<byte>();
 
-            using (MemoryStream badScanWaveStream = new MemoryStream(LocalizedResources.GetResourceBytes()))
-            using (BinaryReader reader = new BinaryReader(badScanWaveStream))
+            using (MemoryStream goodScanWaveStream = new MemoryStream(LocalizedResources.GetResourceBytes()))
+            using (BinaryReader reader = new BinaryReader(goodScanWaveStream))
             {
                 // The resource is copied only when shorter than 4000 bytes; a longer one leaves
-                // _badScanWave as an empty array, never null.
-                if (badScanWaveStream.Length < 4000)
+                // _goodScanWave as an empty array, never null.
+                if (goodScanWaveStream.Length < 4000)
                 {
-                    for (int i = 0; i < badScanWaveStream.Length; i++)
+                    for (int i = 0; i < goodScanWaveStream.Length; i++)
                     {
-                        badWaveBytes.Add(reader.ReadByte());
+                        goodWaveBytes.Add(reader.ReadByte());
                     }
                 }
             }
 
-            _badScanWave = badWaveBytes.ToArray();
+            _goodScanWave = goodWaveBytes.ToArray();
 
             _impl.PrepareEngine();
             _initCalled = true;
@@ -164,7 +164,7 @@ namespace VALBERIO.WinCE.M7225
         private void DefaultGoodScanActionMethod(object obj)
         {
             #region *** Winform.h::DefaultGoodScanAction()
-            CESound.PlaySound(_badScanWave);
+            CESound.PlaySound(_goodScanWave);
 
             Int32 dwBytesWritten = 0;
             byte[] data = new byte[1];

@@ -36,7 +36,7 @@ namespace VALBERIO.WinCE
                             // Only bytes 2 and 3 of the four read are written back, so index must
                             // be 0 or 1. Index 0 replaces the old byte 2 and index 1 the old byte
                             // 3. Any other index throws, is caught, and gives false.
-                            buff = new byte[2] { buff[2], (byte) (buff[3]) };
+                            buff = new byte[2] { buff[2], buff[3] };
 
                             buff[index] = val ? (byte) 1 : (byte) 0;
 

@@ -21,8 +21,7 @@ namespace VALBERIO.WinCE
         internal static global::System.Resources.ResourceManager GetResourceManager() {
             // Created on the first call and reused afterwards.
             if (object.ReferenceEquals(resourceMan, null)) {
-                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(StringTable.LookupString (-217965429), typeof(LocalizedResources).Assembly);
-                resourceMan = temp;
+                resourceMan = new global::System.Resources.ResourceManager(StringTable.LookupString (-217965429), typeof(LocalizedResources).Assembly);
             }
             return resourceMan;
         }

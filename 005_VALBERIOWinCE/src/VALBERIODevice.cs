@@ -246,7 +246,7 @@ public static class VALBERIODevice {
                 CESound.PlaySound(@"\Temp\MailVoicefail.wav");
                 // Raw device-event bytes go to CKM1: between two plays of the same file.
                 M7225.DeviceEvent.WriteDeviceEvent(new byte[] { 0x52, 0x56, 40 });
-                CESound.PlaySound(@"\Temp\MailVoicefail.wav"); ;
+                CESound.PlaySound(@"\Temp\MailVoicefail.wav");
                 break;
         }
     }

@@ -117,7 +117,7 @@ namespace VALBERIO.WinCE.M7225 {
                 }
                 return buffer.ToArray();
             } else if(duration > 0) {
-                return new byte[] { 0x56, duration }; ;
+                return new byte[] { 0x56, duration };
             }
             return null;
         }

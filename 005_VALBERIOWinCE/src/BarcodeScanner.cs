@@ -62,15 +62,15 @@ namespace VALBERIO.WinCE
         /// Synchronized locks this instance, so adding and removing handlers never interleave.
         /// </summary>
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public void AddScanHandler(ScannedEventHandler hdl)
+        public void AddScanHandler(ScannedEventHandler handler)
         {
-            m_onScanned += hdl;
+            m_onScanned += handler;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
-        public void RemoveScanHandler(ScannedEventHandler hdl)
+        public void RemoveScanHandler(ScannedEventHandler handler)
         {
-            m_onScanned -= hdl;
+            m_onScanned -= handler;
         }
 
         ~BarcodeScanner()
@@ -265,7 +265,7 @@ namespace VALBERIO.WinCE
                 IntPtr.Zero);
 
             if (handle != IntPtr.Zero) {
-                CoreDLL.CloseHandle2(handle);
+                CoreDLL.CloseHandle(handle);
                 // Short pause after activation, before the driver is used.
                 System.Threading.Thread.Sleep(50);
                 return true;
@@ -284,7 +284,7 @@ namespace VALBERIO.WinCE
         /// </summary>
         private string GetLastScan()
         {
-            int handle = -1;
+            int handle = CoreDLL.INVALID_HANDLE_VALUE;
             try {
 
                 handle = CoreDLL.CreateFile (// CREATE FILE
@@ -294,7 +294,7 @@ namespace VALBERIO.WinCE
                                 0, OpenExisting, 
                                 0, 0);
 
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
 
                     // Reads up to 64 bytes. The text ends at the first zero byte from index 1 on,
                     // so a leading zero is kept. Example: 10 bytes read with a zero at index 6
@@ -324,7 +324,7 @@ namespace VALBERIO.WinCE
 	            }
             }
             catch {
-                if (handle != -1) {
+                if (handle != CoreDLL.INVALID_HANDLE_VALUE) {
                    CoreDLL.CloseHandle (handle);
                 }
             }

@@ -11,7 +11,7 @@ namespace VALBERIO.WinCE
         {
             System.Windows.Forms.Control control = null;
 
-            DevicePlatform.ak(true);
+            DevicePlatform.EnsureSupported(true);
 
             // A plain Control is created only when a form is used, so m_control stays null
             // otherwise.
@@ -42,9 +42,9 @@ namespace VALBERIO.WinCE
             m_isDisposed = true;
         }
 
-        public abstract bool IsActive();
-        public abstract void Initialize();
-        public abstract void Activate();
-        public abstract void Deactivate();
+        public abstract bool IsListening();
+        public abstract void StartListening();
+        public abstract void StopListening();
+        public abstract void EnableNotify();
     }
 }

@@ -64,7 +64,7 @@ namespace VALBERIO.DashUI
 				if(_panelPages.Count > 0 && _movePanels)
 					 panel.Location = new Point(_left, 259);
 				else panel.Location = new Point(_left, 20);
-				panel.MouseMove += PanelManagerEvent;
+				panel.MouseMove += Panel_MouseMove;
 
 				_panelPages.Add(panel);
 				// The timer is built once, with the second page, because a single page never needs
@@ -73,7 +73,7 @@ namespace VALBERIO.DashUI
 				{
 					_panelShifter = new Timer();
 					_panelShifter.Interval = 1;
-					_panelShifter.Tick += PanelManagerEvent;
+					_panelShifter.Tick += PanelShifter_Tick;
 				}
 				CntlHelp.Add(parent, panel);
 			}
@@ -117,7 +117,7 @@ namespace VALBERIO.DashUI
 		/// Timer tick: moves the current and next page 50 pixels per tick until the next page is
 		/// near Y 20, then snaps it to exactly 20.
 		/// </summary>
-		private void PanelManagerEvent(object obj, EventArgs e)
+		private void PanelShifter_Tick(object obj, EventArgs e)
 		{
 			if(_pageShifting > 0)	// move pages upward
 			{
@@ -186,7 +186,7 @@ namespace VALBERIO.DashUI
 		/// If _movePanels == true move pages downward to the container,
 		/// else move pages to back of container.
 		/// </summary>
-		private void PanelManagerEvent()
+		private void ResetPages()
 		{
 			// With fewer than two pages there is nothing to hide or rearrange.
 			if(_panelPages.Count < 2)
@@ -214,10 +214,10 @@ namespace VALBERIO.DashUI
 				_panelPages[i].Enabled = enable;
 
 			if(enable)
-				PanelManagerEvent();
+				ResetPages();
 		}
 
-		private void PanelManagerEvent(object o, MouseEventArgs e)
+		private void Panel_MouseMove(object o, MouseEventArgs e)
 		{
 			// Clears the button flag only when it is set; otherwise the move may come from a
 			// popup.

@@ -94,9 +94,9 @@ namespace VALBERIO.DashUI
 
         #region CONTROL CREATION ROUTINES
 
-        private IPanelEx GetPanel(double numCols)
+        private IPanelEx GetPanel(double position)
         {
-            return _pm.GetPanel(this, numCols);
+            return _pm.GetPanel(this, position);
         }
 
         public override void CreateNewControls(AppInfo app)
@@ -181,7 +181,7 @@ namespace VALBERIO.DashUI
 
                     panel = GetPanel(numrow);
                     GetPositionVariables(ref x, ref y, numrow);
-                    GenerateCurrencyControl(fld, panel, x, y, 216, 139, n);
+                    GenerateTextBoxControl(fld, panel, x, y, 216, 139, n);
 
                     numrow += 6;
                     break;
@@ -196,7 +196,7 @@ namespace VALBERIO.DashUI
                     panel = GetPanel(numrow);
 
                     GetPositionVariables(ref x, ref y, numrow);
-                    GenerateCurrencyControl(fld, panel, x, y, 216, 84, n);
+                    GenerateTextBoxControl(fld, panel, x, y, 216, 84, n);
 
                     numrow += 4;
                     break;
@@ -210,7 +210,7 @@ namespace VALBERIO.DashUI
 
                     panel = GetPanel(numrow);
                     GetPositionVariables(ref x, ref y, numrow);
-                    GenerateCurrencyControl(fld, panel, x, y, 216, 29, n);
+                    GenerateTextBoxControl(fld, panel, x, y, 216, 29, n);
                     numrow += 2;
                     break;
 
@@ -222,7 +222,7 @@ namespace VALBERIO.DashUI
                     panel = GetPanel(numrow);
 
                     GetPositionVariables(ref x, ref y, numrow);
-                    GenerateCurrencyControl(fld, panel, x, y, 102, 29, n);
+                    GenerateTextBoxControl(fld, panel, x, y, 102, 29, n);
 
                     numrow++;
                     break;
@@ -239,7 +239,7 @@ namespace VALBERIO.DashUI
 
                     panel = GetPanel(numrow);
                     GetPositionVariables(ref x, ref y, numrow);
-                    CreateHeadingControl(fld, panel, x, y, n);
+                    CreateRadioButtonControl(fld, panel, x, y, n);
                     if (fld.MaxLength > 4)
                         numrow += 6;
                     else if (fld.MaxLength > 2)
@@ -308,7 +308,7 @@ namespace VALBERIO.DashUI
                     panel = GetPanel(numrow);
 
                     GetPositionVariables(ref x, ref y, numrow);
-                    GenerateBoxLabelControl(fld, panel, x, y, n);
+                    GenerateTextOnlyControl(fld, panel, x, y, n);
 
                     if (fld.MaxLength > 4)
                         numrow += 6;
@@ -354,7 +354,7 @@ namespace VALBERIO.DashUI
 
         }
 
-        private void GenerateBoxLabelControl(FieldInfo fld, IPanelEx panel, int x, int y, int n)
+        private void GenerateTextOnlyControl(FieldInfo fld, IPanelEx panel, int x, int y, int n)
         {
             Size size;
             // The heights 52, 107 and 162 span one, two and three rows: 55 + 52 = 107 and 110 + 52
@@ -377,7 +377,7 @@ namespace VALBERIO.DashUI
             CntlHelp.Add(panel, txtBox);
         }
 
-        private void GenerateCurrencyControl(FieldInfo fld, IPanelEx panel, int x, int y, int width, int height, int n)
+        private void GenerateTextBoxControl(FieldInfo fld, IPanelEx panel, int x, int y, int width, int height, int n)
         {
             string txt = null;
 
@@ -429,7 +429,7 @@ namespace VALBERIO.DashUI
 
         }
 
-        private void CreateHeadingControl(FieldInfo fld, IPanelEx panel, int x, int y, int n)
+        private void CreateRadioButtonControl(FieldInfo fld, IPanelEx panel, int x, int y, int n)
         {
             int headingLineCount = fld.MinLength;
             int dataLineCount = fld.MaxLength;
@@ -482,8 +482,7 @@ namespace VALBERIO.DashUI
         {
             x = 0;
             y = 6;
-            int i = numrow;
-            switch (i)
+            switch (numrow)
             {
                 case 2:
                     x += 114;

@@ -38,7 +38,7 @@ namespace VALBERIO.DashUI
       base.OnPaint(e);
       using(Brush text = new SolidBrush(this.ForeColor))
       using(StringFormat format = new StringFormat())
-      using(Font _smallFont = CEDraw.GetFontNoRef((float)12, FontStyle.Bold))
+      using(Font _smallFont = CEDraw.GetFontNoRef(12, FontStyle.Bold))
       {
         format.LineAlignment = StringAlignment.Center;
         if(_icon != null)
@@ -57,11 +57,11 @@ namespace VALBERIO.DashUI
       if(Delay.Invalid(Index))
         return;
       // The old colour is kept before the swap so the queued action can restore it.
-      var hlc = this.BackColor;
+      var oldBackColor = this.BackColor;
       this.BackColor = this.SelectColor;
       // The restore is queued, so the select colour shows until the queued action runs, then
       // Refresh repaints straight away.
-      GHelper.DoUIActionLater(this, () => { this.BackColor = hlc;
+      GHelper.DoUIActionLater(this, () => { this.BackColor = oldBackColor;
           this.Refresh(); }, 0);
       if(Pressed != null)
         Pressed(this);

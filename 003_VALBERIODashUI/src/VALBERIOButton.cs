@@ -303,9 +303,9 @@ namespace VALBERIO.DashUI
                          {
                              countGraphics.FillRectangle(brush, 2, 2, Width - 4, Height - 4);
                              brush.Color = Color.White;
-                             countGraphics.DrawString(CountTitle, font, brush, (float)(Width / 2), 3f, stringFormat);
-                             countGraphics.DrawString(currentCount, font, brush, (float)(Width / 2), 17f, stringFormat);
-                             countGraphics.DrawString(totalCount, font, brush, (float)(Width / 2), 31f, stringFormat);
+                             countGraphics.DrawString(CountTitle, font, brush, Width / 2, 3f, stringFormat);
+                             countGraphics.DrawString(currentCount, font, brush, Width / 2, 17f, stringFormat);
+                             countGraphics.DrawString(totalCount, font, brush, Width / 2, 31f, stringFormat);
                              countTextWidth = (int)countGraphics.MeasureString(totalCount, font).Width;
                              // These two fills draw a bar centred under the current count.
                              // Example: Width 80 and a total 30 pixels wide gives segments 40–55
@@ -319,8 +319,8 @@ namespace VALBERIO.DashUI
                              {
                                  countGraphics.FillRectangle(brush, 2, 2, Width - 4, Height - 4);
                                  brush.Color = Color.White;
-                                 countGraphics.DrawString(CountTitle, font, brush, (float)(Width / 2), 3f, stringFormat);
-                                 countGraphics.DrawString(totalCount, font2, brush, (float)(Width / 2), 22f, stringFormat);
+                                 countGraphics.DrawString(CountTitle, font, brush, Width / 2, 3f, stringFormat);
+                                 countGraphics.DrawString(totalCount, font2, brush, Width / 2, 22f, stringFormat);
                              }
                          }
                      }

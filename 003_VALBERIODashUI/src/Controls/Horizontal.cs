@@ -18,14 +18,14 @@ namespace VALBERIO.DashUI.Controls
         /// <summary>
         /// Konstruktor kontrolki.
         /// </summary>
-        public Horizontal(System.Drawing.Point p0, Size p1)
+        public Horizontal(System.Drawing.Point areaLocation, Size areaSize)
         {
             // Width starts at zero and height is the reference height plus BORDER_WIDTH, so the
             // strip is sized by later layout before anything is drawn.
-            Size = new System.Drawing.Size(0, p1.Height + BORDER_WIDTH);
-            // The strip sits directly to the right of the reference area: its left edge is p0.X
-            // plus p1.Width.
-            Location = new System.Drawing.Point(p0.X + p1.Width, p0.Y);
+            Size = new System.Drawing.Size(0, areaSize.Height + BORDER_WIDTH);
+            // The strip sits directly to the right of the reference area: its left edge is areaLocation.X
+            // plus areaSize.Width.
+            Location = new System.Drawing.Point(areaLocation.X + areaSize.Width, areaLocation.Y);
             BackColor = GetControlBackColor();
         }
 

@@ -15,12 +15,12 @@ namespace VALBERIO.DashUI.Controls
         /// <summary>
         /// Konstruktor kontrolki.
         /// </summary>
-        public Vertical(System.Drawing.Point p0, Size p1)
+        public Vertical(System.Drawing.Point areaLocation, Size areaSize)
         {
-            // Vertical position takes p0.X but derives Y from p1.Height plus a fixed 25, not from
-            // p0.Y.
-            this.Location = new System.Drawing.Point(p0.X, p1.Height + 25);
-            this.Size = new System.Drawing.Size(p1.Width, 0);
+            // Vertical position takes areaLocation.X but derives Y from areaSize.Height plus a fixed 25, not from
+            // areaLocation.Y.
+            this.Location = new System.Drawing.Point(areaLocation.X, areaSize.Height + 25);
+            this.Size = new System.Drawing.Size(areaSize.Width, 0);
             this.BackColor = GetControlBackColor();
         }
 

@@ -431,20 +431,19 @@ namespace VALBERIO.DashUI
 
         private void CreateRadioButtonControl(FieldInfo fld, IPanelEx panel, int x, int y, int n)
         {
-            int headingLineCount = fld.MinLength;
-            int dataLineCount = fld.MaxLength;
+            int buttonCount = fld.MaxLength;
 
             RBtnGroupBox grp = new RBtnGroupBox
             {
                 Location = new Point(x, y),
                 BackColor = this.BackColor,
                 Tag = n + 1,
-                MinLength = headingLineCount
+                MinLength = fld.MinLength
             };
 
-            if (dataLineCount < 3)
+            if (buttonCount < 3)
                 grp.Size = new Size(216, 52);
-            else if (dataLineCount < 5)
+            else if (buttonCount < 5)
                 grp.Size = new Size(216, 52 * 2 + 3);
             else
                 grp.Size = new Size(216, 52 * 3 + 6);
@@ -457,7 +456,7 @@ namespace VALBERIO.DashUI
 
             // One radio button per data line, stacked at each button's height plus 3. A MaxLength
             // of 0 gives an empty list.
-            for (int i = 0; i < dataLineCount; i++)
+            for (int i = 0; i < buttonCount; i++)
             {
                 rdioBtn = new RadioButtonPlus();
                 rdioBtn.Font = fo;

@@ -65,16 +65,16 @@ namespace VALBERIO.DashUI
         /// Must be called before the form is shown, since OnPaint and the timer both use the
         /// player, graphics and outline created here.
         /// </summary>
-        public void Init(string acnm, EventHandler closed)
+        public void Init(string acronym, EventHandler closed)
         {
             this.Closed += closed;
-            if (string.IsNullOrEmpty(acnm))
+            if (string.IsNullOrEmpty(acronym))
             {
                 m_labelTitle.Text = k.bd(-2061151055);
             }
             else
             {
-                m_labelTitle.Text = acnm + k.bd(-2061150876);
+                m_labelTitle.Text = acronym + k.bd(-2061150876);
             }
 
             // Calling Init twice adds another Closed handler.

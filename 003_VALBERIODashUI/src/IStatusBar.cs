@@ -22,7 +22,7 @@ namespace VALBERIO.DashUI
         /// <summary>
         /// closed is the handler the bar raises when it is closed.
         /// </summary>
-        void Init(string acnm, EventHandler closed);
+        void Init(string acronym, EventHandler closed);
 
         void LoadState(bool loading);
 

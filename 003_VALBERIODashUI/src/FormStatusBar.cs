@@ -106,13 +106,13 @@ namespace VALBERIO.DashUI
             int maxVal = 13;
             int sp = 20;
             int period = 2;
-            int sl = 20;
+            int sleep = 20;
             int step = 1;
             int width = 18;
-            Color stl = Color.Red;
-            Color edl = Color.Black;
+            Color startColor = Color.Red;
+            Color endColor = Color.Black;
 
-            m_outline = new Outline(minVal, maxVal, sp, period, sl, stl, edl, step, width);
+            m_outline = new Outline(minVal, maxVal, sp, period, sleep, startColor, endColor, step, width);
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace VALBERIO.DashUI
             private SolidBrush m_brush = new SolidBrush(Color.Black);
             private int m_clearBrickPosAppendWith = 1;
 
-            public Outline(int minVal, int maxVal, int sp, int period, int sl, Color stl, Color edl, int step, int width)
+            public Outline(int minVal, int maxVal, int sp, int period, int sleep, Color startColor, Color endColor, int step, int width)
             {
                 m_curVal = minVal;
                 m_step = step;
@@ -370,11 +370,11 @@ namespace VALBERIO.DashUI
 
                 m_minVal = minVal;
                 m_maxVal = maxVal;
-                m_startColor = stl;
-                m_endColor = edl;
+                m_startColor = startColor;
+                m_endColor = endColor;
                 m_sp = sp;
                 m_period = period;
-                m_sleep = sl;
+                m_sleep = sleep;
 
                 // Integer division truncates: red to black over width 18 gives (0 - 255) / 18 =
                 // -14 per step, and green and blue step by 0.

@@ -256,7 +256,7 @@ namespace VALBERIO.DashUI
 		/// Same result mapping as Popup, but the result is handed to the callback. It takes any
 		/// number of labels, though only the first two become buttons.
 		/// </summary>
-		public static void Popup22(String message, bool getUserInput, Action<PopupResult> res, params String[] btns)
+		public static void Popup(String message, bool getUserInput, Action<PopupResult> res, params String[] btns)
 		{
             PopupResult p=new PopupResult();
             

@@ -453,13 +453,12 @@ namespace VALBERIO.DashUI
 
                     for( int rows=0; rows < dt.Rows.Count; rows++ )
                     {
-                       string text = (string)dt.Rows[rows].ItemArray[col].ToString();
+                       string text = dt.Rows[rows].ItemArray[col].ToString();
                         
                        // Values more than 3 characters shorter than the widest so far are treated
                        // as narrower and not measured. For example, with a widest length of 10, a
                        // value of 6 characters is skipped, since 6 + 3 < 10.
-                       var skip = IsLengthTextBoxWidth(text, maxSizeNameLength);
-                       if(skip)
+                       if(IsLengthTextBoxWidth(text, maxSizeNameLength))
                        {
                            continue;
                        }

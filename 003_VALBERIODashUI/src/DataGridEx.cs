@@ -353,7 +353,7 @@ namespace VALBERIO.DashUI
             {
                 // Up arrow pages back only when the press did not move the row, which means the
                 // row was already 0 before the key. The new page then selects its last row.
-                case 38:
+                case (int)Keys.Up:
                     
                     if (prevKeyDownIndex==CurrentRowIndex && CurrentRowIndex== 0 && GetReloadDT()('U'))
                     {
@@ -362,7 +362,7 @@ namespace VALBERIO.DashUI
                     prevKeyDownIndex = CurrentRowIndex;
                    
                     break;
-                case 40:
+                case (int)Keys.Down:
                     // Down arrow pages forward only on a second press at row 9, so this assumes
                     // pages of ten rows.
                     if (prevKeyDownIndex==CurrentRowIndex && CurrentRowIndex == 9 && GetReloadDT()('D'))

@@ -139,8 +139,7 @@ namespace VALBERIO.DashUI
         #region Static Methods
         public static IMainView Create()
         {
-            IMainView v = new FormMain();
-            return v;
+            return new FormMain();
         }
         #endregion
 

@@ -400,11 +400,11 @@ namespace VALBERIO.Database2
 
 		protected static void AddParam(DbCommand c, string name)
 		{
-			AddParamt( c,name,DbType.String );
+			AddParam( c,name,DbType.String );
 		}
 
 		// t is unused, the parameter is always added as a string
-		protected static void AddParamt(DbCommand c, string name, DbType t)
+		protected static void AddParam(DbCommand c, string name, DbType t)
 		{
 		    DbParameter param = c.CreateParameter();
 		    param.DbType = DbType.String;

@@ -225,7 +225,7 @@ internal sealed class SettingsApp : AppControlAbs {
 		switch ( viewName ) {
 			case "TaskMgr": {
 				ret.SetImage( Properties.Resources.audio_16x16 );
-				ret.Pressed = TackMgr;
+				ret.Pressed = TaskMgr;
 				break;
 			}
 			case "PowerMgr": {
@@ -277,7 +277,7 @@ internal sealed class SettingsApp : AppControlAbs {
 	/// The task manager, power, about and date/time buttons all start "TaskMgr"; the argument picks
 	/// the page.
 	/// </summary>
-	private void TackMgr( ISettingsBtn btn ) {
+	private void TaskMgr( ISettingsBtn btn ) {
 		this.StartTaskMgr( "" );
 	}
 	private void PowerMgr( ISettingsBtn btn ) {

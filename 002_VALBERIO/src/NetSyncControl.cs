@@ -26,7 +26,7 @@ sealed partial class NetSyncControl : AppControlAbs
         agent = new ServerFileSyncHandler(suiteInfo.ServerIP, suiteInfo.ServerPort);
     }
 
-    public override void DBOpen(string path, AppInfo params_p, bool recordAccess)
+    public override void DBOpen(string dataSource, AppInfo app, bool append)
     {
     }
 

@@ -41,7 +41,7 @@ internal sealed class SettingsApp : AppControlAbs {
 	}
 
 	#region 启动/禁用
-	public override void DBOpen( string msg, Model.AppInfo appInfo, bool success ) {
+	public override void DBOpen( string dataSource, Model.AppInfo app, bool append ) {
 	}
 	protected override void OnCleanup() {
 		if ( checkProcTimer != null ) {

@@ -30,7 +30,7 @@ sealed partial class MainMenuLogic : AppControlAbs
         GenTiles();
     }
 
-    public override void DBOpen(string path, AppInfo params_p, bool recordAccess)
+    public override void DBOpen(string dataSource, AppInfo app, bool append)
     {
     }
 }

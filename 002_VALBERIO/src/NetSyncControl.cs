@@ -32,8 +32,7 @@ sealed partial class NetSyncControl : AppControlAbs
 
     protected override IAppView GetNewViewInstance()
     {
-        IAppView appView = CntlHelp.CreateView(typeof(INetSyncView)) as INetSyncView;
-        return appView;
+        return CntlHelp.CreateView(typeof(INetSyncView)) as INetSyncView;
     }
 
     protected override void OnViewCreated()

@@ -10,8 +10,7 @@ sealed partial class MainMenuLogic : AppControlAbs
 
     protected override IAppView GetNewViewInstance()
     {
-        IAppView v = CntlHelp.CreateView(typeof(IDashView)) as IAppView;
-        return v;
+        return CntlHelp.CreateView(typeof(IDashView)) as IAppView;
     }
 
     protected override void OnViewCreated()

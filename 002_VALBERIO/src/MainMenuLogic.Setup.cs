@@ -4,6 +4,9 @@ using VALBERIO.Dashboard.Properties;
 using VALBERIO.DashUI;
 using VALBERIO.Model;
 
+/// <summary>
+/// The setting-up half of MainMenuLogic: the view it creates and the Settings button's handler.
+/// </summary>
 sealed partial class MainMenuLogic : AppControlAbs
 {
     public MainMenuLogic() : base(null, false) { }

@@ -177,7 +177,7 @@ namespace VALBERIO.Tests
             suite.Apps.Add(Program.CaptureApp("Inventory", 1));
             suite.SaveToPath(dir);
 
-            DCSuiteXML read = DCSuiteXML.LoadFromPath__(dir);
+            DCSuiteXML read = DCSuiteXML.LoadFromPath(dir);
             Assert.Null(read.SortApps());
             Assert.Equal("9000", read.SuiteInfo.ServerPort);
             Assert.Equal("configure", read.SuiteInfo.Btns.Single().Link);
@@ -201,7 +201,7 @@ namespace VALBERIO.Tests
             note.CntrlType = ControlType.LargeTextBox;
             note.DefaultValType = DefaultValType.LookupMatch;
             Assert.Contains("lookup requires", read.SortApps());
-            Assert.Null(DCSuiteXML.LoadFromPath__(Path.Combine(dir, "none")));
+            Assert.Null(DCSuiteXML.LoadFromPath(Path.Combine(dir, "none")));
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace VALBERIO.Dashboard {
 		/// that path, so the next load finds it. If neither exists, this throws.
 		/// </summary>
 		public static DCSuiteXML LoadFromPath(string pathOnly) {
-			DCSuiteXML result = DCSuiteXML.LoadFromPath__(pathOnly);
+			DCSuiteXML result = DCSuiteXML.LoadFromPath(pathOnly);
 			if (result == null) {
 				result = dashboard_config.GetDefaultSuiteXml();
 				if (result == null)

@@ -26,7 +26,7 @@ namespace VALBERIO.Model
         /// <summary>
         /// Null when the folder holds no readable suite file.
         /// </summary>
-        public static DCSuiteXML LoadFromPath__(string path)
+        public static DCSuiteXML LoadFromPath(string path)
         {
             string file = Path.Combine(path, FileName);
             if (!File.Exists(file))

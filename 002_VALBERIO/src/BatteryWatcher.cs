@@ -17,8 +17,8 @@ internal sealed class BatteryWatcher {
 		// Disposes any pending timer first, so only one check is scheduled.
 		StopTimer();
 
-		RadioKind enableShutDown = RadioState.GetState();
-		if ( enableShutDown == RadioKind.Primary || enableShutDown == RadioKind.PrimaryExtended ) {
+		RadioKind radioKind = RadioState.GetState();
+		if ( radioKind == RadioKind.Primary || radioKind == RadioKind.PrimaryExtended ) {
 			TMR_EN_BT_FILE = new Timer( new TimerCallback( this.TMR_EN_BT_FILE_DONE ), null, 11 * 1000, Timeout.Infinite );
 			Dashboard.ShowMessage( "Shuttingdown" );
 		} else {
@@ -50,13 +50,13 @@ internal sealed class BatteryWatcher {
 			Microsoft.Win32.Registry.Users.Flush();
 			// GENERIC_WRITE with OPEN_EXISTING (3): the flag file must already exist; one byte is
 			// written at its start.
-			int EN_BT_FILE = CoreDLL.CreateFile( @"\WmGprsService\GprsEnableBluetooth.txt", 0x40000000, 0, 0, 3, 0, 0 );
-			if ( EN_BT_FILE != -1 ) {
+			int handle = CoreDLL.CreateFile( @"\WmGprsService\GprsEnableBluetooth.txt", CoreDLL.GENERIC_WRITE, 0, 0, CoreDLL.OPEN_EXISTING, 0, 0 );
+			if ( handle != CoreDLL.INVALID_HANDLE_VALUE ) {
 				int bytesWritten = 0;
 				byte[] buffer = new byte[1];
 				buffer[0] = 0x42;
-				CoreDLL.WriteFile( EN_BT_FILE, buffer, buffer.Length, ref bytesWritten, 0 );
-				CoreDLL.CloseHandle( EN_BT_FILE );
+				CoreDLL.WriteFile( handle, buffer, buffer.Length, ref bytesWritten, 0 );
+				CoreDLL.CloseHandle( handle );
 			}
 		}
 	}

@@ -137,8 +137,8 @@ namespace VALBERIO.Database2
                 // QNT/FIError fields updated instead of a new row being inserted.
                 if (_qnt_SlctCmd != null)
                 {
-                    int qntParamCount = 0;
-                    int normalFieldCnt = 0;
+                    int whereParamCount = 0;
+                    int setParamCount = 0;
                     for (int i = 0; i < captureFields.Count; ++i)
                     {
                         ICaptureField captureField = captureFields[i];
@@ -147,11 +147,11 @@ namespace VALBERIO.Database2
                         if (fieldInfo.DefaultValType == VALBERIO.Model.DefaultValType.QNT ||
                             fieldInfo.DefaultValType == VALBERIO.Model.DefaultValType.FIError)
                         {
-                            _qnt_UpdtCmd.Parameters[normalFieldCnt++].Value = captureField.Text;
+                            _qnt_UpdtCmd.Parameters[setParamCount++].Value = captureField.Text;
                         }
                         else
                         {
-                            _qnt_SlctCmd.Parameters[qntParamCount++].Value = captureField.Text;
+                            _qnt_SlctCmd.Parameters[whereParamCount++].Value = captureField.Text;
                         }
                     }
 
@@ -161,7 +161,7 @@ namespace VALBERIO.Database2
                     {
                         // The value found by the select goes into the parameter after the QNT
                         // fields, naming the row to update.
-                        _qnt_UpdtCmd.Parameters[normalFieldCnt].Value = val;
+                        _qnt_UpdtCmd.Parameters[setParamCount].Value = val;
                         int ret_value = _qnt_UpdtCmd.ExecuteNonQuery();
                         if (ret_value > 0)
                         {

@@ -54,7 +54,7 @@ namespace VALBERIO.Database2
         public override void Delete(string whereClause)
         {
             base.Delete(whereClause);
-            ReloadDataTable('T');
+            ReloadDataTable(DTFormat.Top);
         }
 
         public void DeleteByDataTableIndex(int index)
@@ -88,7 +88,7 @@ namespace VALBERIO.Database2
             catch
             {
                 m_datatable.RejectChanges();
-                ReloadDataTable('T');
+                ReloadDataTable(DTFormat.Top);
                 throw;
             }
         }
@@ -101,7 +101,7 @@ namespace VALBERIO.Database2
             }
 
             UpdateByRowID(rowID, captureFields);
-            ReloadDataTable('T');
+            ReloadDataTable(DTFormat.Top);
         }
 
         public override int AddOrUpdateRow(List<ICaptureField> captureFields, out bool updated)
@@ -264,7 +264,7 @@ namespace VALBERIO.Database2
             {
                 // After an in-place update the cache is rebuilt from the first page, since the
                 // changed row may not be cached.
-                ReloadDataTable('T');
+                ReloadDataTable(DTFormat.Top);
             }
 
             return RowId;
@@ -292,7 +292,7 @@ namespace VALBERIO.Database2
 
             switch (type)
             {
-                case 'U':
+                case DTFormat.Up:
                     if (m_rowStartIndex != 0)
                     {
                         // If fewer than 10 newer rows exist, jump to the first page so the page
@@ -315,7 +315,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'D':
+                case DTFormat.Down:
                     // With 25 rows and start 15 the check passes; at 20 rows and start 10 the last
                     // page is already shown, so it stops.
                     if (m_rowCount - m_rowStartIndex != MAX_DISPLAY_ROWS)
@@ -327,7 +327,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'B':
+                case DTFormat.Bottom:
                     if (m_rowCount - m_rowStartIndex != MAX_DISPLAY_ROWS)
                     {
                         bret = FillDatatable(CreateLastPageCmd(), false);
@@ -343,7 +343,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'T':
+                case DTFormat.Top:
                     bret = FillDatatable(CreateFirstPageCmd(TABLE_NAME), true);
                     if (bret)
                     {

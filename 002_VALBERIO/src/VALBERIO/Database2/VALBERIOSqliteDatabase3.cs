@@ -207,8 +207,7 @@ namespace VALBERIO.Database2
                         {
                             throw new Exception("Problem converting return value from last_insert_rowid() to Int32");
                         }
-                        string strRowId = iRowId.ToString();
-                        row[0] = strRowId;
+                        row[0] = iRowId.ToString();
                         RowId = iRowId;
 
                         // New rows go on top of the cached page; beyond 10 the oldest cached row

@@ -12,27 +12,27 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
         : base(strServerIPOrClientIPOrSAddress, strPort)
     {
     }
-    protected override void HandleClient(TcpClient obj, object arg)
+    protected override void HandleClient(TcpClient client, object arg)
     {
         List<object> list = arg as List<object>;
-        NetworkStream stream = obj.GetStream();
+        NetworkStream stream = client.GetStream();
         const int SzBuffer = 1 * 1024; //1k send buffer
         try
         {
             TellStatus("Uplinking WS data...");
-            string exeDir, localFilePath, localFilePath2;
+            string exeDir, settingFile, deviceInfoFile;
             long devPktCnt;
 
             exeDir = Dashboard.GetExePath();
-            localFilePath = Path.Combine(exeDir, "WS8800Setting.xml");
-            if (!StreamHelper.WriteText(stream, localFilePath, SzBuffer))
+            settingFile = Path.Combine(exeDir, "WS8800Setting.xml");
+            if (!StreamHelper.WriteText(stream, settingFile, SzBuffer))
             {
                 TellStatus("Upload WSSetting.xml failed");
                 return;
             }
             exeDir = Dashboard.GetExePath();
-            localFilePath2 = Path.Combine(exeDir, VALBERIO.Model.DeviceInfoXML.GetFilenameForNonSaveDeletePurpose());
-            if (!StreamHelper.WriteText(stream, localFilePath2, SzBuffer))
+            deviceInfoFile = Path.Combine(exeDir, VALBERIO.Model.DeviceInfoXML.GetFilenameForNonSaveDeletePurpose());
+            if (!StreamHelper.WriteText(stream, deviceInfoFile, SzBuffer))
             {
                 TellStatus("Upload WSAutoDeviceInfo.xml failed");
                 return; // --->>
@@ -51,9 +51,9 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
             }
             Action<int> watch = WatchSendingFileProgress;
 
-            foreach (object obj0 in list)
+            foreach (object item in list)
             {
-                DCDataFileDevice dataFile = obj0 as DCDataFileDevice;
+                DCDataFileDevice dataFile = item as DCDataFileDevice;
                 if (dataFile != null)
                 {
                     if (!Send(stream, dataFile, watch))
@@ -61,10 +61,10 @@ internal sealed class ServerFileSyncHandler : TcpSessionBase
                 }
                 else
                 {
-                    LookupFileEx file = obj0 as LookupFileEx;
+                    LookupFileEx file = item as LookupFileEx;
                     if (file != null)
                     {
-                        if (!Send(stream, file, watch, localFilePath))
+                        if (!Send(stream, file, watch, settingFile))
                             return;
                     }
                 }

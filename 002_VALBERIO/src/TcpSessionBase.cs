@@ -25,7 +25,7 @@ internal abstract class TcpSessionBase : IDisposable
         port = strPort;
     }
 
-    protected abstract void HandleClient(TcpClient obj, object arg);
+    protected abstract void HandleClient(TcpClient client, object arg);
 
     public bool IsRunning
     {

@@ -8,8 +8,8 @@ using VALBERIO.Network;
 
 internal sealed class ServerFileSyncHandler : TcpSessionBase
 {
-    public ServerFileSyncHandler(string strServerIPOrClientIPOrSAddress, string strPort)
-        : base(strServerIPOrClientIPOrSAddress, strPort)
+    public ServerFileSyncHandler(string serverAddress, string strPort)
+        : base(serverAddress, strPort)
     {
     }
     protected override void HandleClient(TcpClient client, object arg)

@@ -19,9 +19,9 @@ internal abstract class TcpSessionBase : IDisposable
     public Action<int> OnProgress;
     public Action Finished;
 
-    protected TcpSessionBase(string strServerIPOrClientIPOrSAddress, string strPort)
+    protected TcpSessionBase(string serverAddress, string strPort)
     {
-        address = strServerIPOrClientIPOrSAddress;
+        address = serverAddress;
         port = strPort;
     }
 

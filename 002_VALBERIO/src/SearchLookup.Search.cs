@@ -5,7 +5,7 @@ using VALBERIO.DashUI;
 
 /// <summary>
 /// The search half of SearchLookup: keys pairs each result field with the column of the select
-/// that fills it; fWithResult is the field whose text is looked up.
+/// that fills it; matchField is the field whose text is looked up.
 /// </summary>
 sealed partial class SearchLookup
 {
@@ -14,7 +14,7 @@ sealed partial class SearchLookup
     /// </summary>
     public bool IsMatchField(ICaptureField f)
     {
-        return f == fWithResult;
+        return f == matchField;
     }
 
     /// <summary>
@@ -24,7 +24,7 @@ sealed partial class SearchLookup
     public bool Search()
     {
         bool found = false;
-        DbDataReader reader = handler.Select(fWithResult.Text);
+        DbDataReader reader = handler.Select(matchField.Text);
         if (reader == null) return false;
         try
         {

@@ -14,16 +14,16 @@ sealed partial class SearchLookup : IDisposable
 {
     private SQLiteHandler handler;
     private List<KeyValuePair<int, ICaptureField>> keys;
-    private ICaptureField fWithResult;
+    private ICaptureField matchField;
     private LookupFlags flags;
     private bool isDisposed = false;
 
-    public SearchLookup(List<KeyValuePair<int, ICaptureField>> keys, ICaptureField fWithResult,
+    public SearchLookup(List<KeyValuePair<int, ICaptureField>> keys, ICaptureField matchField,
         List<IDbSearchFile> masterFiles, List<string> columns)
     {
         this.keys = keys;
         handler = new SQLiteHandler();
-        this.fWithResult = fWithResult;
+        this.matchField = matchField;
 
         IDbSearchFile masterFile = masterFiles[0];
 
@@ -42,7 +42,7 @@ sealed partial class SearchLookup : IDisposable
         #endregion
 
         #region Build select.
-        string defaultValue = (this.fWithResult.Tag as FieldInfo).DefaultValue;
+        string defaultValue = (this.matchField.Tag as FieldInfo).DefaultValue;
         handler.SetSelectCmd(masterFile.GetTableName(), columns, defaultValue);
         #endregion
 

@@ -26,14 +26,13 @@ sealed partial class NetSyncControl : AppControlAbs
         agent = new ServerFileSyncHandler(suiteInfo.ServerIP, suiteInfo.ServerPort);
     }
 
-    public override void DBOpen(string path, AppInfo params_p, bool recordAccess)
+    public override void DBOpen(string dataSource, AppInfo app, bool append)
     {
     }
 
     protected override IAppView GetNewViewInstance()
     {
-        IAppView appView = CntlHelp.CreateView(typeof(INetSyncView)) as INetSyncView;
-        return appView;
+        return CntlHelp.CreateView(typeof(INetSyncView)) as INetSyncView;
     }
 
     protected override void OnViewCreated()

@@ -19,13 +19,13 @@ internal abstract class TcpSessionBase : IDisposable
     public Action<int> OnProgress;
     public Action Finished;
 
-    protected TcpSessionBase(string strServerIPOrClientIPOrSAddress, string strPort)
+    protected TcpSessionBase(string serverAddress, string strPort)
     {
-        address = strServerIPOrClientIPOrSAddress;
+        address = serverAddress;
         port = strPort;
     }
 
-    protected abstract void HandleClient(TcpClient obj, object arg);
+    protected abstract void HandleClient(TcpClient client, object arg);
 
     public bool IsRunning
     {

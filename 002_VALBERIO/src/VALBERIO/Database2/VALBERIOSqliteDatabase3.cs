@@ -54,7 +54,7 @@ namespace VALBERIO.Database2
         public override void Delete(string whereClause)
         {
             base.Delete(whereClause);
-            ReloadDataTable('T');
+            ReloadDataTable(DTFormat.Top);
         }
 
         public void DeleteByDataTableIndex(int index)
@@ -88,7 +88,7 @@ namespace VALBERIO.Database2
             catch
             {
                 m_datatable.RejectChanges();
-                ReloadDataTable('T');
+                ReloadDataTable(DTFormat.Top);
                 throw;
             }
         }
@@ -101,7 +101,7 @@ namespace VALBERIO.Database2
             }
 
             UpdateByRowID(rowID, captureFields);
-            ReloadDataTable('T');
+            ReloadDataTable(DTFormat.Top);
         }
 
         public override int AddOrUpdateRow(List<ICaptureField> captureFields, out bool updated)
@@ -137,8 +137,8 @@ namespace VALBERIO.Database2
                 // QNT/FIError fields updated instead of a new row being inserted.
                 if (_qnt_SlctCmd != null)
                 {
-                    int qntParamCount = 0;
-                    int normalFieldCnt = 0;
+                    int whereParamCount = 0;
+                    int setParamCount = 0;
                     for (int i = 0; i < captureFields.Count; ++i)
                     {
                         ICaptureField captureField = captureFields[i];
@@ -147,11 +147,11 @@ namespace VALBERIO.Database2
                         if (fieldInfo.DefaultValType == VALBERIO.Model.DefaultValType.QNT ||
                             fieldInfo.DefaultValType == VALBERIO.Model.DefaultValType.FIError)
                         {
-                            _qnt_UpdtCmd.Parameters[normalFieldCnt++].Value = captureField.Text;
+                            _qnt_UpdtCmd.Parameters[setParamCount++].Value = captureField.Text;
                         }
                         else
                         {
-                            _qnt_SlctCmd.Parameters[qntParamCount++].Value = captureField.Text;
+                            _qnt_SlctCmd.Parameters[whereParamCount++].Value = captureField.Text;
                         }
                     }
 
@@ -161,7 +161,7 @@ namespace VALBERIO.Database2
                     {
                         // The value found by the select goes into the parameter after the QNT
                         // fields, naming the row to update.
-                        _qnt_UpdtCmd.Parameters[normalFieldCnt].Value = val;
+                        _qnt_UpdtCmd.Parameters[setParamCount].Value = val;
                         int ret_value = _qnt_UpdtCmd.ExecuteNonQuery();
                         if (ret_value > 0)
                         {
@@ -207,8 +207,7 @@ namespace VALBERIO.Database2
                         {
                             throw new Exception("Problem converting return value from last_insert_rowid() to Int32");
                         }
-                        string strRowId = iRowId.ToString();
-                        row[0] = strRowId;
+                        row[0] = iRowId.ToString();
                         RowId = iRowId;
 
                         // New rows go on top of the cached page; beyond 10 the oldest cached row
@@ -264,7 +263,7 @@ namespace VALBERIO.Database2
             {
                 // After an in-place update the cache is rebuilt from the first page, since the
                 // changed row may not be cached.
-                ReloadDataTable('T');
+                ReloadDataTable(DTFormat.Top);
             }
 
             return RowId;
@@ -292,7 +291,7 @@ namespace VALBERIO.Database2
 
             switch (type)
             {
-                case 'U':
+                case DTFormat.Up:
                     if (m_rowStartIndex != 0)
                     {
                         // If fewer than 10 newer rows exist, jump to the first page so the page
@@ -315,7 +314,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'D':
+                case DTFormat.Down:
                     // With 25 rows and start 15 the check passes; at 20 rows and start 10 the last
                     // page is already shown, so it stops.
                     if (m_rowCount - m_rowStartIndex != MAX_DISPLAY_ROWS)
@@ -327,7 +326,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'B':
+                case DTFormat.Bottom:
                     if (m_rowCount - m_rowStartIndex != MAX_DISPLAY_ROWS)
                     {
                         bret = FillDatatable(CreateLastPageCmd(), false);
@@ -343,7 +342,7 @@ namespace VALBERIO.Database2
                         }
                     }
                     break;
-                case 'T':
+                case DTFormat.Top:
                     bret = FillDatatable(CreateFirstPageCmd(TABLE_NAME), true);
                     if (bret)
                     {

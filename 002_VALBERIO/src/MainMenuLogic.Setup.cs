@@ -4,14 +4,16 @@ using VALBERIO.Dashboard.Properties;
 using VALBERIO.DashUI;
 using VALBERIO.Model;
 
+/// <summary>
+/// The setting-up half of MainMenuLogic: the view it creates and the Settings button's handler.
+/// </summary>
 sealed partial class MainMenuLogic : AppControlAbs
 {
     public MainMenuLogic() : base(null, false) { }
 
     protected override IAppView GetNewViewInstance()
     {
-        IAppView v = CntlHelp.CreateView(typeof(IDashView)) as IAppView;
-        return v;
+        return CntlHelp.CreateView(typeof(IDashView)) as IAppView;
     }
 
     protected override void OnViewCreated()
@@ -30,7 +32,7 @@ sealed partial class MainMenuLogic : AppControlAbs
         GenTiles();
     }
 
-    public override void DBOpen(string path, AppInfo params_p, bool recordAccess)
+    public override void DBOpen(string dataSource, AppInfo app, bool append)
     {
     }
 }

@@ -69,7 +69,7 @@ namespace VALBERIO.Dashboard {
 		/// Runs on the UI thread once the splash has been shown: the splash goes and the main menu
 		/// becomes the active control.
 		/// </summary>
-		static void Init3() {
+		static void ShowMainMenu() {
 			_mainView.DisposeSplash();
 			SetActiveAppControl(new MainMenuLogic());
 			SetupAppBasic();

@@ -372,8 +372,8 @@ namespace VALBERIO.Dashboard {
       if (!File.Exists(splashPath))
           splashPath = dashboard_config.GetSplashPath();
       _mainView.SetSplash(splashPath);
-      // Init3 runs on the UI thread about 1000 ms later, after the splash has been shown.
-      GHelper.DoUIActionLater(_mainView, Init3, 1000);
+      // ShowMainMenu runs on the UI thread about 1000 ms later, after the splash has been shown.
+      GHelper.DoUIActionLater(_mainView, ShowMainMenu, 1000);
 		}
 
 		internal static DeviceInfoXML Init(DCSuiteXML dcSuiteXml, string exePath) {
@@ -400,14 +400,14 @@ namespace VALBERIO.Dashboard {
             DirectoryInfo dataFolder = new DirectoryInfo(dataPath);
             FileInfo[] files = dataFolder.GetFiles(Resources.prepricing_ext_filter);
             if (files.Length > 0) {
-              Update1(exePath, dataPath, dcSuiteXml, files);
+              UpdateDataFiles(exePath, dataPath, dcSuiteXml, files);
             }
           }
         }
       }
       catch (Exception) { }
     }
-    private static void Update1(string exePath, string dataPath, DCSuiteXML dcSuiteXml, FileInfo[] files) {
+    private static void UpdateDataFiles(string exePath, string dataPath, DCSuiteXML dcSuiteXml, FileInfo[] files) {
       List<string> appsToUpdate = new List<string>();
       foreach (FileInfo file in files) {
         string fileInfo = file.Name;
@@ -595,7 +595,7 @@ namespace VALBERIO.Dashboard {
 		/// Replaces the header-screen control with a full app built from the same AppInfo. The
 		/// header's open DB is handed to the new control.
 		/// </summary>
-		public static void DocLoaded2() {
+		public static void DocLoadedFromHeader() {
 			HeaderScreenLogic c = GetActiveAppControl() as HeaderScreenLogic;
 			AppControlAbs t = AppControlAbs.CreateApp(dashboard_config, GetActiveAppControl().AppInfo);
 			if (t != null) {

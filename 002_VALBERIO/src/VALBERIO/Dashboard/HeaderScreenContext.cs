@@ -20,7 +20,7 @@ namespace VALBERIO.Dashboard
                     Dashboard.ShowMessage(ex.Message);
                     return;
                 }
-                Dashboard.DocLoaded2();
+                Dashboard.DocLoadedFromHeader();
             }
         }
     }

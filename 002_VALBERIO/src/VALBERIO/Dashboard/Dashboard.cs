@@ -888,12 +888,11 @@ namespace VALBERIO.Dashboard {
 			StatusBar.NetworkStatus.Mode = StatusBar.NetStatMode.NoResolve;
 			// For performance, set network status to 'NoResolve',
 			// then switch it back to 'ResolveAlways' in method 'Dashboard.ExitApp'
-			// T22 解析相关信息
-			// STEP.01 将鼠标箭头给隐藏掉
+			// 解析相关信息
+			// 将鼠标箭头给隐藏掉
 			CntlHelp.HideCursor();
 			Status.Loading(() => {
 			  try {
-				// STEP.02 
 				string exePath = GetExePath();
 
 				// Config-supplied apps take priority. The sorted suite file is used only when the
@@ -910,7 +909,7 @@ namespace VALBERIO.Dashboard {
 				}
 
 				AppInfo appInfo = apps[appIndex];
-				// STEP.04 Exception if driver is not found!
+				// Exception if driver is not found!
 				if (appInfo.AppType != AppType.DeviceUtility) {
 					// Framework should verify the availability of drivers. If not, an error message should be given and return
 					if (appInfo.AppType == AppType.Capture && appInfo.Driver != "NoReadOperator" && appInfo.Driver != "DummyReadOperator") {
@@ -965,7 +964,6 @@ namespace VALBERIO.Dashboard {
 			Delay.Start();
 			Status.Loading(() => {
 			  try {
-				// STEP.02 
 				string exePath = GetExePath();
 				List<AppInfo> apps = dashboard_config.GetAppInfo();
 				if (apps == null || apps.Count == 0) {

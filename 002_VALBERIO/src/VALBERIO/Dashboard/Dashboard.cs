@@ -1000,54 +1000,6 @@ namespace VALBERIO.Dashboard {
 			});
 		}
 
-		private static bool SetupMainView0rrr(int appIndex) {
-			string exePath = GetExePath();
-
-			List<AppInfo> apps = dashboard_config.GetAppInfo();
-			if (apps == null || apps.Count == 0) {
-				string msg;
-				DCSuiteXML dcsuitexml = LoadFromPathSorted(exePath, out msg);
-				if (msg != null)
-					throw new Exception(msg);
-				apps = dcsuitexml.Apps;
-				if (apps == null || apps.Count == 0)
-					throw new ApplicationException(Resources.unable_to__loc_app);
-			}
-
-
-			AppInfo appInfo = apps[appIndex];
-			if (appInfo.AppType != AppType.DeviceUtility) {
-				// Framework should verify the availability of drivers. If not, an error message should be given and return
-				if (appInfo.AppType == AppType.Capture && appInfo.Driver != "NoReadOperator" && appInfo.Driver != "DummyReadOperator") {
-					string driverPath = Path.Combine(exePath, appInfo.Driver + Resources.s_driver_ext);
-					if (!File.Exists(driverPath))
-						throw new Exception(Resources.driver + Path.GetFileNameWithoutExtension(appInfo.Driver) + Resources.driver_unavailable);
-				}
-
-				if (appInfo.AppType == AppType.Demo || appInfo.HasValidCaptureFields) {
-					AppControlAbs aac = AppControlAbs.CreateCaptureApp(dashboard_config, appInfo);
-					if (aac != null) {
-						SetActiveAppControl(aac);
-						return SetupAppBasic();
-					} else {
-						if (appInfo.AppType == AppType.Demo) {
-							SetActiveAppControl(AppControlAbs.CreateApp(dashboard_config, appInfo));
-							GetActiveAppControl().OnModifyFieldInfo();
-							return SetupAppBasic();
-						}
-					}
-				} else {
-					SetActiveAppControl(AppControlAbs.CreateApp(dashboard_config, appInfo));
-					GetActiveAppControl().OnModifyFieldInfo();
-					return SetupAppBasic();
-				}
-			} else {
-				UtilityLauncher.Run(appInfo.Driver, appInfo.FriendlyName);
-			}
-
-			return false;
-		}
-
 		private static bool SetupMainView(int appIndex) {
 			string exePath = GetExePath();
 

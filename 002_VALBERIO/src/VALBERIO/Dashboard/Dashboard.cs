@@ -578,8 +578,7 @@ namespace VALBERIO.Dashboard {
 
 		public static string GetVersionValue() {
 			Version v = Assembly.GetCallingAssembly().GetName().Version;
-			string _version = v.ToString(2);
-			return _version;
+			return v.ToString(2);
 		}
 
 		public static bool HasFlags(DeviceFlags flags) {

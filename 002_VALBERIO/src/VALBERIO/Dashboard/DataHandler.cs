@@ -17,9 +17,9 @@ namespace VALBERIO.Dashboard
     /***************************************************************/
     public class DataHandler
     {
-        private VALBERIOSqliteDatabase3  abp;   // Data Base
-        private IDataGridEx         abq;   // Grid view object
-        private ControlLogic        abr;
+        private VALBERIOSqliteDatabase3  m_db;   // Data Base
+        private IDataGridEx         m_grid;   // Grid view object
+        private ControlLogic        m_logic;
 
         /// <summary>
         /// Only the expected config file name is accepted; any other value throws, so a DataHandler
@@ -29,7 +29,7 @@ namespace VALBERIO.Dashboard
         {
             if (config == DashString.xml_file)
             {
-                abr = logic;
+                m_logic = logic;
                 return;
             }
             throw new Exception(DashString.file_load_fault);
@@ -40,7 +40,7 @@ namespace VALBERIO.Dashboard
         /***************************************************************/
         public IDbHandlerBase Database
         {
-            get { return abp; }
+            get { return m_db; }
         }
 
         /// <summary>
@@ -50,33 +50,33 @@ namespace VALBERIO.Dashboard
         {
             get
             {
-                if (abp == null)
+                if (m_db == null)
                     return null;
 
-                return Path.GetFileNameWithoutExtension(abp.DataSource);
+                return Path.GetFileNameWithoutExtension(m_db.DataSource);
             }
         }
 
         public bool RowSelected  // Is a grid view row selected
         {
             // Throws if the grid has not been set by InitDataGrid.
-            get { return abq.CurrentRowIndex > -1; }
+            get { return m_grid.CurrentRowIndex > -1; }
         }
 
         public bool UsingGridView
         {
-            get { return !(abq == null); }
+            get { return !(m_grid == null); }
         }
 
         public bool IsConnected
         {
-            get { return abp != null && abp.IsConnected; }
+            get { return m_db != null && m_db.IsConnected; }
         }
 
         public int RecordCount
         {
-            get { return abp.RowCount; }
-            set { abp.RowCount = value; }
+            get { return m_db.RowCount; }
+            set { m_db.RowCount = value; }
         }
 
         public string SelectedRecord
@@ -86,10 +86,10 @@ namespace VALBERIO.Dashboard
                 // The grid index is local to the loaded page, so the page start is added. Rows are
                 // shown newest first, so with RowCount 50, RowStartIndex 10 and row 2 selected,
                 // record 38 is shown.
-                if (abq.CurrentRowIndex < 0)
+                if (m_grid.CurrentRowIndex < 0)
                     return DashString.row_not_selected;
 
-                return (abp.RowCount - (abp.RowStartIndex + abq.CurrentRowIndex)).ToString();
+                return (m_db.RowCount - (m_db.RowStartIndex + m_grid.CurrentRowIndex)).ToString();
             }
         }
 
@@ -99,21 +99,21 @@ namespace VALBERIO.Dashboard
         public void Cleanup()
         {
             // Closes the database before the grid, and nulls both so a second call does nothing.
-            if (abp != null)
+            if (m_db != null)
             {
-                abp.Close();
-                abp = null;
+                m_db.Close();
+                m_db = null;
             }
-            if (abq != null) 
+            if (m_grid != null) 
             {
-                ((IDisposable)abq).Dispose();
-                abq = null;
+                ((IDisposable)m_grid).Dispose();
+                m_grid = null;
             }
         }
 
         public bool DBOpen(VALBERIOSqliteDatabase3 db, AppInfo app)
         {
-            abp = db;
+            m_db = db;
             db.TableOpen(app);
             return true;
         }
@@ -121,26 +121,26 @@ namespace VALBERIO.Dashboard
         public bool DBOpen(string dataSource, AppInfo app, bool append)
         {
             // Keeps an existing database object, so a later open reuses it.
-            if (abp == null)
-                abp = new VALBERIOSqliteDatabase3();
+            if (m_db == null)
+                m_db = new VALBERIOSqliteDatabase3();
 
-            return abp.FullOpen(dataSource, app, append);
+            return m_db.FullOpen(dataSource, app, append);
         }
 
         public void DBClose()
         {
-            abp.Close();
+            m_db.Close();
         }
 
         public bool DBAddRow(List<ICaptureField> values)
         {
-            if (abp.AddRow(values))
+            if (m_db.AddRow(values))
             {
                 // Adding works without a grid; update and delete below need one.
-                if (abq != null)
+                if (m_grid != null)
                 {
-                    abq.AutosizeGridColumns();
-                    abq.MoveToAndSelectFirstRow(); // assuming new row is always added at top of grid
+                    m_grid.AutosizeGridColumns();
+                    m_grid.MoveToAndSelectFirstRow(); // assuming new row is always added at top of grid
                 }
                 return true;
             }
@@ -150,23 +150,23 @@ namespace VALBERIO.Dashboard
         public bool DBUpdateSelectedRow(List<ICaptureField> values)
         {
             // Update throws when the row cannot be written.
-            abp.Update(abq.CurrentRowIndex, values);
-            abq.AutosizeGridColumns();
+            m_db.Update(m_grid.CurrentRowIndex, values);
+            m_grid.AutosizeGridColumns();
             return true;
         }
 
         public bool DBDeleteSelectedRow()
         {
-            abp.DeleteByDataTableIndex(abq.CurrentRowIndex);
-            abq.AutosizeGridColumns();
-            abq.MoveToAndSelectFirstRow();
+            m_db.DeleteByDataTableIndex(m_grid.CurrentRowIndex);
+            m_grid.AutosizeGridColumns();
+            m_grid.MoveToAndSelectFirstRow();
             return true;
         }
 
         public void DBDeleteDataSource()
         {
-            if (abp != null)
-                abp.DeleteDB();
+            if (m_db != null)
+                m_db.DeleteDB();
         }
 
         /***************************************************************/
@@ -175,12 +175,12 @@ namespace VALBERIO.Dashboard
         public bool InitDataGrid(IDataGridEx grid, AppInfo app, IAppView parentCntrl)
         {
             // A driver whose table keeps no page (DataTable null) has no grid.
-            if (abp.DataTable == null)
+            if (m_db.DataTable == null)
                 return false;
-            abq = grid;
+            m_grid = grid;
             // The database's DataTable must exist before this call, since the grid binds to it.
-            grid.Init((IControl)parentCntrl, app.RGBSelect, abp.DataTable,
-                (Func<char, bool>)abp.ReloadDataTable);  // pagination method
+            grid.Init((IControl)parentCntrl, app.RGBSelect, m_db.DataTable,
+                (Func<char, bool>)m_db.ReloadDataTable);  // pagination method
             return true;
         }
 
@@ -188,30 +188,30 @@ namespace VALBERIO.Dashboard
         {
             // prevKey holds the row before the key moved the cursor. A page loads only when the
             // cursor was already at the edge and the key did not move it.
-            int prevKey = abq.PrevKeyDownIndex;
+            int prevKey = m_grid.PrevKeyDownIndex;
 
             switch (key)
             {
                 case (int)ConsoleKey.UpArrow:
                     // At the top row of a page that is not the first, the previous page loads and
                     // the cursor goes to its last row, so scrolling looks continuous.
-                    if ((prevKey == abq.CurrentRowIndex) && (abq.CurrentRowIndex == 0) &&
-                        (abp.RowStartIndex != 0) && (abp.ReloadDataTable(DTFormat.Up)))
+                    if ((prevKey == m_grid.CurrentRowIndex) && (m_grid.CurrentRowIndex == 0) &&
+                        (m_db.RowStartIndex != 0) && (m_db.ReloadDataTable(DTFormat.Up)))
                     {
-                        abq.MoveToAndSelectLastRow();
+                        m_grid.MoveToAndSelectLastRow();
                     }
                     // prevKey is local, so this write is lost at return.
-                    prevKey = abq.CurrentRowIndex;
+                    prevKey = m_grid.CurrentRowIndex;
                     break;
 
                 case (int)ConsoleKey.DownArrow:
-                    if ((prevKey == abq.CurrentRowIndex) && (abq.CurrentRowIndex == abp.MaxDTRows - 1) &&
-                        (abp.RowCount - abp.RowStartIndex != abp.MaxDTRows) &&
-                        (abp.ReloadDataTable(DTFormat.Down)))
+                    if ((prevKey == m_grid.CurrentRowIndex) && (m_grid.CurrentRowIndex == m_db.MaxDTRows - 1) &&
+                        (m_db.RowCount - m_db.RowStartIndex != m_db.MaxDTRows) &&
+                        (m_db.ReloadDataTable(DTFormat.Down)))
                     {
-                        abq.MoveToAndSelectFirstRow();
+                        m_grid.MoveToAndSelectFirstRow();
                     }
-                    prevKey = abq.CurrentRowIndex;
+                    prevKey = m_grid.CurrentRowIndex;
                     break;
             }
         }
@@ -223,25 +223,25 @@ namespace VALBERIO.Dashboard
                 // Top and Bottom move the cursor even if the reload returns false; Up and Down
                 // leave the grid unchanged when no page loads.
                 case DTFormat.Top:
-                    abp.ReloadDataTable(nav);
-                    abq.MoveToAndSelectFirstRow();
+                    m_db.ReloadDataTable(nav);
+                    m_grid.MoveToAndSelectFirstRow();
                     break;
 
                 case DTFormat.Up:
-                    if (!abp.ReloadDataTable(nav))
+                    if (!m_db.ReloadDataTable(nav))
                         return;
-                    abq.MoveToAndSelectFirstRow();
+                    m_grid.MoveToAndSelectFirstRow();
                     break;
 
                 case DTFormat.Down:
-                    if (!abp.ReloadDataTable(nav))
+                    if (!m_db.ReloadDataTable(nav))
                         return;
-                    abq.MoveToAndSelectFirstRow();
+                    m_grid.MoveToAndSelectFirstRow();
                     break;
 
                 case DTFormat.Bottom:
-                    abp.ReloadDataTable(nav);
-                    abq.MoveToAndSelectLastRow();
+                    m_db.ReloadDataTable(nav);
+                    m_grid.MoveToAndSelectLastRow();
                     break;
             }
         }

@@ -91,9 +91,7 @@ namespace VALBERIO.Dashboard
 			// a message and returns null.
 			if (!string.IsNullOrEmpty(lappdriver))
 			{
-				string text = lappdriver;
-				string text2 = text;
-				if (text != null && text2 == StringResources.Decode(1752689395))
+				if (lappdriver == StringResources.Decode(1752689395))
 				{
 					result = new PreReqLogic(info);
 				}

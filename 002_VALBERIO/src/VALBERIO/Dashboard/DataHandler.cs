@@ -106,7 +106,7 @@ namespace VALBERIO.Dashboard
             }
             if (m_grid != null) 
             {
-                ((IDisposable)m_grid).Dispose();
+                m_grid.Dispose();
                 m_grid = null;
             }
         }
@@ -179,8 +179,8 @@ namespace VALBERIO.Dashboard
                 return false;
             m_grid = grid;
             // The database's DataTable must exist before this call, since the grid binds to it.
-            grid.Init((IControl)parentCntrl, app.RGBSelect, m_db.DataTable,
-                (Func<char, bool>)m_db.ReloadDataTable);  // pagination method
+            grid.Init(parentCntrl, app.RGBSelect, m_db.DataTable,
+                m_db.ReloadDataTable);  // pagination method
             return true;
         }
 

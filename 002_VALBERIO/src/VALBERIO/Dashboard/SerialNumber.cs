@@ -57,8 +57,8 @@ namespace VALBERIO.Dashboard
                     // only the low byte of each is read.
                     int offset = 12;
                     int size = offset + 4;
-                    int devSerialOffset = (int)devIdBytes[offset];
-                    int deviceSerialLength = (int)devIdBytes[size];
+                    int devSerialOffset = devIdBytes[offset];
+                    int deviceSerialLength = devIdBytes[size];
                     // The buffer holds at most 16 characters, and the terminator written after
                     // them needs one slot too, so longer serials throw and end in the empty
                     // result.

@@ -44,7 +44,7 @@ namespace VALBERIO.Dashboard
                     {
                         // UpdateEnabled calls this after each discovery pass; the wait loop below
                         // relies on that call setting the field back to null.
-                        NetworkStatus.OneTimeNetDiscovery = (Action)StatusBar.State.ShowLoadIndicator;
+                        NetworkStatus.OneTimeNetDiscovery = StatusBar.State.ShowLoadIndicator;
 
                         try
                         {

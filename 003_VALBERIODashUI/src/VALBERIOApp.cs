@@ -108,8 +108,8 @@ namespace VALBERIO.DashUI
             _pm = new PanelManager(12, 216);
             int numrow = 1;
 
-            for (int i = 0; i < app.Fields7.Count; i++)
-                CreateNewCntrl(app.Fields7[i], ref numrow, i);
+            for (int i = 0; i < app.Fields.Count; i++)
+                CreateNewCntrl(app.Fields[i], ref numrow, i);
 
             // The grid defaults to y 195, 57 high. When there is only one page and only the first
             // row is used (numrow below 4), the panel shrinks to 60 and the grid spans y 102 to

@@ -791,12 +791,6 @@ namespace VALBERIO.Model
             set { _Fields = value; }
         }
 
-        public List<FieldInfo> Fields7
-        {
-            get { return _Fields; }
-            set { _Fields = value; }
-        }
-
         public AppFlags Flags
         {
             get { return _Flags; }

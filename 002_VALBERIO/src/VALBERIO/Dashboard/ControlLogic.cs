@@ -120,7 +120,7 @@ namespace VALBERIO.Dashboard
             }
             else
             {
-                List<FieldInfo> fields = AppInfo.Fields7;
+                List<FieldInfo> fields = AppInfo.Fields;
                 Dictionary<int, IPictureBoxPlus> locks = new Dictionary<int, IPictureBoxPlus>();
                 foreach (IControl c in controls)
                 {
@@ -184,7 +184,7 @@ namespace VALBERIO.Dashboard
                             focusable.Add(ff);
                     }
                 }
-                // Fields are laid out in display order (the order of Fields7).
+                // Fields are laid out in display order (the order of Fields).
                 focusable.Sort(delegate(IFocusField a, IFocusField b)
                 {
                     return fields.IndexOf((FieldInfo)a.Tag).CompareTo(fields.IndexOf((FieldInfo)b.Tag));

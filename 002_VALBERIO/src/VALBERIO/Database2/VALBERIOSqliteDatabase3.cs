@@ -544,7 +544,7 @@ namespace VALBERIO.Database2
             };
             fields[0].CaptureName = "DUMMYDELETE";
             fields[1].CaptureName = "VALBERIO_DATETIME";
-            appInfo.Fields7 = fields;
+            appInfo.Fields = fields;
 
             this.CreateDB(!deleteDatabase);
             this.OpenConnection();

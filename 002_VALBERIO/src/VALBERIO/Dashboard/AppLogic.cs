@@ -31,8 +31,8 @@ namespace VALBERIO.Dashboard
             {
                 // 38 and 40 are the Windows virtual-key codes for the Up and Down arrows; other
                 // keys are ignored.
-                case 38: Logic.UpPressed(); break; //UP
-                case 40: Logic.DownPressed(); break; //down
+                case (int)Keys.Up: Logic.UpPressed(); break; //UP
+                case (int)Keys.Down: Logic.DownPressed(); break; //down
             }
         }
 
